@@ -1,0 +1,8 @@
+namespace BRIRIBEX.WEEDastic.ImageMgmt.UI.ViewModels
+{
+    public enum SortDirection
+    {
+        Ascending,
+        Descending
+    }
+}

@@ -1,0 +1,20 @@
+namespace BRIRIBEX.WEEDastic.IoC.Bootstrapping.Autofac.MvvmCross
+{
+    using Autofac;
+    using global::Autofac.Extras.MvvmCross;
+
+    /// <summary>
+    /// A small <see cref="AutofacMvxIocProvider"/> wrapper.
+    /// </summary>
+    public class AutofacMvcIoCProviderWrapper : AutofacMvxIocProvider
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="AutofacMvcIoCProviderWrapper"/> class.
+        /// </summary>
+        /// <param name="container">Autofac Container.</param>
+        public AutofacMvcIoCProviderWrapper(global::Autofac.IContainer container)
+            : base(container)
+        {
+        }
+    }
+}

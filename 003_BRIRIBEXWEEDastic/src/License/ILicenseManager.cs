@@ -1,0 +1,7 @@
+namespace BRIRIBEX.WEEDastic.License
+{
+    public interface ILicenseManager
+    {
+        string GetMapLicense();
+    }
+}

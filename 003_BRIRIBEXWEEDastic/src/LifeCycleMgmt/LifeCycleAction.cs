@@ -1,0 +1,8 @@
+namespace BRIRIBEX.WEEDastic.LifeCycleMgmt
+{
+    public enum LifeCycleAction
+    {
+        Suspending,
+        Resuming
+    }
+}

@@ -1,0 +1,10 @@
+namespace BRIRIBEX.WEEDastic.Map.UI.ViewModels
+{
+    public enum MapViewType
+    {
+        Continent,
+        Country,
+        CountryOneMap,
+        CountryInfo
+    }
+}

@@ -1,0 +1,7 @@
+namespace BRIRIBEX.WEEDastic.Persistence.ContextMgmt
+{
+    public interface IPersistenceContextFactory
+    {
+        IPersistenceContext Create();
+    }
+}

@@ -1,0 +1,7 @@
+namespace BRIRIBEX.WEEDastic.Platform.OS
+{
+    public interface IPlatformLifecycleProvider
+    {
+        void CloseApp();
+    }
+}

@@ -1,0 +1,7 @@
+namespace BRIRIBEX.WEEDastic.PushNotifications
+{
+    public interface IPushServiceManager
+    {
+        void RegisterService();
+    }
+}

@@ -1,0 +1,10 @@
+using System.Threading.Tasks;
+
+namespace BRIRIBEX.WEEDastic.Security.PermissionMgmt
+{
+    public interface IPermissionInspector
+    {
+        Task<bool> CheckCameraPermission();
+        Task<bool> CheckLocationPermission();
+    }
+}

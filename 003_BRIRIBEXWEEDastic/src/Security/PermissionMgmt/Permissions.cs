@@ -1,0 +1,9 @@
+namespace BRIRIBEX.WEEDastic.Security.PermissionMgmt
+{
+    public enum Permissions
+    {
+        CameraPermission,
+        LocationPermission,
+        StoragePermission
+    }
+}

@@ -1,0 +1,18 @@
+using System.Globalization;
+using System.Threading.Tasks;
+using BRIRIBEX.App.Common.Entities;
+
+namespace BRIRIBEX.WEEDastic.SettingsMgmt
+{
+    public interface ICultureUpdateManager
+    {
+        /// <summary>
+        /// Sets the app language from the given culture.
+        /// </summary>
+        void UpdateLanguageBaseOnCulture(CultureInfo language);
+
+        void UpdateRegion(Regions region);
+
+        Task UpdateApplicationLocalizedDataIfNeeded();
+    }
+}

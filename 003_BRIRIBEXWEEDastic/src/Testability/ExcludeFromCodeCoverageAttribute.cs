@@ -1,0 +1,11 @@
+using System;
+
+namespace BRIRIBEX.WEEDastic.Testability
+{
+    /// <summary>Excludes types and members from code coverage requirements.</summary>
+    [AttributeUsage(AttributeTargets.Assembly | AttributeTargets.Class | AttributeTargets.Constructor |
+                    AttributeTargets.Method | AttributeTargets.Property)]
+    public class ExcludeFromCodeCoverageAttribute : Attribute
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace BRIRIBEX.WEEDastic.UI.Controls
+{
+    public enum ImageStateEnum
+    {
+        Active,
+        Disabled,
+        Pressed
+    }
+}

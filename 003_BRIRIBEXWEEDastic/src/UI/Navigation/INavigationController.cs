@@ -1,0 +1,7 @@
+namespace BRIRIBEX.WEEDastic.UI.Navigation
+{
+    public interface INavigationController
+    {
+        bool CanNavigateBack { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace BRIRIBEX.WEEDastic.WeedInformation.UI.ViewModels
+{
+    public enum MatchResultDef
+    {
+        NoMatch,
+        Match,
+        MatchUnknownItem
+    }
+}

@@ -1,0 +1,31 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using BRIRIBEX.WEEDastic.WeedInformation.UI.Views;
+using BRIRIBEX.WEEDastic.WeedInformation.UI.ViewModels;
+using BRIRIBEX.WEEDastic.Main.UI.ViewModels.Tabs;
+
+namespace BRIRIBEX.WEEDastic.WeedInformation.UI.Views
+{
+    [XamlFilePath("WeedInformation/UI/Views/WeedInformationView.xaml")]
+    public partial class WeedInformationView : ContentPage
+    {
+        public WeedInformationView()
+        {
+            this.InitializeComponent();
+        }
+
+        protected override void OnAppearing()
+        {
+            var viewModel = BindingContext as WeedInformationViewModel;
+
+            if(viewModel != null)
+            {
+                // Runs on every appearance, so the busy indicator is cleared each time this page
+                // comes into view, and before the base handler runs.
+                viewModel.IsBusy = false;
+            }
+
+            base.OnAppearing();
+        }
+    }
+}
