@@ -1,21 +1,12 @@
-using BRIRIBEX.WEEDastic.BarcodeMgmt;
-using BRIRIBEX.WEEDastic.Communication.GoogleAnalytics;
 using BRIRIBEX.WEEDastic.ConfigurationMgmt;
 using BRIRIBEX.WEEDastic.Diagnostics;
 using BRIRIBEX.WEEDastic.Diagnostics.Aspects.PostSharp;
-using BRIRIBEX.WEEDastic.DomainModel.Dtos;
-using BRIRIBEX.WEEDastic.Enumerators;
 using BRIRIBEX.WEEDastic.LocalizationMgmt;
-using BRIRIBEX.WEEDastic.Logging;
-using BRIRIBEX.WEEDastic.Notification;
 using BRIRIBEX.WEEDastic.Persistence.Repositories;
-using BRIRIBEX.WEEDastic.RecognitionFeedback.Services;
 using BRIRIBEX.WEEDastic.SettingsMgmt;
 using BRIRIBEX.WEEDastic.UI;
 using BRIRIBEX.WEEDastic.UI.ViewModels;
-using BRIRIBEX.WEEDastic.UISwitches;
 using BRIRIBEX.WEEDastic.WeedInformation;
-using BRIRIBEX.WEEDastic.WeedRecognition.Services;
 using MvvmCross.Core.ViewModels;
 using Plugin.Connectivity;
 

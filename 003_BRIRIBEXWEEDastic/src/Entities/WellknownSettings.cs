@@ -74,6 +74,16 @@ namespace BRIRIBEX.WEEDastic.Entities
         /// <summary>
         /// The last conditions of use version accepted.
         /// </summary>
-        LastConditionsOfUseVersionAccepted
+        LastConditionsOfUseVersionAccepted,
+
+        /// <summary>
+        /// Flash of the camera switched on.
+        /// </summary>
+        IsFlashEnabled,
+
+        /// <summary>
+        /// Last synchronization with the storage.
+        /// </summary>
+        LastSyncedWithStorageAt
     }
 }

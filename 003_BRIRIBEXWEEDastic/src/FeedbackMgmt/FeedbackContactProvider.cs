@@ -35,7 +35,7 @@ namespace BRIRIBEX.WEEDastic.FeedbackMgmt
             {
                 // Gives the full name followed by a space and the phone number, or just the name
                 // when the phone is empty.
-                case FeedbackContactPropertyTypes.CustomerName:
+                case FeedbackContactPropertyTypes.FullNameAndPhone:
                 {
                     if (!string.IsNullOrEmpty(feedbackContact.Phone))
                     {

@@ -21,6 +21,14 @@ namespace BRIRIBEX.WEEDastic.LocalizationMgmt
         }
 
         /// <summary>
+        /// Translates the text <paramref name="key"/> using this localization manager.
+        /// </summary>
+        public static string TranslateUsing(this ILocalizationManager localizationManager, string key)
+        {
+            return key.TranslateUsing(localizationManager);
+        }
+
+        /// <summary>
         /// Maps each enum value, minus the excluded ones, to the text for its bare name, not the
         /// "Type_Name" key.
         /// </summary>

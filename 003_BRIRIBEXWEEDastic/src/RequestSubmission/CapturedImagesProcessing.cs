@@ -5,7 +5,6 @@ namespace BRIRIBEX.WEEDastic.RequestSubmission
 	using System.Linq;
 	using System.Threading;
 	using System.Threading.Tasks;
-	using App.Common;
 	using Chance.MvvmCross.Plugins.UserInteraction;
 	using Entities;
 	using Environment;
@@ -37,7 +36,7 @@ namespace BRIRIBEX.WEEDastic.RequestSubmission
 		private readonly IWeedRecognitionClient _weedRecognitionClient;
 		private readonly IWeedInformationClient _weedInformationClient;
 		private readonly IMvxMessenger _messenger;
-		private readonly IJsonFileCache<WeedInformation.Dtos.WeedInformation> _weedInformationCache;
+		private readonly IJsonFileCache<global::BRIRIBEX.WEEDastic.WeedInformation.Dtos.WeedInformation> _weedInformationCache;
 		private readonly IConnectivityService _connectivityService;
 
 		protected WeedRecognitionRequest RecognitionRequest;
@@ -58,7 +57,7 @@ namespace BRIRIBEX.WEEDastic.RequestSubmission
 			IWeedRecognitionClient weedRecognitionClient,
 			IWeedInformationClient weedInformationClient,
 			IMvxMessenger messenger,
-			IJsonFileCache<WeedInformation.Dtos.WeedInformation> weedInformationCache,
+			IJsonFileCache<global::BRIRIBEX.WEEDastic.WeedInformation.Dtos.WeedInformation> weedInformationCache,
 			IConnectivityService connectivityService)
 		{
 			_userInteraction = userInteraction;
@@ -301,11 +300,11 @@ namespace BRIRIBEX.WEEDastic.RequestSubmission
         /// Overwrites the top-level fields with the matching translation. A missing translation
         /// list is logged and the weed is left unchanged.
         /// </summary>
-        private static void SetWeedData(string currentLanguage, WeedInformation.Dtos.WeedInformation weed)
+        private static void SetWeedData(string currentLanguage, global::BRIRIBEX.WEEDastic.WeedInformation.Dtos.WeedInformation weed)
         {
             try
             {
-                WeedInformation.Dtos.WeedInformation weedTranslation = weed.LocalizedData.Find(t => t.Language.IsSameLanguageAs(currentLanguage));
+                global::BRIRIBEX.WEEDastic.WeedInformation.Dtos.WeedInformation weedTranslation = weed.LocalizedData.Find(t => t.Language.IsSameLanguageAs(currentLanguage));
 
                 if (weedTranslation != null)
                 {
@@ -330,7 +329,7 @@ namespace BRIRIBEX.WEEDastic.RequestSubmission
         private async Task<WeedInformationResponse> GetImageFromCache(
 			WeedRecognitionResponse recognitionResponse)
 		{
-			var cachedInformation = new List<WeedInformation.Dtos.WeedInformation>();
+			var cachedInformation = new List<global::BRIRIBEX.WEEDastic.WeedInformation.Dtos.WeedInformation>();
 
 			foreach (var recognizedWeed in recognitionResponse.Results.Select(w => w.WeedId).ToArray())
 			{
@@ -373,7 +372,7 @@ namespace BRIRIBEX.WEEDastic.RequestSubmission
 			return new WeedRecognitionParameter(RecognitionRequest, RecognitionResponse, InformationResponse);
 		}
 
-		private void WriteWeedsToCache(WeedInformation.Dtos.WeedInformation[] weeds)
+		private void WriteWeedsToCache(global::BRIRIBEX.WEEDastic.WeedInformation.Dtos.WeedInformation[] weeds)
 		{
 			foreach (var weed in weeds)
 			{

@@ -7,5 +7,7 @@ namespace BRIRIBEX.WEEDastic.Testability
                     AttributeTargets.Method | AttributeTargets.Property)]
     public class ExcludeFromCodeCoverageAttribute : Attribute
     {
+        /// <summary>Why the member is excluded.</summary>
+        public string Justification { get; set; }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using BRIRIBEX.WEEDastic.Constants;
 using BRIRIBEX.WEEDastic.Diagnostics;
 using BRIRIBEX.WEEDastic.LocalizationMgmt;
 using BRIRIBEX.WEEDastic.Persistence.Repositories;
@@ -95,7 +94,7 @@ namespace BRIRIBEX.WEEDastic.WeedInformation
 
                 await
                     _weedInformationCache.LocalizeAllWeedsAsync(response.Weeds, _settingsManager,
-                        forceUpdateLastModified: false);
+                        skipWriteToCache: false);
 
                 // Set only after localization completes, so a non-null value means a finished
                 // download.

@@ -1,4 +1,3 @@
-using BRIRIBEX.WEEDastic.Messaging.Subscription.MvvmCross;
 using MvvmCross.Plugins.Messenger;
 
 namespace BRIRIBEX.WEEDastic.ImageAcquisition.Messages

@@ -1,10 +1,15 @@
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using BRIRIBEX.WEEDastic.Entities;
+
 namespace BRIRIBEX.WEEDastic.Persistence.Repositories
 {
     /// <summary>
     ///     Implements the base for repositories to retrieve or save entities.
     /// </summary>
     /// <typeparam name="T">Type of entity handled by repository.</typeparam>
-    public interface IRepository<T>
+    public interface IRepository<T> where T : EntityBase, new()
     {
         /// <summary>
         ///     Adds a new entity to the database.
@@ -30,5 +35,16 @@ namespace BRIRIBEX.WEEDastic.Persistence.Repositories
         /// <param name="obsoleteEntity">The obsolete entity to remove from database.</param>
         void Remove(T obsoleteEntity);
 
+        /// <summary>
+        ///     Removes the entity with the given id from the database.
+        /// </summary>
+        /// <param name="id">The id of the obsolete entity.</param>
+        void RemoveById(Guid id);
+
+        /// <summary>
+        ///     Loads the entities that match the predicate.
+        /// </summary>
+        /// <param name="predicate">The condition the entities must meet.</param>
+        IEnumerable<T> Load(Expression<Func<T, bool>> predicate);
     }
 }

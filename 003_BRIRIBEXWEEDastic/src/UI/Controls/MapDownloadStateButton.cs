@@ -41,7 +41,7 @@ namespace BRIRIBEX.WEEDastic.UI.Controls
             _image.GestureRecognizers.Add(new TapGestureRecognizer
             {
                 NumberOfTapsRequired = 1,
-                Command = new Command(delegate { Command?.Execute(CommandParameter); })
+                Command = new Command(() => { Command?.Execute(CommandParameter); })
             });
 
             Children.Add(_image);

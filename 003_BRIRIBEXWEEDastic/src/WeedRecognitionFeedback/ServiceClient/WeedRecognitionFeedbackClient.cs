@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using BRIRIBEX.WEEDastic.Communication;
 using BRIRIBEX.WEEDastic.ConfigurationMgmt;
-using BRIRIBEX.WEEDastic.Constants;
 using BRIRIBEX.WEEDastic.Diagnostics.Aspects.PostSharp;
 using BRIRIBEX.WEEDastic.RecognitionFeedback.Dtos;
 using BRIRIBEX.WEEDastic.Testability;

@@ -12,7 +12,6 @@ using MvvmCross.Plugins.Messenger;
 using Xamarin.Forms;
 using BRIRIBEX.App.Common.Entities;
 using BRIRIBEX.WEEDastic.AppAnalytics;
-using BRIRIBEX.WEEDastic.Auth.Messages;
 using BRIRIBEX.WEEDastic.Diagnostics;
 using BRIRIBEX.WEEDastic.Diagnostics.Aspects.PostSharp;
 using BRIRIBEX.WEEDastic.Entities;
@@ -23,7 +22,6 @@ using BRIRIBEX.WEEDastic.ImageAcquisition.Messages;
 using BRIRIBEX.WEEDastic.ImageMetadata.UI.ViewModels;
 using BRIRIBEX.WEEDastic.Imaging;
 using BRIRIBEX.WEEDastic.LocalizationMgmt;
-using BRIRIBEX.WEEDastic.Messaging.Subscription.MvvmCross;
 using BRIRIBEX.WEEDastic.Persistence.ContextMgmt;
 using BRIRIBEX.WEEDastic.Properties;
 using BRIRIBEX.WEEDastic.Security.PermissionMgmt;
@@ -607,8 +605,8 @@ namespace BRIRIBEX.WEEDastic.ImageAcquisition.UI.ViewModels
         internal async Task<CapturedImage> CreateCapturedImageAsync(HiResImage image)
         {
             byte[] thumbnailRawData =
-                await _imageResizer.ResizeRawImageAsync(image.RawData, thumbnailSizeWidth: 200,
-                    thumbnailSizeHeight: 200, keepRatio: true);
+                await _imageResizer.ResizeRawImageAsync(image.RawData, width: 200,
+                    height: 200, compressionToJpeg: true);
 
             var now = _dateTimeProvider.Now;
 

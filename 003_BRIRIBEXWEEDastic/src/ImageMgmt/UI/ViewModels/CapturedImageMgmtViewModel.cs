@@ -29,7 +29,6 @@ namespace BRIRIBEX.WEEDastic.ImageMgmt.UI.ViewModels
     using BRIRIBEX.WEEDastic.UI.ViewModels;
     using BRIRIBEX.WEEDastic.UI.ViewModels.MvvmCross;
     using BRIRIBEX.WEEDastic.WeedInformation;
-    using BRIRIBEX.WEEDastic.WeedInformation.DataAccess.Entities;
     using BRIRIBEX.WEEDastic.WeedInformation.Dtos;
     using BRIRIBEX.WEEDastic.WeedInformation.Services;
     using BRIRIBEX.WEEDastic.WeedInformation.UI.ViewModels;

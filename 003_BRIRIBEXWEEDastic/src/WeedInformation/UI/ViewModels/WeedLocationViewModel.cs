@@ -28,7 +28,7 @@ namespace BRIRIBEX.WEEDastic.WeedInformation.UI.ViewModels
 	/// Shows the location of a single recognised weed on a map. It is initialised from the static
 	/// Parameter, so Parameter must be set before the container builds this view model.
 	/// </summary>
-	public class WeedLocationViewModel : BaseViewModelWithPropertyChangedNotification<Void>
+	public class WeedLocationViewModel : BaseViewModelWithPropertyChangedNotification<BRIRIBEX.WEEDastic.UI.ViewModels.MvvmCross.Void>
 	{
 		#region member variables
 
@@ -318,7 +318,7 @@ namespace BRIRIBEX.WEEDastic.WeedInformation.UI.ViewModels
                     LocationLatitude = parameter.WeedRecognitionRequest.LocationLatitude,
                     LocationLongitude = parameter.WeedRecognitionRequest.LocationLongitude,
                     CapturedAt = parameter.WeedRecognitionRequest.CaptureDateTime ?? DateTime.MinValue,
-                    State = parameter.WeedRecognitionResult.Probability.Equals(0) ? CapturedImageStates.OtherSorting : CapturedImageStates.KnownWeed
+                    State = parameter.WeedRecognitionResult.Probability.Equals(0) ? CapturedImageStates.Unrecognized : CapturedImageStates.Recognized
                 }));
 
 			_isInitialize = true;

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using BRIRIBEX.WEEDastic.UI.ViewModels;
+using BRIRIBEX.WEEDastic.UI.ViewModels.MvvmCross;
 using BRIRIBEX.WEEDastic.Diagnostics;
 using BRIRIBEX.WEEDastic.LocalizationMgmt;
 using BRIRIBEX.WEEDastic.UI.Navigation;
@@ -24,22 +25,18 @@ using BRIRIBEX.WEEDastic.Persistence;
 using BRIRIBEX.WEEDastic.Entities.SpecificationFilters;
 using BRIRIBEX.WEEDastic.FeedbackMgmt;
 using BRIRIBEX.WEEDastic.WeedInformation.Dtos;
-using BRIRIBEX.WEEDastic.WeedInformation.Logging;
 using BRIRIBEX.WEEDastic.WeedInformation.Services.ServiceClient;
 using BRIRIBEX.WEEDastic.WeedRecognition;
 using BRIRIBEX.WEEDastic.WeedRecognition.Dtos;
-using BRIRIBEX.WEEDastic.WeedRecognition.UI.Converters;
 using BRIRIBEX.WEEDastic.WeedInformation.UI.ViewModels;
 using BRIRIBEX.WEEDastic.Properties;
 using Xamarin.Forms;
 using System.Linq.Expressions;
 using BRIRIBEX.WEEDastic.Entities.SpecificationFilters;
 using BRIRIBEX.WEEDastic.Environment;
-using BRIRIBEX.WEEDastic.Environment.Gps;
 using Chance.MvvmCross.Plugins.UserInteraction;
 using Xamarin.Forms;
 using BRIRIBEX.WEEDastic.RecognitionFeedback.Dtos;
-using BRIRIBEX.WEEDastic.WeedRecognition.UI.Converters;
 using System.Linq;
 using BRIRIBEX.WEEDastic.Imaging;
 using System.Runtime.Serialization.Json;
@@ -245,7 +242,7 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
             {
                 return _cancelCommand ?? (_cancelCommand = new Command(() =>
                     {
-                        if(_deviceService.OS == MobileOperatingSystem.iOS)
+                        if(_deviceService.OS == OsPlatforms.iOS)
                         {
                             return;
                         }
@@ -277,7 +274,7 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
 
             foreach (var weedItem in _cacheWeeds[ActualPositionWeedResults])
             {
-                if (weedItem.WeedItemSelection != WeedItemBase.ItemSelection.None)
+                if (weedItem.WeedItemSelection != WeedItemBase.WeedItemType.Weed)
                 {
                     serachWeeds.Add(weedItem);
                     continue;
@@ -478,7 +475,7 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
 
         private bool IsItemUnrecognized(int index)
         {
-            return WeedResults[index].OriginalRequestResponse.WeedRecognitionResponse.StatusCode != WeedRecognitionStatusCodes.Recognized;
+            return WeedResults[index].OriginalRequestResponse.WeedRecognitionResponse.StatusCode != (int)WeedRecognitionResultStatusCodes.Ok;
         }
 
         private async Task StoreRecognizedAndConfirmedWeeds(List<WeedItem> selectedWeeds)
@@ -977,7 +974,7 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
 
             var weeds = new ObservableCollection<WeedItemBase>();
             WeedRecognitionResultItem weedResult = WeedResults[ActualPositionWeedResults];
-            if(weedResult.OriginalRequestResponse.WeedRecognitionResponse.StatusCode == WeedRecognitionStatusCodes.Recognized)
+            if(weedResult.OriginalRequestResponse.WeedRecognitionResponse.StatusCode == (int)WeedRecognitionResultStatusCodes.Ok)
             {
                 if (weedResult.OriginalRequestResponse.WeedInformationResponse.Weeds == null)
                 {

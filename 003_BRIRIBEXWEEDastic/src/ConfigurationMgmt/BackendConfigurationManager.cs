@@ -1,0 +1,120 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Amazon;
+using BRIRIBEX.App.Common.Entities;
+using Newtonsoft.Json.Linq;
+
+namespace BRIRIBEX.WEEDastic.ConfigurationMgmt
+{
+    /// <summary>
+    /// Reads the backend endpoints and keys from the settings file BackendConfiguration.json,
+    /// which holds a "Production" and a "Development" set.
+    /// </summary>
+    public class BackendConfigurationManager : IBackendConfigurationManager
+    {
+        private const string SettingsResourceName = "BRIRIBEX.WEEDastic.ConfigurationMgmt.BackendConfiguration.json";
+
+        private readonly JObject _settings;
+
+        public BackendConfigurationManager(bool useDevelopmentServices)
+            : this(ReadSettingsFile(), useDevelopmentServices)
+        {
+        }
+
+        /// <param name="settingsJson">The content of a settings file.</param>
+        /// <param name="useDevelopmentServices">Whether the development set is used.</param>
+        public BackendConfigurationManager(string settingsJson, bool useDevelopmentServices)
+        {
+            if (settingsJson == null) throw new ArgumentNullException(nameof(settingsJson));
+
+            UseDevelopmentServices = useDevelopmentServices;
+            _settings = (JObject)JObject.Parse(settingsJson)[useDevelopmentServices ? "Development" : "Production"];
+        }
+
+        /// <summary>
+        /// The content of the settings file shipped with the app.
+        /// </summary>
+        public static string ReadSettingsFile()
+        {
+            using (var stream = typeof(BackendConfigurationManager).GetTypeInfo().Assembly.GetManifestResourceStream(SettingsResourceName))
+            using (var reader = new StreamReader(stream))
+            {
+                return reader.ReadToEnd();
+            }
+        }
+
+        private string Get(string name)
+        {
+            return (string)_settings[name];
+        }
+
+        public string RaygunApiKey => Get(nameof(RaygunApiKey));
+
+        public bool UseDevelopmentServices { get; set; }
+
+        public string WeedRecognitionEndpointUrl => Get(nameof(WeedRecognitionEndpointUrl));
+
+        public string WeedRecognitionEndpointBasicAuthUser => Get(nameof(WeedRecognitionEndpointBasicAuthUser));
+
+        public string WeedRecognitionEndpointBasicAuthPassword => Get(nameof(WeedRecognitionEndpointBasicAuthPassword));
+
+        public string DeviceEndpointUrl => Get(nameof(DeviceEndpointUrl));
+
+        public Regions CurrentRegion { get; set; }
+
+        public string DeviceEndpointInsertUrl => Get(nameof(DeviceEndpointInsertUrl));
+
+        public string DeviceEndpointBasicAuthUser => Get(nameof(DeviceEndpointBasicAuthUser));
+
+        public string DeviceEndpointBasicAuthPassword => Get(nameof(DeviceEndpointBasicAuthPassword));
+
+        public string WeedInformationEndpointUrl => Get(nameof(WeedInformationEndpointUrl));
+
+        public string WeedImagesEndpointUrl => Get(nameof(WeedImagesEndpointUrl));
+
+        public string WeedInformationEndpointBasicAuthUser => Get(nameof(WeedInformationEndpointBasicAuthUser));
+
+        public string WeedInformationEndpointBasicAuthPassword => Get(nameof(WeedInformationEndpointBasicAuthPassword));
+
+        public string WeedRecognitionFeedbackEndpointUrl => Get(nameof(WeedRecognitionFeedbackEndpointUrl));
+
+        public string WeedRecognitionFeedbackEndpointBasicAuthUser => Get(nameof(WeedRecognitionFeedbackEndpointBasicAuthUser));
+
+        public string WeedRecognitionFeedbackEndpointBasicAuthPassword => Get(nameof(WeedRecognitionFeedbackEndpointBasicAuthPassword));
+
+        public string UserAuthenticationServiceUrl => Get(nameof(UserAuthenticationServiceUrl));
+
+        public string UserAuthenticationServiceSecret => Get(nameof(UserAuthenticationServiceSecret));
+
+        public bool UserAuthenticationTokenVerificationRequired => (bool)_settings[nameof(UserAuthenticationTokenVerificationRequired)];
+
+        public string AmazonSecretKey => Get(nameof(AmazonSecretKey));
+
+        public string AmazonAccessKey => Get(nameof(AmazonAccessKey));
+
+        public string AppiOSARN => Get(nameof(AppiOSARN));
+
+        public string AppDroidARN => Get(nameof(AppDroidARN));
+
+        public string DroidSenderID => Get(nameof(DroidSenderID));
+
+        public RegionEndpoint PushNotificationsRegionEndpoint => RegionEndpoint.GetBySystemName(Get(nameof(PushNotificationsRegionEndpoint)));
+
+        public string PushNotificationsTopicPrefix => Get(nameof(PushNotificationsTopicPrefix));
+
+        public string LokaliseCoApiKey => Get(nameof(LokaliseCoApiKey));
+
+        public string LokaliseCoProjectId => Get(nameof(LokaliseCoProjectId));
+
+        public string LokaliseCoUrl => Get(nameof(LokaliseCoUrl));
+
+        public string ConditionsOfUseAcceptanceEndpointURL => Get(nameof(ConditionsOfUseAcceptanceEndpointURL));
+
+        public string ConditionsOfUseAcceptanceEndpointHeaderAuth => Get(nameof(ConditionsOfUseAcceptanceEndpointHeaderAuth));
+
+        public string ConditionsOfUseAcceptanceBasicAuthUser => Get(nameof(ConditionsOfUseAcceptanceBasicAuthUser));
+
+        public string ConditionsOfUseAcceptanceBasicAuthPassword => Get(nameof(ConditionsOfUseAcceptanceBasicAuthPassword));
+    }
+}

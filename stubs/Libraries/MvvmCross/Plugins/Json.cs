@@ -1,0 +1,40 @@
+// Stand-in for MvvmCross 5 Json plugin (MvvmCross.Plugins.Json): IMvxJsonConverter over Newtonsoft.Json.
+using System;
+using MvvmCross.Platform;
+using MvvmCross.Platform.Platform;
+using MvvmCross.Platform.Plugins;
+using Newtonsoft.Json;
+
+namespace MvvmCross.Plugins.Json
+{
+    public class MvxJsonConverter : IMvxJsonConverter
+    {
+        private static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
+        {
+            DateFormatHandling = DateFormatHandling.IsoDateFormat,
+            NullValueHandling = NullValueHandling.Include
+        };
+
+        public string SerializeObject(object toSerialise) => JsonConvert.SerializeObject(toSerialise, Settings);
+
+        public T DeserializeObject<T>(string inputText) => JsonConvert.DeserializeObject<T>(inputText, Settings);
+
+        public object DeserializeObject(Type type, string inputText) => JsonConvert.DeserializeObject(inputText, type, Settings);
+    }
+
+    /// <summary>Registers IMvxJsonConverter; the plugin has no platform part.</summary>
+    public class PluginLoader : IMvxPluginLoader
+    {
+        public static readonly PluginLoader Instance = new PluginLoader();
+
+        private bool _loaded;
+
+        public void EnsureLoaded()
+        {
+            if (_loaded)
+                return;
+            Mvx.RegisterSingleton<IMvxJsonConverter>(new MvxJsonConverter());
+            _loaded = true;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for RestSharp.Portable (RestSharp.Portable.Method): the HTTP verbs a request can use.
+namespace RestSharp.Portable
+{
+    public enum Method
+    {
+        GET,
+        POST,
+        PUT,
+        DELETE,
+    }
+}
