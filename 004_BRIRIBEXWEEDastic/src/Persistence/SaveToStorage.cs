@@ -1,8 +1,12 @@
 using BRIRIBEX.WEEDastic.Persistence.Repositories;
 using System;
 
+[assembly: Xamarin.Forms.Dependency(typeof(BRIRIBEX.WEEDastic.Persistence.SaveToStorage))]
+
 namespace BRIRIBEX.WEEDastic.Persistence
 {
+    using Environment = System.Environment;
+
     public class SaveToStorage : ISaveToStorage
     {
         public void SaveToAppStorage(string filename, byte[] file)

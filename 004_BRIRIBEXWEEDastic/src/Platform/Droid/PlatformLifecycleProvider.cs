@@ -10,8 +10,6 @@ using Android.Views;
 using Android.Widget;
 using BRIRIBEX.WEEDastic.Persistence;
 using BRIRIBEX.WEEDastic.Platform.OS;
-using BRIRIBEX.WEEDastic.Platform.Preferences;
-using BRIRIBEX.WEEDastic.Resources.Languages;
 using Com.Adjust.Sdk;
 
 namespace BRIRIBEX.WEEDastic.Platform.Droid

@@ -23,6 +23,11 @@ namespace BRIRIBEX.WEEDastic.Bootstrapping.MvvmCross.Droid
     }
 
 
+    public class UserInteractionPluginBootstrap
+        : MvxPluginBootstrapAction<global::Chance.MvvmCross.Plugins.UserInteraction.PluginLoader>
+    {
+    }
+
     /// <summary>
     /// Loads the Accelerometer plugin, whose namespace is referenced here by its full name rather
     /// than imported.

@@ -67,9 +67,8 @@ namespace BRIRIBEX.WEEDastic.UI.Views.Droid
             AppDomain.CurrentDomain.UnhandledException += AppDomainOnUnhandledException;
             AndroidEnvironment.UnhandledExceptionRaiser += AndroidEnvironmentOnUnhandledExceptionRaiser;
 
-			// Assembly.Load is handed a type name rather than an assembly name here; the line
-			// stays before Forms.Init.
-			Assembly.Load(typeof(CarouselView).FullName);
+			// Loads the assembly that holds CarouselView before Forms.Init.
+			Assembly.Load(typeof(CarouselView).Assembly.FullName);
 
             MainActivity = this;
 
@@ -174,7 +173,7 @@ namespace BRIRIBEX.WEEDastic.UI.Views.Droid
             // messages are dropped before that point.
             if (_messenger != null)
             {
-                _messenger.Publish(new LifeCycleChangedMessage(this, LifeCycleAction.Resume));
+                _messenger.Publish(new LifeCycleChangedMessage(this, LifeCycleAction.Resuming));
             }
         }
 
@@ -184,7 +183,7 @@ namespace BRIRIBEX.WEEDastic.UI.Views.Droid
 
             if (_messenger != null)
             {
-                _messenger.Publish(new LifeCycleChangedMessage(this, LifeCycleAction.Suspend));
+                _messenger.Publish(new LifeCycleChangedMessage(this, LifeCycleAction.Suspending));
             }
         }
 
