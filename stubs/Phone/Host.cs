@@ -91,6 +91,11 @@ namespace Stubs.Phone
         public void Execute(string line)
         {
             var parts = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            if (_printedKey.Length == 0)
+            {
+                Screen();
+            }
+
             Element Target()
             {
                 if (parts.Length < 2 || !int.TryParse(parts[1], out int n) || !_numbered.TryGetValue(n, out var e))

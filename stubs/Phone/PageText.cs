@@ -435,7 +435,7 @@ namespace Stubs.Phone
             var items = rows.Where(r => !r.Header).ToList();
             if (k < 0 || k >= items.Count)
             {
-                throw new ArgumentOutOfRangeException(nameof(k), $"the list has {items.Count} rows");
+                throw new InvalidOperationException($"the list has {items.Count} rows");
             }
 
             var row = items[k];

@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using BRIRIBEX.WEEDastic.LocalizationMgmt;
 using BRIRIBEX.WEEDastic.ConditionsOfUse;
 using BRIRIBEX.WEEDastic.Properties;
 using BRIRIBEX.WEEDastic.PushNotifications;
@@ -27,7 +29,8 @@ namespace BRIRIBEX.WEEDastic.Tutorial.ViewModels
             [NotNull] INavigationControllerRegistry navigationControllerRegistry,
             [NotNull] ISettingsManager settingsManager,
             [NotNull] IPushNotificationsManager pushNotificationsManager,
-            [NotNull] ITermsAndConditionsVersionChecker termsAndConditionsVersionChecker)
+            [NotNull] ITermsAndConditionsVersionChecker termsAndConditionsVersionChecker,
+            [NotNull] ILocalizationManager localizationManager)
             : base(jsonConverter, navigationControllerRegistry)
         {
             if (settingsManager == null) throw new ArgumentNullException(nameof(settingsManager));
@@ -37,9 +40,15 @@ namespace BRIRIBEX.WEEDastic.Tutorial.ViewModels
             _settingsManager = settingsManager;
             _pushNotificationsManager = pushNotificationsManager;
             _termsAndConditionsVersionChecker = termsAndConditionsVersionChecker;
+            Pages = ((TutorialViewType[])Enum.GetValues(typeof(TutorialViewType)))
+                .Select(page => localizationManager.GetLocalizedString(page))
+                .ToArray();
         }
 
-        public TutorialViewType[] Pages { get; } = (TutorialViewType[])Enum.GetValues(typeof(TutorialViewType));
+        /// <summary>
+        /// The text of each page, in the order of <see cref="TutorialViewType"/>.
+        /// </summary>
+        public string[] Pages { get; }
 
         public int Position
         {

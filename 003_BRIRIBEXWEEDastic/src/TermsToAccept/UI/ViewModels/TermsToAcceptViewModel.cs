@@ -6,6 +6,7 @@ using BRIRIBEX.WEEDastic.Legal.UI.ViewModel;
 using BRIRIBEX.WEEDastic.LocalizationMgmt;
 using BRIRIBEX.WEEDastic.Properties;
 using BRIRIBEX.WEEDastic.SettingsMgmt;
+using BRIRIBEX.WEEDastic.Tutorial.ViewModels;
 using BRIRIBEX.WEEDastic.UI.Navigation;
 using BRIRIBEX.WEEDastic.UI.ViewModels;
 using MvvmCross.Core.ViewModels;
@@ -113,6 +114,12 @@ namespace BRIRIBEX.WEEDastic.TermsToAccept.UI.ViewModels
             if (_navigateToRoot)
             {
                 ShowRootViewModel();
+
+                // As at the start: after the terms, the tutorial follows once.
+                if (_settingsManager.ShowTutorial)
+                {
+                    ShowViewModelModal<TutorialViewModel>();
+                }
             }
             else
             {
