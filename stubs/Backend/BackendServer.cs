@@ -9,8 +9,8 @@
 //        {"code":"200","strings":{"de_DE":[{"key":"K1","translation":"..."}]}} (unknown language: empty list)
 //   POST /sns/  Amazon SNS query protocol (see SnsService.cs)
 //   GET  /products/{slug} (HTML page), /products/{slug}.png
-//   GET  /maps/packages.json -> [{"id":"DE-BY","names":{"en":"Europe/Germany/Bavaria","de":"Europa/Deutschland/Bayern"},
-//        "version":"2024.03","size":65536,"url":"http://127.0.0.1:{port}/maps/packages/DE-BY"}, ...]
+//   GET  /maps/packages.json -> [{"id":"DE-BY","names":{"en":["Europe/Germany/Bavaria"],"de":["Europa/Deutschland/Bayern"]},
+//        "version":1,"size":65536,"url":"http://127.0.0.1:{port}/maps/packages/DE-BY"}, ...]
 //   GET  /maps/packages/{id} -> application/octet-stream of exactly "size" bytes: the ASCII header
 //        "MAPPACKAGE {id} {version}\n" followed by bytes derived from the id.
 // Data files (weeds.json, translations.json, maps.json) come from dataDirectory, by default the

@@ -44,7 +44,7 @@ namespace Stubs.Phone
         {
             var w = new Writer { Register = register };
             w.Line(0, $"== {page.Title} ==");
-            NativeOf(page);
+            NativeOf(page, true);
             var toolbar = new List<ToolbarItem>();
             for (Element e = page; e is Page p; e = e.Parent)
             {
@@ -112,13 +112,13 @@ namespace Stubs.Phone
                 return;
             }
 
-            string native = NativeOf(view);
+            string desc = Describe(view);
+            string native = NativeOf(view, desc == null);
             string name = view.GetType().Name;
             int tick = name.IndexOf('`');
             name = tick > 0 ? name.Substring(0, tick) : name;
             string head = IsTappable(view) || view is InputView || view is SearchBar || view is Switch || view is CheckBox
                 || Rows(view) != null || view is Picker ? w.Number(view) : "";
-            string desc = Describe(view);
             var children = Children(view);
 
             if (desc == null && head == "" && native == "")
@@ -301,8 +301,9 @@ namespace Stubs.Phone
             || v.GestureRecognizers.OfType<TapGestureRecognizer>().Any()
             || (!(v is Layout) && Rows(v) == null && OwnCommand(v) != null);
 
-        /// <summary>What the renderer's native view shows, as " [NativeType "text"]"; creates the renderer.</summary>
-        private static string NativeOf(VisualElement element)
+        /// <summary>What the renderer's native view shows, as " [NativeType "text"]"; creates the renderer.
+        /// For containers only shown text counts.</summary>
+        private static string NativeOf(VisualElement element, bool textOnly)
         {
             object renderer;
             try
@@ -314,7 +315,7 @@ namespace Stubs.Phone
                 return $" [renderer failed: {OneLine(e)}]";
             }
 
-            if (renderer == null || element is Layout)
+            if (renderer == null)
             {
                 return "";
             }
@@ -328,6 +329,11 @@ namespace Stubs.Phone
 
             var t = native.GetType();
             var text = t.GetProperty("Text")?.GetValue(native)?.ToString() ?? t.GetProperty("TextFormatted")?.GetValue(native)?.ToString();
+            if (textOnly && string.IsNullOrEmpty(text))
+            {
+                return "";
+            }
+
             var on = t.GetProperty("Checked")?.GetValue(native) as bool?;
             var enabled = t.GetProperty("Enabled")?.GetValue(native) as bool?;
             return $" [{t.Name}{(text != null ? $" \"{text}\"" : "")}{(on == null ? "" : on.Value ? " on" : " off")}{(enabled == false ? " disabled" : "")}]";

@@ -55,11 +55,20 @@ namespace Stubs.Phone
             var host = new Host(Console.Out);
             host.Write($"Phone: data {data}");
             var looper = MainLooper.Instance;
-            looper.UnhandledException += e => host.Write("Unhandled exception: " + PageText.OneLine(e));
+            bool trace = Environment.GetEnvironmentVariable("PHONE_TRACE") != null;
+            looper.UnhandledException += e =>
+            {
+                host.Write("Unhandled exception: " + PageText.OneLine(e));
+                if (trace)
+                {
+                    Console.Error.WriteLine(e);
+                }
+            };
             DeviceEvents.UriOpened += uri => host.Write("Opened URI: " + uri);
             DeviceEvents.Notification += text => host.Write("Notification: " + text);
 
-            using (Stubs.Backend.BackendServer.Start(5080))
+            var backend = Stubs.Backend.BackendServer.Start(5080);
+            try
             {
                 var types = LoadableTypes(Assembly.Load("BRIRIBEX.WEEDastic.Droid"));
                 var application = types.FirstOrDefault(t => Attribute(t, "ApplicationAttribute") != null);
@@ -79,6 +88,11 @@ namespace Stubs.Phone
                 var stop = new CancellationTokenSource();
                 new Thread(() => host.ReadCommands(Console.In, stop)) { IsBackground = true, Name = "stdin" }.Start();
                 looper.Run(stop.Token);
+            }
+            finally
+            {
+                // Off the main thread: the looper's synchronization context no longer runs continuations.
+                System.Threading.Tasks.Task.Run(backend.Dispose).Wait(TimeSpan.FromSeconds(5));
             }
 
             Environment.Exit(0);

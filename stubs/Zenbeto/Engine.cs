@@ -119,20 +119,13 @@ namespace Zenbeto {
         }
     }
 
-    /// <summary>Base of the module classes: the SWIG pending-exception slot.</summary>
+    /// <summary>Base of the module classes: the SWIG pending-exception slot. The engine throws its
+    /// errors (a null or deleted handle) directly, so nothing is ever left pending here.</summary>
     internal class SwigModule {
         internal class SWIGPendingException {
-            [ThreadStatic] private static Exception _pending;
+            public static bool Pending => false;
 
-            public static bool Pending => _pending != null;
-
-            public static void Set(Exception e) { if (_pending == null) _pending = e; }
-
-            public static Exception Retrieve() {
-                var e = _pending;
-                _pending = null;
-                return e;
-            }
+            public static Exception Retrieve() => null;
         }
     }
 
@@ -166,10 +159,6 @@ namespace Zenbeto {
                 GC.SuppressFinalize(this);
             }
         }
-
-        public override bool Equals(object obj) => obj is SwigObject o && o.swigCPtr.Handle != IntPtr.Zero && swigCPtr.Handle != IntPtr.Zero && o.N == N;
-
-        public override int GetHashCode() => swigCPtr.Handle == IntPtr.Zero ? 0 : N.Id.GetHashCode();
 
         /// <summary>Connects this instance as the director of its engine object (weak, as SWIG does).</summary>
         internal void Connect(params Delegate[] callbacks) =>

@@ -57,7 +57,7 @@ namespace BRIRIBEX.WEEDastic.Maps
             switch (status.CurrentAction)
             {
                 case PackageAction.PackageActionWaiting:
-                    DownloadPackageStatus?.Invoke(Map.Service.DownloadPackageStatus.StartInstalled, id, 0);
+                    DownloadPackageStatus?.Invoke(Map.Service.DownloadPackageStatus.Waiting, id, 0);
                     break;
                 case PackageAction.PackageActionReady:
                 case PackageAction.PackageActionCopying:
@@ -67,7 +67,7 @@ namespace BRIRIBEX.WEEDastic.Maps
                     DownloadPackageStatus?.Invoke(Map.Service.DownloadPackageStatus.Downloading, id, (int)status.Progress);
                     break;
                 case PackageAction.PackageActionRemoving:
-                    DownloadPackageStatus?.Invoke(Map.Service.DownloadPackageStatus.StartDelete, id, 0);
+                    DownloadPackageStatus?.Invoke(Map.Service.DownloadPackageStatus.Removing, id, 0);
                     break;
                 default:
                     throw new ArgumentOutOfRangeException();
@@ -75,14 +75,13 @@ namespace BRIRIBEX.WEEDastic.Maps
         }
 
         /// <summary>
-        /// A cancelled download is reported the same way as a deletion, so the UI treats the region
-        /// as absent.
+        /// A cancelled download is reported the same way as a failure, so the UI offers to retry it.
         /// </summary>
         public override void OnPackageCancelled(string id, int version)
         {
             Log.Debug("OnPackageCancelled");
 
-            DownloadPackageStatus?.Invoke(Map.Service.DownloadPackageStatus.Deleted, id, 0);
+            DownloadPackageStatus?.Invoke(Map.Service.DownloadPackageStatus.Error, id, 0);
         }
 
         public override void OnPackageUpdated(string id, int version)
@@ -91,15 +90,15 @@ namespace BRIRIBEX.WEEDastic.Maps
 
             // Here the third argument is the package version, not a progress percentage as in the
             // downloading case.
-            DownloadPackageStatus?.Invoke(Map.Service.DownloadPackageStatus.Downloaded, id, version);
+            DownloadPackageStatus?.Invoke(Map.Service.DownloadPackageStatus.Ready, id, version);
         }
 
         public override void OnPackageFailed(string id, int version, PackageErrorType errorType)
         {
             Log.Debug("OnPackageFailed: " + errorType);
 
-            // A failed package is reported as deleted; the error type only reaches the log.
-            DownloadPackageStatus?.Invoke(Map.Service.DownloadPackageStatus.Deleted, id, 0);
+            // The error type only reaches the log.
+            DownloadPackageStatus?.Invoke(Map.Service.DownloadPackageStatus.Error, id, 0);
         }
 
         #endregion

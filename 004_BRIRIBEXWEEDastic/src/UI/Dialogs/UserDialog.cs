@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Android.App;
 using Android.Content;
 using System.Linq;
-using BRIRIBEX.WEEDastic.Extensions;
 using Xamarin.Forms;
 using Android.Support.V7.Widget;
 

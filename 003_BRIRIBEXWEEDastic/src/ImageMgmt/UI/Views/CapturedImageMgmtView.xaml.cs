@@ -2,13 +2,10 @@ using BRIRIBEX.WEEDastic.Testability;
 using BRIRIBEX.WEEDastic.UI.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using BRIRIBEX.WEEDastic.ImageMgmt.MvxPresenterHints;
-using BRIRIBEX.WEEDastic.Impl.Domain;
 using BRIRIBEX.WEEDastic.ImageMgmt.UI.ViewModels;
 
 namespace BRIRIBEX.WEEDastic.ImageMgmt.UI.Views
 {
-    [XamlFilePath("ImageMgmt/UI/Views/CapturedImageMgmtView.xaml")]
     public partial class CapturedImageMgmtView : ContentPage
     {
         [ExcludeFromCodeCoverage]
@@ -38,13 +35,25 @@ namespace BRIRIBEX.WEEDastic.ImageMgmt.UI.Views
             base.OnAppearing();
         }
 
-        /// <summary>
-        /// Assumes the binding context is a CapturedImageMgmtByLocationViewModel; any other type
-        /// makes the cast yield null and the call throw.
-        /// </summary>
-        void OnItemSelected(object sender, SelectedItemChangedEventArgs selectedItem)
+        void OnItemSelected(object sender, ItemTappedEventArgs tappedItem)
         {
-			(BindingContext as CapturedImageMgmtByLocationViewModel).CapturedImageTappedCommand.Execute(selectedItem.SelectedItem);
+            (BindingContext as CapturedImageMgmtViewModel)?.CapturedImageTappedCommand.Execute(tappedItem.Item);
+        }
+
+        void OnDeleteItem(object sender, ItemTappedEventArgs tappedItem)
+        {
+            Execute((BindingContext as CapturedImageMgmtViewModel)?.RemoveItemCommand, tappedItem.Item);
+        }
+
+        void OnSendItem(object sender, ItemTappedEventArgs tappedItem)
+        {
+            Execute((BindingContext as CapturedImageMgmtViewModel)?.SendItemCommand, tappedItem.Item);
+        }
+
+        private static void Execute(System.Windows.Input.ICommand command, object item)
+        {
+            if (command != null && command.CanExecute(item))
+                command.Execute(item);
         }
 
        

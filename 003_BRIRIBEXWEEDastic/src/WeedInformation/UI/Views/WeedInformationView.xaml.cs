@@ -2,11 +2,9 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using BRIRIBEX.WEEDastic.WeedInformation.UI.Views;
 using BRIRIBEX.WEEDastic.WeedInformation.UI.ViewModels;
-using BRIRIBEX.WEEDastic.Main.UI.ViewModels.Tabs;
 
 namespace BRIRIBEX.WEEDastic.WeedInformation.UI.Views
 {
-    [XamlFilePath("WeedInformation/UI/Views/WeedInformationView.xaml")]
     public partial class WeedInformationView : ContentPage
     {
         public WeedInformationView()

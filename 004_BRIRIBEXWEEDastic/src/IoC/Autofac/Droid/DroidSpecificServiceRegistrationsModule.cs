@@ -46,6 +46,21 @@ namespace BRIRIBEX.WEEDastic.IoC.Autofac.Droid
             builder.RegisterType<AppAnalytics.AndroidAppAnalyticsClient>()
                 .As<AppAnalytics.IAppAnalyticsClient>()
                 .SingleInstance();
+            builder.RegisterType<ImageAcquisition.Shared.WeedDetector>()
+                .As<ImageAcquisition.Shared.IWeedDetector>()
+                .As<global::App1.ImageAcquisition.Shared.ForTesting.IMockWeedDetector>();
+            builder.RegisterType<ImageAcquisition.Droid.WeedImageAnalysis>()
+                .As<ImageAcquisition.IWeedImageAnalysis>()
+                .SingleInstance();
+            builder.RegisterType<ImageAcquisition.Droid.WeedImagePostProcessing>()
+                .As<ImageAcquisition.IWeedImagePostProcessing>()
+                .SingleInstance();
+            builder.RegisterType<ImageAcquisition.Droid.MockWeedImagePostProcessing>()
+                .As<ImageAcquisition.IMockWeedImagePostProcessing>()
+                .SingleInstance();
+            builder.RegisterType<PushNotifications.PushServiceManager>()
+                .As<PushNotifications.IPushServiceManager>()
+                .SingleInstance();
             builder.RegisterType<GeoLocation.Services.LocationService>()
                 .As<GeoLocation.Services.ILocationService>()
                 .SingleInstance();

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Android.Hardware;
-using BRIRIBEX.WEEDastic.Logging;
 using Chance.MvvmCross.Plugins.UserInteraction;
 
 namespace BRIRIBEX.WEEDastic.Security.PermissionMgmt.Droid

@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using Android.Content;
-using BRIRIBEX.WEEDastic.Views.Camera;
+using BRIRIBEX.WEEDastic.UI.Controls;
 using Android.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;

@@ -11,7 +11,6 @@ using Android.Views;
 using Android.Views.Animations;
 using Android.Widget;
 using BRIRIBEX.WEEDastic.Entities;
-using BRIRIBEX.WEEDastic.Resources;
 using BRIRIBEX.WEEDastic.UI.Controls;
 using BRIRIBEX.WEEDastic.UI.Renderers.Droid;
 using Java.Lang;

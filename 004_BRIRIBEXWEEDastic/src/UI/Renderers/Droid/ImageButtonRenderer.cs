@@ -117,20 +117,20 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
 
                             switch (model.Orientation)
                             {
-                                case ImageOrientation.Left:
+                                case ImageOrientation.ImageToLeft:
                                     // Only images on the left or right center the content; images
                                     // on top or bottom keep the existing gravity.
                                     targetButton.Gravity = GravityFlags.Center;
                                     left = imageDrawable;
                                     break;
-                                case ImageOrientation.Right:
+                                case ImageOrientation.ImageToRight:
                                     targetButton.Gravity = GravityFlags.Center;
                                     right = imageDrawable;
                                     break;
-                                case ImageOrientation.Top:
+                                case ImageOrientation.ImageOnTop:
                                     top = imageDrawable;
                                     break;
-                                case ImageOrientation.Bottom:
+                                case ImageOrientation.ImageOnBottom:
                                     bottom = imageDrawable;
                                     break;
                             }

@@ -9,6 +9,7 @@ using BRIRIBEX.WEEDastic.UI.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Color = Android.Graphics.Color;
+using Rect = Android.Graphics.Rect;
 
 [assembly: ExportRenderer(typeof(LabelWithLink), typeof(BRIRIBEX.WEEDastic.UI.Renderers.Droid.LabelWithLinkRenderer))]
 

@@ -5,7 +5,6 @@ using BRIRIBEX.WEEDastic.ImageAcquisition.Shared;
 using BRIRIBEX.WEEDastic.ImageAcquisition;
 using BRIRIBEX.WEEDastic.UI.Controls;
 using BRIRIBEX.WEEDastic.UI.Renderers.Emgu;
-using BRIRIBEX.WEEDastic.UI.Renderers.Droid.Weed;
 using Emgu.CV;
 using Emgu.CV.Structure;
 using Xamarin.Forms;
@@ -194,6 +193,7 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.EmguCV
             await this.PreviewProvider.StartPreviewAsync();
 
             this.SetNativeControl(this.PreviewProvider.InitializeNativeControl());
+            e.NewElement.StopCameraHandler += (sender, args) => this.PhotoProvider?.Stop();
 
             Trace.TraceInformation("OK. Native control set and preview started.");
         }

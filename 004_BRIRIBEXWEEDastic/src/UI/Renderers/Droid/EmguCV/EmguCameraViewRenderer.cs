@@ -1,8 +1,9 @@
 using System;
 using Android.Content;
 using Android.Media;
-using BRIRIBEX.WEEDastic.Logging;
 using BRIRIBEX.WEEDastic.UI.Renderers.EmguCV;
+
+[assembly: Xamarin.Forms.ExportRenderer(typeof(BRIRIBEX.WEEDastic.UI.Controls.CameraView), typeof(BRIRIBEX.WEEDastic.UI.Renderers.Droid.EmguCV.EmguCameraViewRenderer))]
 
 namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid.EmguCV
 {

@@ -33,7 +33,7 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid.EmguCV
         public override void ProcessData(Mat sourceImage, Mat destImage)
         {
             int qualityLevel;
-            var track = _weedDetector.ProcessFrame(sourceImage.ToImage<Bgr, byte>(), out qualityLevel);
+            var track = _weedDetector.ProcessFrame(sourceImage.ToImage<Bgr, byte>(), out qualityLevel, false);
 
             track.CopyTo(destImage);
 

@@ -1,0 +1,35 @@
+// Stand-in for the phone's devices (part of the Android stand-in): the inputs the host sets from its options.
+using System;
+using System.Collections.Generic;
+
+namespace Stubs.Android
+{
+    public static class DeviceSettings
+    {
+        /// <summary>App storage root (Environment.SpecialFolder.Personal / PCLStorage point here).</summary>
+        public static string DataDirectory;
+
+        /// <summary>Image file the camera shows (preview frames and photos); null = no camera.</summary>
+        public static string CameraImagePath;
+
+        /// <summary>GPS fix; null = no fix.</summary>
+        public static double? GpsLatitude, GpsLongitude;
+
+        /// <summary>Resting accelerometer reading (m/s^2).</summary>
+        public static double AccelerationX, AccelerationY, AccelerationZ = 9.81;
+
+        /// <summary>Permission names the user denies, e.g. "Camera", "Location".</summary>
+        public static ISet<string> DeniedPermissions = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
+        public static string PackageName = "com.briribex.weedastic";
+
+        /// <summary>The app's Android resources folder (layout/, values/, drawable/); null = "Resources" beside the program.</summary>
+        public static string ResourcesDirectory;
+
+        public static int ScreenWidthPixels = 1080, ScreenHeightPixels = 1920;
+        public static float Density = 3f;
+
+        public static bool IsDenied(string permission) =>
+            DeniedPermissions != null && DeniedPermissions.Contains(permission);
+    }
+}
