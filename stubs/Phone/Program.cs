@@ -48,7 +48,6 @@ namespace Stubs.Phone
             data ??= Path.Combine(Path.GetTempPath(), "weedastic-phone-" + Guid.NewGuid().ToString("N").Substring(0, 8));
             Directory.CreateDirectory(data);
             DeviceSettings.DataDirectory = data;
-            Environment.SetEnvironmentVariable("WEEDASTIC_DATA", data);
             Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_SNS", "http://127.0.0.1:5080/sns/");
             Environment.SetEnvironmentVariable("ZENBETO_PACKAGE_SERVER", "http://127.0.0.1:5080/maps/");
 

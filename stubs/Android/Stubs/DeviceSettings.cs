@@ -6,8 +6,22 @@ namespace Stubs.Android
 {
     public static class DeviceSettings
     {
-        /// <summary>App storage root (Environment.SpecialFolder.Personal / PCLStorage point here).</summary>
-        public static string DataDirectory;
+        private static string _dataDirectory;
+
+        /// <summary>
+        /// App storage root: as on Android, Environment.SpecialFolder.Personal is the app's files
+        /// folder (on Linux .NET reads it from XDG_DOCUMENTS_DIR), and PCLStorage's local storage too.
+        /// </summary>
+        public static string DataDirectory
+        {
+            get { return _dataDirectory; }
+            set
+            {
+                _dataDirectory = value;
+                Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", value);
+                Environment.SetEnvironmentVariable("WEEDASTIC_DATA", value);
+            }
+        }
 
         /// <summary>Image file the camera shows (preview frames and photos); null = no camera.</summary>
         public static string CameraImagePath;
