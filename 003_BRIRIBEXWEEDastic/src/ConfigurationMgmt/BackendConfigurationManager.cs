@@ -15,6 +15,12 @@ namespace BRIRIBEX.WEEDastic.ConfigurationMgmt
     {
         private const string SettingsResourceName = "BRIRIBEX.WEEDastic.ConfigurationMgmt.BackendConfiguration.json";
 
+        /// <summary>
+        /// The server the settings file names; the environment variable WEEDASTIC_BACKEND_URL, when
+        /// set, points the endpoints at another one.
+        /// </summary>
+        private const string SettingsBackendUrl = "http://127.0.0.1:5080";
+
         private readonly JObject _settings;
 
         public BackendConfigurationManager(bool useDevelopmentServices)
@@ -40,7 +46,9 @@ namespace BRIRIBEX.WEEDastic.ConfigurationMgmt
             using (var stream = typeof(BackendConfigurationManager).GetTypeInfo().Assembly.GetManifestResourceStream(SettingsResourceName))
             using (var reader = new StreamReader(stream))
             {
-                return reader.ReadToEnd();
+                var backendUrl = System.Environment.GetEnvironmentVariable("WEEDASTIC_BACKEND_URL");
+                var settings = reader.ReadToEnd();
+                return string.IsNullOrEmpty(backendUrl) ? settings : settings.Replace(SettingsBackendUrl, backendUrl.TrimEnd('/'));
             }
         }
 
