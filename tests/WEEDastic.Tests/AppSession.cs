@@ -29,6 +29,7 @@ namespace WEEDastic.Tests
         private readonly IDisposable _backend;
         private readonly Host _host = new Host(TextWriter.Null);
         private readonly Thread _looperThread;
+        private readonly System.Collections.Generic.List<Exception> _errors = new System.Collections.Generic.List<Exception>();
 
         public AppSession(string dataDirectory = null, string camera = null)
         {
@@ -37,7 +38,7 @@ namespace WEEDastic.Tests
 
             // A new process starts with a new database check and empty queues.
             typeof(PersistenceContextBase).GetField("HasDatastoreInitializationCheckBeenPerfomed", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-            MainLooper.Instance.Reset();
+            ActivityManager.Reset();
             PushService.Reset();
 
             Port = FreePort();
@@ -52,6 +53,7 @@ namespace WEEDastic.Tests
             DeviceSettings.GpsLatitude = 50.77;
             DeviceSettings.GpsLongitude = 7.27;
 
+            MainLooper.Instance.UnhandledException += OnUnhandledException;
             _looperThread = new Thread(() => MainLooper.Instance.Run(_stop.Token)) { IsBackground = true, Name = "main" };
             _looperThread.Start();
             OnUi(() =>
@@ -91,7 +93,7 @@ namespace WEEDastic.Tests
             string screen;
             while (!(screen = Screen()).Contains(text))
             {
-                if (DateTime.UtcNow > until) throw new TimeoutException($"'{text}' not shown; the screen is:\n{screen}");
+                if (DateTime.UtcNow > until) throw new TimeoutException($"'{text}' not shown; the screen is:\n{screen}\n{string.Join("\n", _errors)}");
                 Thread.Sleep(100);
             }
 
@@ -115,6 +117,20 @@ namespace WEEDastic.Tests
         /// <summary>Taps the view whose line contains <paramref name="text"/>.</summary>
         public void Tap(string text) => Do("tap " + NumberOf(text));
 
+        /// <summary>What the backend stand-in recorded at <paramref name="endpoint"/>, e.g. "conditions-of-use-acceptance".</summary>
+        public Newtonsoft.Json.Linq.JArray Recorded(string endpoint)
+        {
+            using (var client = new System.Net.Http.HttpClient())
+            {
+                client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue(
+                    "Basic", Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes("app:placeholder-password")));
+                return Newtonsoft.Json.Linq.JArray.Parse(client.GetStringAsync(BackendUrl + "/prod/" + endpoint).Result);
+            }
+        }
+
+        /// <summary>Resolves a service from the app's container.</summary>
+        public T Resolve<T>() where T : class => OnUi(() => MvvmCross.Platform.Mvx.Resolve<T>());
+
         private static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -124,8 +140,14 @@ namespace WEEDastic.Tests
             return port;
         }
 
+        private void OnUnhandledException(Exception e)
+        {
+            lock (_errors) _errors.Add(e);
+        }
+
         public void Dispose()
         {
+            MainLooper.Instance.UnhandledException -= OnUnhandledException;
             _stop.Cancel();
             _looperThread.Join(TimeSpan.FromSeconds(5));
             Task.Run(_backend.Dispose).Wait(TimeSpan.FromSeconds(5));

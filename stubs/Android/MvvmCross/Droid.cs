@@ -30,7 +30,7 @@ namespace MvvmCross.Droid.Platform
         /// <summary>Namespace of the app's executable code (views are looked for there).</summary>
         public virtual string ExecutableNamespace => GetType().Namespace;
 
-        public static MvxAndroidSetup Instance { get; private set; }
+        public static MvxAndroidSetup Instance { get; internal set; }
 
         protected abstract IMvxAndroidViewPresenter CreateViewPresenter();
 

@@ -33,6 +33,20 @@ namespace Stubs.Android
         /// <summary>Raised by Android.OS.Process.KillProcess of the app's own process; without a handler the process exits.</summary>
         public static event Action ProcessKilled;
 
+        /// <summary>
+        /// Forgets the app's process: its application, activities, setup, Forms app and dialogs, as
+        /// when the process ends; the next start begins afresh.
+        /// </summary>
+        public static void Reset()
+        {
+            Stack.Clear();
+            _application = null;
+            MvvmCross.Droid.Platform.MvxAndroidSetup.Instance = null;
+            FormsPlatform.LoadedApplication = null;
+            DialogManager.Clear();
+            MainLooper.Instance.Reset();
+        }
+
         /// <summary>Creates the [Application] class (IntPtr, JniHandleOwnership ctor or parameterless) and calls OnCreate.</summary>
         public static void StartApplication(Type applicationType)
         {

@@ -22,6 +22,12 @@ namespace Stubs.Android
 
         public static event Action Changed;
 
+        internal static void Clear()
+        {
+            lock (Lock)
+                OpenDialogs.Clear();
+        }
+
         internal static void Add(ShownDialog dialog)
         {
             lock (Lock)

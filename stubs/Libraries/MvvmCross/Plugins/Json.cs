@@ -27,14 +27,10 @@ namespace MvvmCross.Plugins.Json
     {
         public static readonly PluginLoader Instance = new PluginLoader();
 
-        private bool _loaded;
-
+        /// <summary>The plugin manager of the setup loads it once.</summary>
         public void EnsureLoaded()
         {
-            if (_loaded)
-                return;
             Mvx.RegisterSingleton<IMvxJsonConverter>(new MvxJsonConverter());
-            _loaded = true;
         }
     }
 }

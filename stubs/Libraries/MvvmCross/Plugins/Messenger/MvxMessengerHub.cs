@@ -172,14 +172,10 @@ namespace MvvmCross.Plugins.Messenger
     {
         public static readonly PluginLoader Instance = new PluginLoader();
 
-        private bool _loaded;
-
+        /// <summary>The plugin manager of the setup loads it once.</summary>
         public void EnsureLoaded()
         {
-            if (_loaded)
-                return;
             Mvx.RegisterSingleton<IMvxMessenger>(new MvxMessengerHub());
-            _loaded = true;
         }
     }
 }
