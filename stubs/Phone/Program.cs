@@ -48,8 +48,10 @@ namespace Stubs.Phone
             data ??= Path.Combine(Path.GetTempPath(), "weedastic-phone-" + Guid.NewGuid().ToString("N").Substring(0, 8));
             Directory.CreateDirectory(data);
             DeviceSettings.DataDirectory = data;
-            Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_SNS", "http://127.0.0.1:5080/sns/");
-            Environment.SetEnvironmentVariable("ZENBETO_PACKAGE_SERVER", "http://127.0.0.1:5080/maps/");
+            // The app's settings name 127.0.0.1:5080; WEEDASTIC_BACKEND_URL, when set, names another port.
+            var backendUrl = new Uri(Environment.GetEnvironmentVariable("WEEDASTIC_BACKEND_URL") ?? "http://127.0.0.1:5080");
+            Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_SNS", new Uri(backendUrl, "/sns/").ToString());
+            Environment.SetEnvironmentVariable("ZENBETO_PACKAGE_SERVER", new Uri(backendUrl, "/maps/").ToString());
 
             var host = new Host(Console.Out);
             host.Write($"Phone: data {data}");
@@ -66,7 +68,7 @@ namespace Stubs.Phone
             DeviceEvents.UriOpened += uri => host.Write("Opened URI: " + uri);
             DeviceEvents.Notification += text => host.Write("Notification: " + text);
 
-            var backend = Stubs.Backend.BackendServer.Start(5080);
+            var backend = Stubs.Backend.BackendServer.Start(backendUrl.Port);
             try
             {
                 var types = LoadableTypes(Assembly.Load("BRIRIBEX.WEEDastic.Droid"));
