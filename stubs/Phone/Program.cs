@@ -66,6 +66,10 @@ namespace Stubs.Phone
                 }
             };
             DeviceEvents.UriOpened += uri => host.Write("Opened URI: " + uri);
+            if (trace)
+            {
+                DeviceEvents.LogWritten += (priority, tag, message) => Console.Error.WriteLine(priority + "/" + tag + ": " + message);
+            }
             DeviceEvents.Notification += text => host.Write("Notification: " + text);
 
             var backend = Stubs.Backend.BackendServer.Start(backendUrl.Port);

@@ -107,15 +107,35 @@ namespace WEEDastic.Tests
             Thread.Sleep(300);
         }
 
-        /// <summary>The number the screen gives the first line that contains <paramref name="text"/>.</summary>
+        /// <summary>
+        /// The number the screen gives the first line that contains <paramref name="text"/>, or the
+        /// numbered view that holds that line.
+        /// </summary>
         public int NumberOf(string text)
         {
-            var line = Screen().Split('\n').First(l => l.Contains(text) && l.TrimStart().StartsWith("["));
-            return int.Parse(line.TrimStart().Substring(1, line.TrimStart().IndexOf(']') - 1));
+            var lines = Screen().Split('\n');
+            var index = Array.FindIndex(lines, l => l.Contains(text));
+            while (index > 0 && !lines[index].TrimStart().StartsWith("[")) index--;
+            if (index < 0) throw new InvalidOperationException($"'{text}' is not shown:\n{string.Join("\n", lines)}");
+            var line = lines[index].TrimStart();
+            return int.Parse(line.Substring(1, line.IndexOf(']') - 1));
         }
 
         /// <summary>Taps the view whose line contains <paramref name="text"/>.</summary>
         public void Tap(string text) => Do("tap " + NumberOf(text));
+
+        /// <summary>Accepts the terms and closes the tutorial, as a user does at the first start.</summary>
+        public AppSession PastFirstRun()
+        {
+            WaitFor("Before you start");
+            Do("toggle " + (NumberOf("conditions of use") + 1));
+            Do("toggle " + (NumberOf("data privacy") + 1));
+            Tap("Button \"Accept\"");
+            WaitFor("Button \"Close\"");
+            Tap("Button \"Close\"");
+            WaitFor("Button \"Camera\"");
+            return this;
+        }
 
         /// <summary>What the backend stand-in recorded at <paramref name="endpoint"/>, e.g. "conditions-of-use-acceptance".</summary>
         public Newtonsoft.Json.Linq.JArray Recorded(string endpoint)

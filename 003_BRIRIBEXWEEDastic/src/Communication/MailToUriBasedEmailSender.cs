@@ -13,7 +13,7 @@ namespace BRIRIBEX.WEEDastic.Communication
         {
             if (string.IsNullOrEmpty(recipientAddress)) throw new ArgumentNullException(nameof(recipientAddress));
 
-            var uri = "mailto:" + Uri.EscapeDataString(recipientAddress)
+            var uri = "mailto:" + recipientAddress
                       + "?subject=" + Uri.EscapeDataString(subject ?? string.Empty)
                       + "&body=" + Uri.EscapeDataString(body ?? string.Empty);
             if (!string.IsNullOrEmpty(recipientCcAddress))

@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using BRIRIBEX.WEEDastic.About.Views;
+using BRIRIBEX.WEEDastic.ConditionsOfUse.UI.Views;
+using BRIRIBEX.WEEDastic.FeedbackMgmt.UI.Views;
+using BRIRIBEX.WEEDastic.Legal.UI.View;
+using BRIRIBEX.WEEDastic.SettingsMgmt;
+using BRIRIBEX.WEEDastic.Tutorial.Views;
+using Stubs.Android;
+using Stubs.Phone;
+using Xunit;
+
+namespace WEEDastic.Tests
+{
+    public class MoreOptionsTests
+    {
+        private static Type ShownPageType(AppSession app) =>
+            app.OnUi(() => PageText.ShownPage(FormsPlatform.LoadedApplication).GetType());
+
+        [Fact]
+        public void Each_row_of_more_options_opens_its_page()
+        {
+            using (var app = new AppSession().PastFirstRun())
+            {
+                var rows = new Dictionary<string, Type>
+                {
+                    { "ABOUT", typeof(AboutView) },
+                    { "CONDITIONS OF USE", typeof(ConditionsOfUseView) },
+                    { "DATA PRIVACY", typeof(LegalView) },
+                    { "FEEDBACK", typeof(FeedbackView) },
+                    { "TUTORIAL", typeof(TutorialView) }
+                };
+                app.Tap("More options");
+                foreach (var row in rows)
+                {
+                    app.WaitFor("LANGUAGE");
+                    app.Tap("Label \"" + row.Key + "\"");
+                    app.WaitFor("==");
+                    Assert.Equal(row.Value, ShownPageType(app));
+
+                    // The feedback page refuses back for a second after it opened.
+                    System.Threading.Thread.Sleep(1100);
+                    app.Do("back");
+                }
+            }
+        }
+
+        [Fact]
+        public void A_licence_link_opens_its_address_through_the_device()
+        {
+            using (var app = new AppSession().PastFirstRun())
+            {
+                var opened = new List<Uri>();
+                Action<Uri> onOpened = opened.Add;
+                DeviceEvents.UriOpened += onOpened;
+                try
+                {
+                    app.Tap("More options");
+                    app.Tap("Label \"ABOUT\"");
+                    app.WaitFor("Licences");
+                    app.Tap("Autofac (MIT)");
+                    Assert.Equal(new Uri("https://opensource.org/licenses/MIT"), Assert.Single(opened));
+                }
+                finally
+                {
+                    DeviceEvents.UriOpened -= onOpened;
+                }
+            }
+        }
+
+        [Fact]
+        public void Feedback_is_sent_as_an_email_with_the_app_version_and_device()
+        {
+            using (var app = new AppSession().PastFirstRun())
+            {
+                var opened = new List<Uri>();
+                Action<Uri> onOpened = opened.Add;
+                DeviceEvents.UriOpened += onOpened;
+                try
+                {
+                    app.Tap("More options");
+                    app.Tap("Label \"FEEDBACK\"");
+                    app.Do("text " + app.NumberOf("Editor") + " The map is slow");
+
+                    // The page ignores taps for a second after it opened.
+                    System.Threading.Thread.Sleep(1100);
+                    app.Tap("Button \"Send\"");
+                    app.WaitFor("Thank you, your feedback was sent.");
+
+                    var mail = Assert.Single(opened).OriginalString;
+                    Assert.StartsWith("mailto:field.support@contoso.example?subject=WEEDSCOUT%20feedback", mail);
+                    Assert.Contains("The%20map%20is%20slow", mail);
+                    Assert.Contains("Model%3A%20Phone%20stand-in", mail);
+                    Assert.Contains("assembly%20version%3A%201.0.0", mail);
+                }
+                finally
+                {
+                    DeviceEvents.UriOpened -= onOpened;
+                }
+            }
+        }
+
+        [Fact]
+        public void A_new_language_is_saved_and_the_texts_are_reloaded_in_it()
+        {
+            using (var app = new AppSession().PastFirstRun())
+            {
+                app.Tap("More options");
+                app.Tap("Label \"LANGUAGE\"");
+                app.WaitFor("Deutsch (Deutschland)");
+                app.Do("answer 1");
+
+                var settings = app.Resolve<ISettingsManager>();
+                app.WaitFor("Label \"Deutsch (Deutschland)\"");
+                var until = DateTime.UtcNow.AddSeconds(20);
+                while (settings.NeedUpdateCulture && DateTime.UtcNow < until) System.Threading.Thread.Sleep(100);
+
+                Assert.False(settings.NeedUpdateCulture);
+                Assert.Equal(new CultureInfo("de-DE"), settings.CurrentLanguage);
+                Assert.Equal("Ich akzeptiere die <c>Nutzungsbedingungen</c>.",
+                    app.Resolve<BRIRIBEX.WEEDastic.LocalizationMgmt.ILocalizationManager>().GetLocalizedString("TermsToAccept_ConditionsOfUse"));
+            }
+        }
+    }
+}
