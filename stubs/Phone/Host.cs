@@ -132,16 +132,31 @@ namespace Stubs.Phone
                     case "key" when parts.Length > 1 && parts[1] == "volume":
                         ActivityManager.DispatchKey(global::Android.Views.Keycode.VolumeDown);
                         break;
+                    case "push":
+                        PushService.Deliver(line.Length > 5 ? line.Substring(5) : "");
+                        Write(Notifications());
+                        break;
+                    case "open":
+                        var notifications = PushService.Notifications;
+                        PushService.Open(parts.Length > 1 && int.TryParse(parts[1], out int index) && index >= 0 && index < notifications.Count
+                            ? notifications[index] : throw new HostError("usage: open K (a notification listed after push)"));
+                        break;
                     case "show":
                         break;
                     default:
-                        throw new HostError("commands: tap N, text N words, toggle N, item N K, answer ok|yes|no|K, back, key volume, wait SECONDS, show, quit");
+                        throw new HostError("commands: tap N, text N words, toggle N, item N K, answer ok|yes|no|K, back, key volume, push TEXT, open K, wait SECONDS, show, quit");
                 }
             }
             catch (Exception e) when (e is HostError || e.TargetSite?.DeclaringType == typeof(PageText))
             {
                 Write("Error: " + e.Message);
             }
+        }
+
+        private static string Notifications()
+        {
+            var notifications = PushService.Notifications;
+            return "-- Notifications (open K) --\n" + string.Concat(notifications.Select((n, i) => $"  ({i}) {n.Title}: {n.Text}\n"));
         }
 
         /// <summary>Reads commands until "quit" or end of input, then cancels stop; run on a background thread.</summary>
