@@ -1,3 +1,4 @@
+using System;
 using Android.Util;
 
 namespace BRIRIBEX.WEEDastic.Diagnostics.Droid
@@ -39,9 +40,22 @@ namespace BRIRIBEX.WEEDastic.Diagnostics.Droid
             Log.Warn(Tag, Format(format, args));
         }
 
+        /// <summary>
+        /// Formats the message; a text with braces that are no format items is written with the
+        /// arguments after it.
+        /// </summary>
         private static string Format(string format, object[] args)
         {
-            return args == null || args.Length == 0 ? format : string.Format(format, args);
+            if (args == null || args.Length == 0) return format;
+
+            try
+            {
+                return string.Format(format, args);
+            }
+            catch (FormatException)
+            {
+                return format + " " + string.Join(" ", args);
+            }
         }
     }
 }
