@@ -10,6 +10,7 @@ using System.Text;
 using System.Windows.Input;
 using Stubs.Android;
 using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 
 namespace Stubs.Phone
 {
@@ -336,7 +337,8 @@ namespace Stubs.Phone
 
             var on = t.GetProperty("Checked")?.GetValue(native) as bool?;
             var enabled = t.GetProperty("Enabled")?.GetValue(native) as bool?;
-            return $" [{t.Name}{(text != null ? $" \"{text}\"" : "")}{(on == null ? "" : on.Value ? " on" : " off")}{(enabled == false ? " disabled" : "")}]";
+            var image = (native as global::Android.Widget.TextView)?.CompoundDrawables.Any(d => d != null) == true ? " with image" : "";
+            return $" [{t.Name}{(text != null ? $" \"{text}\"" : "")}{image}{(on == null ? "" : on.Value ? " on" : " off")}{(enabled == false ? " disabled" : "")}]";
         }
 
         /// <summary>An exception as one line: its innermost type and message.</summary>
@@ -376,6 +378,11 @@ namespace Stubs.Phone
                         g.SendTapped(v);
                     }
 
+                    return;
+                case View v when Platform.GetRenderer(v) is { } r && r.GetType().GetProperty("Control")?.GetValue(r)
+                    is global::Android.Widget.TextView { MovementMethod: global::Android.Text.Method.LinkMovementMethod } link:
+                    // A link in the text: the renderer's native view hands the tap to its ClickableSpan.
+                    link.PerformClick();
                     return;
                 case View v when OwnCommand(v) is ICommand c:
                     c.Execute(v.GetType().GetProperty("CommandParameter")?.GetValue(v));

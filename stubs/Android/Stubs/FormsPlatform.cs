@@ -26,6 +26,28 @@ namespace Stubs.Android
 
         public static Xamarin.Forms.Application LoadedApplication { get; internal set; }
 
+        private static WeakReference<Page> _shownPage = new WeakReference<Page>(null);
+
+        /// <summary>
+        /// Tells pages when they come onto the screen and leave it, as Android's page renderers do:
+        /// the page shown is the top modal page, else the current page of the navigation.
+        /// </summary>
+        internal static void UpdateShownPage()
+        {
+            var main = LoadedApplication?.MainPage;
+            var modals = main?.Navigation.ModalStack;
+            var shown = modals != null && modals.Count > 0 ? modals[modals.Count - 1] : main;
+            while (shown is NavigationPage navigationPage && navigationPage.CurrentPage != null)
+                shown = navigationPage.CurrentPage;
+
+            _shownPage.TryGetTarget(out var previous);
+            if (shown == previous)
+                return;
+            _shownPage = new WeakReference<Page>(shown);
+            ((IPageController)previous)?.SendDisappearing();
+            ((IPageController)shown)?.SendAppearing();
+        }
+
         /// <summary>Sets Device.PlatformServices and the system resources provider; safe to call twice.</summary>
         public static void Init(AContext context)
         {

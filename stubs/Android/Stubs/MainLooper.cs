@@ -116,6 +116,7 @@ namespace Stubs.Android
             try
             {
                 action();
+                FormsPlatform.UpdateShownPage();
             }
             catch (Exception exception)
             {

@@ -1,4 +1,5 @@
-// Stand-in for the Adjust SDK (Com.Adjust.Sdk): a plain recorder of what the app sends; nothing leaves the phone.
+// Stand-in for the Adjust SDK (Com.Adjust.Sdk): a plain recorder of what the app sends; nothing leaves the phone
+// (each call is also written to standard error as one line).
 using System.Collections.Generic;
 using Android.Content;
 
@@ -58,6 +59,7 @@ namespace Com.Adjust.Sdk
         {
             lock (Sent)
                 Sent.Add(text);
+            System.Console.Error.WriteLine("[Adjust] " + text);
         }
     }
 }

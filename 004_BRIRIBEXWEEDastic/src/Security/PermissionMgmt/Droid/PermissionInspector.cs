@@ -11,7 +11,7 @@ namespace BRIRIBEX.WEEDastic.Security.PermissionMgmt.Droid
         {
         }
 
-        public new async Task<bool> CheckCameraPermission()
+        public override async Task<bool> CheckCameraPermission()
         {
             var baseValue = await base.CheckCameraPermission();
 

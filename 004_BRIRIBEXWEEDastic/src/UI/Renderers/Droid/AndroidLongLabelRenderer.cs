@@ -4,6 +4,7 @@ using Xamarin.Forms.Platform.Android;
 using Label = Xamarin.Forms.Label;
 using AndroidLabel = Android.Widget.TextView;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(BRIRIBEX.WEEDastic.UI.Controls.LongLabel), typeof(BRIRIBEX.WEEDastic.UI.Renderers.Droid.AndroidLongLabelRenderer))]
 namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
 {
     /// <summary>

@@ -13,6 +13,7 @@ using Trace = BRIRIBEX.WEEDastic.Diagnostics.Trace;
 using SResource = Android.Resource;
 using AColor = Android.Graphics.Color;
 
+[assembly: ExportRenderer(typeof(ImageStateButton), typeof(BRIRIBEX.WEEDastic.UI.Renderers.Droid.ImageStateButtonRenderer))]
 namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
 {
     /// <summary>

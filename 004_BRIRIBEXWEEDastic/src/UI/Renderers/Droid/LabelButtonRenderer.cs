@@ -11,6 +11,7 @@ using BRIRIBEX.WEEDastic.UI.Renderers.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(LabelButton), typeof(BRIRIBEX.WEEDastic.UI.Renderers.Droid.LabelButtonRenderer))]
 namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
 {
     public class LabelButtonRenderer : LabelRenderer
