@@ -185,7 +185,7 @@ namespace BRIRIBEX.WEEDastic.Persistence.Repositories.JsonFileCache
                     }
 
                     // is the translation missing for the required language?
-                    if (string.IsNullOrEmpty(currentRegionLanguage) || weed.Language?.ToUpper() == currentRegionLanguage)
+                    if (string.IsNullOrEmpty(currentRegionLanguage) || currentRegionLanguage.IsSameLanguageAs(weed.Language))
                     {
                         if (!skipWriteToCache)
                         {

@@ -475,6 +475,7 @@ namespace BRIRIBEX.WEEDastic.WeedInformation.UI.ViewModels
 					RecommendedProducts.Add(item);
 				}
 			}
+			OnPropertyChanged(nameof(RecommendedProducts));
 
 			Probability = parameter.WeedRecognitionResult.Probability;
 			InfestationInfoText = String.Empty;

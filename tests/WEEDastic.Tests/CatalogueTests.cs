@@ -1,0 +1,217 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using BRIRIBEX.WEEDastic.Entities;
+using BRIRIBEX.WEEDastic.ImageMgmt;
+using BRIRIBEX.WEEDastic.Persistence.Repositories;
+using BRIRIBEX.WEEDastic.RequestSubmission;
+using BRIRIBEX.WEEDastic.SettingsMgmt;
+using BRIRIBEX.WEEDastic.UI.ViewModels.MvvmCross;
+using BRIRIBEX.WEEDastic.WeedInformation;
+using BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels;
+using SkiaSharp;
+using Stubs.Android;
+using Stubs.Phone;
+using Xunit;
+using WeedInfo = BRIRIBEX.WEEDastic.WeedInformation.Dtos.WeedInformation;
+
+namespace WEEDastic.Tests
+{
+    public class CatalogueTests
+    {
+        private static string CacheFolder(AppSession app) => Path.Combine(app.DataDirectory, "WeedInformationCache");
+
+        private static void WaitForCatalogue(AppSession app)
+        {
+            var manager = app.Resolve<IWeedCatalogCacheManager>();
+            var cache = app.Resolve<IJsonFileCache<WeedInfo>>();
+            var until = DateTime.UtcNow.AddSeconds(20);
+            while ((cache.InMemoryWeeds == null || manager.IsCacheUpdateInProgress) && DateTime.UtcNow < until) Thread.Sleep(100);
+        }
+
+        /// <summary>A photo of a green plant on brown soil, taken and sent as the app does, and its results page shown.</summary>
+        private static CapturedImage ShowResultsOfAPhoto(AppSession app)
+        {
+            byte[] photo;
+            using (var bitmap = new SKBitmap(640, 480))
+            using (var canvas = new SKCanvas(bitmap))
+            using (var paint = new SKPaint { Color = SKColor.Parse("#3E6B2C"), IsAntialias = true })
+            {
+                canvas.Clear(SKColor.Parse("#6E3C1E"));
+                canvas.DrawCircle(320, 240, 120, paint);
+                using var image = SKImage.FromBitmap(bitmap);
+                photo = image.Encode(SKEncodedImageFormat.Jpeg, 90).ToArray();
+            }
+
+            var hiRes = new HiResImage(photo);
+            var captured = new CapturedImage
+            {
+                HiResImageId = hiRes.Id,
+                ThumbnailRawData = photo,
+                CapturedAtUtc = DateTime.UtcNow,
+                CapturedAt = DateTime.Now,
+                LocationLatitude = 50.77,
+                LocationLongitude = 7.27,
+                State = CapturedImageStates.Pending
+            };
+            app.Resolve<IImageDataManager>().StoreCapturedImageInDatabase(hiRes, captured);
+            var processing = app.Resolve<ICapturedImagesProcessing>();
+            var sent = app.OnUi(() => processing.SendRequest(captured, new CancellationTokenSource()));
+            Assert.True(sent.Wait(TimeSpan.FromSeconds(20)));
+            Assert.NotNull(sent.Result.Item2);
+
+            app.OnUi(() =>
+            {
+                var shown = (BaseViewModel)PageText.ShownPage(FormsPlatform.LoadedApplication).BindingContext;
+                shown.AsParameterizedViewModel().ShowViewModel<WeedRecognitionViewModel, List<WeedRecognitionParameter>>(
+                    new List<WeedRecognitionParameter> { sent.Result.Item2 });
+            });
+            app.WaitFor("Cleavers");
+            return captured;
+        }
+
+        private static int Width(Xamarin.Forms.ImageSource source)
+        {
+            var stream = ((Xamarin.Forms.StreamImageSource)source).Stream(CancellationToken.None).Result;
+            using (var bitmap = SKBitmap.Decode(stream)) return bitmap.Width;
+        }
+
+        [Fact]
+        public void The_catalogue_is_fetched_at_start_cached_per_weed_and_not_fetched_again_within_the_week()
+        {
+            string data;
+            using (var app = new AppSession().PastFirstRun())
+            {
+                data = app.DataDirectory;
+                WaitForCatalogue(app);
+                var weeds = app.Resolve<IJsonFileCache<WeedInfo>>().InMemoryWeeds;
+                Assert.Equal(6, weeds.Length);
+                Assert.Contains(weeds, w => w.Name == "Fat hen");
+                Assert.All(weeds, w => Assert.Equal("EN", w.Language));
+                Assert.Equal(weeds.Select(w => w.Id.ToString()).OrderBy(n => n),
+                    Directory.GetFiles(CacheFolder(app)).Select(Path.GetFileName).OrderBy(n => n));
+                Assert.All(weeds, w => Assert.True(File.Exists(Path.Combine(data, w.Thumbnails.Single().Id.ToString()))));
+                File.Delete(Path.Combine(CacheFolder(app), weeds[0].Id.ToString()));
+            }
+
+            using (var app = new AppSession(data))
+            {
+                app.WaitFor("Button \"Camera\"");
+                Thread.Sleep(1500);
+                Assert.Equal(5, Directory.GetFiles(CacheFolder(app)).Length);
+                var manager = app.Resolve<IWeedCatalogCacheManager>();
+                Assert.False(manager.IsUpdateRequired);
+
+                app.Resolve<ISettingsManager>().FullWeedCatalogueCacheDate = DateTime.Now.AddDays(-8);
+                Assert.True(manager.IsUpdateRequired);
+            }
+        }
+
+        [Fact]
+        public void The_catalogue_is_kept_in_the_language_of_the_app()
+        {
+            using (var app = new AppSession().PastFirstRun())
+            {
+                WaitForCatalogue(app);
+                app.Resolve<ISettingsManager>().CurrentLanguage = new System.Globalization.CultureInfo("de-DE");
+                Assert.True(app.Resolve<IWeedCatalogCacheManager>().UpdateWeedCatalogCacheAsync().Wait(TimeSpan.FromSeconds(20)));
+
+                var weeds = app.Resolve<IJsonFileCache<WeedInfo>>().InMemoryWeeds;
+                Assert.Contains(weeds, w => w.Name == "Weißer Gänsefuß");
+                Assert.Equal(6, Directory.GetFiles(CacheFolder(app)).Length);
+                Assert.Contains("Weißer Gänsefuß", File.ReadAllText(Path.Combine(CacheFolder(app), "3f1c8a52-6b0e-4a51-9d3e-0c6a1e2f7a01")));
+            }
+        }
+
+        [Fact]
+        public void More_lists_the_cached_catalogue_with_a_search_and_a_weed_picked_there_is_the_photos_choice()
+        {
+            string data;
+            using (var app = new AppSession().PastFirstRun())
+            {
+                data = app.DataDirectory;
+                WaitForCatalogue(app);
+            }
+
+            // A later start reads the catalogue from the file cache.
+            using (var app = new AppSession(data))
+            {
+                app.WaitFor("Button \"Camera\"");
+                var captured = ShowResultsOfAPhoto(app);
+                Assert.DoesNotContain("Black-grass", app.Screen());
+                app.Tap("Button \"More\"");
+                var screen = app.WaitFor("Weed catalogue");
+                foreach (var name in new[] { "Fat hen", "Redroot pigweed", "Cleavers", "Common chickweed", "Black-grass", "Barnyard grass" })
+                {
+                    Assert.Contains($"Label \"{name}\"", screen);
+                }
+
+                app.Do("text " + app.NumberOf("LocalizedSearchBar") + " grass");
+                screen = app.Screen();
+                Assert.Contains("Black-grass", screen);
+                Assert.Contains("Barnyard grass", screen);
+                Assert.DoesNotContain("Cleavers", screen);
+
+                app.Do("tap " + (app.NumberOf("Black-grass") + 1));
+                app.Tap("Button \"Done\"");
+                app.WaitFor("Button \"Camera\"");
+                var feedback = Assert.Single(app.Recorded("recognition-feedback"));
+                Assert.Equal(new Guid("3f1c8a52-6b0e-4a51-9d3e-0c6a1e2f7a05"), (Guid)feedback["WeedId"]);
+                using (var context = app.Resolve<BRIRIBEX.WEEDastic.Persistence.ContextMgmt.IPersistenceContextFactory>().Create())
+                {
+                    var stored = context.CreateRepositoryFor<CapturedImage>().Load(c => c.Id == captured.Id).Single();
+                    Assert.Equal("Alopecurus myosuroides", stored.PlantLatinName);
+                }
+            }
+        }
+
+        [Fact]
+        public void A_weeds_details_show_its_texts_pictures_products_and_this_is_my_weed_takes_it()
+        {
+            using (var app = new AppSession().PastFirstRun())
+            {
+                WaitForCatalogue(app);
+                ShowResultsOfAPhoto(app);
+                app.Tap("Label \"Cleavers\"");
+                var screen = app.WaitFor("Button \"Beta Duo (example product)\"");
+                Assert.Contains("Label \"Galium aparine\"", screen);
+                Assert.Contains("Label \"Climbing annual with hooked bristles; a strong competitor in winter cereals and oilseed rape.\"", screen);
+                Assert.Contains("Autumn or spring herbicide treatment", screen);
+                Assert.Contains("Cotyledons large with a notched tip", screen);
+                Assert.Contains("Label \"70 %\"", screen);
+                Assert.Contains(DateTime.Now.Year.ToString(), screen);
+                Assert.Contains("N 50° 46'12.000", screen);
+
+                // The catalogue's picture comes in its larger size; a tap shows the own photo, another tap the catalogue's again.
+                var details = (BRIRIBEX.WEEDastic.WeedInformation.UI.ViewModels.WeedInformationViewModel)app.OnUi(
+                    () => PageText.ShownPage(FormsPlatform.LoadedApplication).BindingContext);
+                Assert.Same(details.WebImageSource, details.WeedImage);
+                Assert.Equal(480, Width(details.WeedImage));
+                app.Tap("[1] Image");
+                Assert.Same(details.DatabaseImageSource, details.WeedImage);
+                Assert.Equal(640, Width(details.WeedImage));
+                app.Tap("[1] Image");
+                Assert.Same(details.WebImageSource, details.WeedImage);
+
+                var opened = new List<Uri>();
+                Action<Uri> onOpened = opened.Add;
+                DeviceEvents.UriOpened += onOpened;
+                try
+                {
+                    app.Tap("Button \"Beta Duo");
+                    Assert.Equal(app.BackendUrl + "/products/herbicide-beta", Assert.Single(opened).ToString());
+                }
+                finally
+                {
+                    DeviceEvents.UriOpened -= onOpened;
+                }
+
+                app.Tap("This is my weed");
+                screen = app.WaitFor("Button \"Done\"");
+                Assert.Contains("Button \"Select\" selected_icon", screen.Substring(screen.IndexOf("Cleavers"), 200));
+            }
+        }
+    }
+}
