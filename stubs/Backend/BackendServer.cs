@@ -10,9 +10,10 @@
 //   POST /sns/  Amazon SNS query protocol (see SnsService.cs)
 //   GET  /products/{slug} (HTML page), /products/{slug}.png
 //   GET  /maps/packages.json -> [{"id":"DE-BY","names":{"en":["Europe/Germany/Bavaria"],"de":["Europa/Deutschland/Bayern"]},
-//        "version":1,"size":65536,"url":"http://127.0.0.1:{port}/maps/packages/DE-BY"}, ...]
+//        "version":1,"size":2600000,"bounds":[west,south,east,north],"url":"http://127.0.0.1:{port}/maps/packages/DE-BY"}, ...]
 //   GET  /maps/packages/{id} -> application/octet-stream of exactly "size" bytes: the ASCII header
-//        "MAPPACKAGE {id} {version}\n" followed by bytes derived from the id.
+//        "MAPPACKAGE {id} {version}\n" followed by bytes derived from the id, sent in 20 parts
+//        over about two seconds (Content-Length set), so a download's progress can be seen.
 // Data files (weeds.json, translations.json, maps.json) come from dataDirectory, by default the
 // BackendData folder copied beside this assembly.
 using System;
@@ -363,7 +364,19 @@ namespace Stubs.Backend
                 Array.Copy(header, blob, Math.Min(header.Length, blob.Length));
                 context.Response.ContentType = "application/octet-stream";
                 context.Response.ContentLength = blob.Length;
-                await context.Response.Body.WriteAsync(blob);
+                try
+                {
+                    for (int sent = 0, part = (blob.Length + 19) / 20; sent < blob.Length; sent += part)
+                    {
+                        await context.Response.Body.WriteAsync(blob, sent, Math.Min(part, blob.Length - sent), context.RequestAborted);
+                        await context.Response.Body.FlushAsync(context.RequestAborted);
+                        await Task.Delay(100, context.RequestAborted);
+                    }
+                }
+                catch (OperationCanceledException)
+                {
+                    // The client stopped the download (a pause).
+                }
             }
 
             static Task Json(HttpContext context, int status, JToken json)

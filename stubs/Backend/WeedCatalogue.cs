@@ -183,7 +183,7 @@ namespace Stubs.Backend
             {
                 double dr = r - w.Color.Red, dg = g - w.Color.Green, db = b - w.Color.Blue;
                 double distance = Math.Sqrt(dr * dr + dg * dg + db * db);
-                return (weed: w, score: Math.Exp(-distance / 25.0));
+                return (weed: w, score: Math.Exp(-distance / 10.0));
             }).ToList();
             double total = scored.Sum(s => s.score);
             foreach (var s in scored.OrderByDescending(s => s.score).Take(3))

@@ -15,7 +15,7 @@ namespace Stubs.Phone
     {
         private static readonly TimeSpan PollInterval = TimeSpan.FromMilliseconds(250);
         private readonly TextWriter _out;
-        private readonly Dictionary<int, Element> _numbered = new();
+        private readonly Dictionary<int, object> _numbered = new();
         private object[] _printedKey = Array.Empty<object>();
         private object[] _seenKey = Array.Empty<object>();
         private int _stableTicks;
@@ -96,7 +96,7 @@ namespace Stubs.Phone
                 Screen();
             }
 
-            Element Target()
+            object Target()
             {
                 if (parts.Length < 2 || !int.TryParse(parts[1], out int n) || !_numbered.TryGetValue(n, out var e))
                 {
@@ -122,6 +122,9 @@ namespace Stubs.Phone
                     case "item":
                         PageText.TapItem(Target(), parts.Length > 2 && int.TryParse(parts[2], out int k) ? k : throw new HostError("usage: item N K"));
                         break;
+                    case "swipe":
+                        PageText.Swipe(Target(), parts.Length > 2 && int.TryParse(parts[2], out int r) ? r : throw new HostError("usage: swipe N K"));
+                        break;
                     case "answer":
                         var dialog = DialogManager.Open.LastOrDefault() ?? throw new HostError("no dialog is open");
                         dialog.Answer(parts.Length > 1 ? parts[1] : "ok");
@@ -144,7 +147,7 @@ namespace Stubs.Phone
                     case "show":
                         break;
                     default:
-                        throw new HostError("commands: tap N, text N words, toggle N, item N K, answer ok|yes|no|K, back, key volume, push TEXT, open K, wait SECONDS, show, quit");
+                        throw new HostError("commands: tap N, text N words, toggle N, item N K, swipe N K, answer ok|yes|no|K, back, key volume, push TEXT, open K, wait SECONDS, show, quit");
                 }
             }
             catch (Exception e) when (e is HostError || e.TargetSite?.DeclaringType == typeof(PageText))

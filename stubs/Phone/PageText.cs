@@ -1,5 +1,5 @@
 // Phone host: shows a Xamarin.Forms page as text, the way a person would read the screen, and
-// performs the user's touches (tap, typing, toggling, tapping a list row) on the numbered views.
+// performs the user's touches (tap, typing, toggling, tapping or swiping a list row) on the numbered views.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,8 +9,11 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Input;
 using Stubs.Android;
+using FortySevenDeg.SwipeListView;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+using AListView = Android.Widget.ListView;
+using AView = Android.Views.View;
 
 namespace Stubs.Phone
 {
@@ -41,7 +44,7 @@ namespace Stubs.Phone
         };
 
         /// <summary>Renders the page; each view that takes input is numbered from 1 and passed to register.</summary>
-        public static string Render(Page page, Action<int, Element> register = null)
+        public static string Render(Page page, Action<int, object> register = null)
         {
             var w = new Writer { Register = register };
             w.Line(0, $"== {page.Title} ==");
@@ -94,12 +97,12 @@ namespace Stubs.Phone
         private sealed class Writer
         {
             public readonly StringBuilder Text = new();
-            public Action<int, Element> Register;
+            public Action<int, object> Register;
             private int _count;
 
             public void Line(int depth, string text) => Text.Append(new string(' ', depth * 2)).Append(text).Append('\n');
 
-            public string Number(Element e)
+            public string Number(object e)
             {
                 Register?.Invoke(++_count, e);
                 return $"[{_count}] ";
@@ -140,7 +143,11 @@ namespace Stubs.Phone
             }
 
             var rows = Rows(view);
-            if (rows != null)
+            if (NativeList(view) is AListView nativeList)
+            {
+                NativeRows(w, nativeList, depth + 1);
+            }
+            else if (rows != null)
             {
                 for (int i = 0; i < rows.Count; i++)
                 {
@@ -328,6 +335,12 @@ namespace Stubs.Phone
                 return "";
             }
 
+            // The map engine draws only under a registered licence.
+            if (native is Zenbeto.Ui.MapView map && !map.LicenseRegistered)
+            {
+                return " [map not shown: licence refused]";
+            }
+
             var t = native.GetType();
             var text = t.GetProperty("Text")?.GetValue(native)?.ToString() ?? t.GetProperty("TextFormatted")?.GetValue(native)?.ToString();
             if (textOnly && string.IsNullOrEmpty(text))
@@ -339,6 +352,78 @@ namespace Stubs.Phone
             var enabled = t.GetProperty("Enabled")?.GetValue(native) as bool?;
             var image = (native as global::Android.Widget.TextView)?.CompoundDrawables.Any(d => d != null) == true ? " with image" : "";
             return $" [{t.Name}{(text != null ? $" \"{text}\"" : "")}{image}{(on == null ? "" : on.Value ? " on" : " off")}{(enabled == false ? " disabled" : "")}]";
+        }
+
+        // The native list a renderer draws for a view (e.g. a swipe list), or null.
+        private static AListView NativeList(View v)
+        {
+            try
+            {
+                var renderer = FormsPlatform.GetOrCreateRenderer(v);
+                return renderer?.GetType().GetProperty("Control")?.GetValue(renderer) as AListView;
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        // The row views of a native list; a swipe list shows a row's back view (its actions) only while it is swiped open.
+        private static void NativeRows(Writer w, AListView list, int depth)
+        {
+            var swipe = list as SwipeListView;
+            for (int i = 0; i < list.ChildCount; i++)
+            {
+                w.Line(depth, $"row {i}{(swipe?.OpenedItem == i ? " (swiped open)" : "")}:");
+                var row = list.GetChildAt(i);
+                NativeView(w, row, depth + 1, swipe?.OpenedItem == i ? null : swipe?.BackViewOf(row));
+            }
+        }
+
+        private static void NativeView(Writer w, AView v, int depth, AView hidden)
+        {
+            if (v == null || v == hidden || v.Visibility != global::Android.Views.ViewStates.Visible)
+            {
+                return;
+            }
+
+            switch (v)
+            {
+                case global::Android.Widget.Button b:
+                    w.Line(depth, $"{w.Number(b)}Button \"{b.Text}\"");
+                    break;
+                case global::Android.Widget.TextView t when t.Text.Length > 0:
+                    w.Line(depth, $"TextView \"{t.Text}\"");
+                    break;
+                case global::Android.Widget.ImageView img when img.Drawable != null || img.ImageResource != 0:
+                    w.Line(depth, "ImageView " + (img.ImageResource != 0 ? AppResources.NameOf(img.ImageResource)
+                        : img.Drawable is global::Android.Graphics.Drawables.BitmapDrawable bd ? $"bitmap {bd.Bitmap?.Width}x{bd.Bitmap?.Height}" : "drawable"));
+                    break;
+                case global::Android.Views.ViewGroup g:
+                    foreach (var c in g.Children)
+                    {
+                        NativeView(w, c, depth, hidden);
+                    }
+
+                    break;
+            }
+        }
+
+        /// <summary>Swipes row K of a native swipe list open, showing its actions.</summary>
+        public static void Swipe(object target, int k)
+        {
+            var list = target is View v ? NativeList(v) as SwipeListView : null;
+            if (list == null)
+            {
+                throw new InvalidOperationException("this view has no swipeable rows");
+            }
+
+            if (k < 0 || k >= list.ChildCount)
+            {
+                throw new InvalidOperationException($"the list has {list.ChildCount} rows");
+            }
+
+            list.OpenAnimate(k);
         }
 
         /// <summary>An exception as one line: its innermost type and message.</summary>
@@ -353,7 +438,7 @@ namespace Stubs.Phone
         }
 
         /// <summary>Taps a numbered view or toolbar item, as a finger would.</summary>
-        public static void Tap(Element target)
+        public static void Tap(object target)
         {
             switch (target)
             {
@@ -387,13 +472,15 @@ namespace Stubs.Phone
                 case View v when OwnCommand(v) is ICommand c:
                     c.Execute(v.GetType().GetProperty("CommandParameter")?.GetValue(v));
                     return;
+                case AView native when native.PerformClick():
+                    return;
             }
 
             throw new InvalidOperationException("this view takes no tap");
         }
 
         /// <summary>Types text into an Entry, Editor or SearchBar and presses the keyboard's done/search key.</summary>
-        public static void SetText(Element target, string text)
+        public static void SetText(object target, string text)
         {
             switch (target)
             {
@@ -414,7 +501,7 @@ namespace Stubs.Phone
             }
         }
 
-        public static void Toggle(Element target)
+        public static void Toggle(object target)
         {
             switch (target)
             {
@@ -430,7 +517,7 @@ namespace Stubs.Phone
         }
 
         /// <summary>Taps row K (0-based, group headers not counted) of a list, or picks item K of a picker.</summary>
-        public static void TapItem(Element target, int k)
+        public static void TapItem(object target, int k)
         {
             if (target is Picker p)
             {
@@ -452,6 +539,12 @@ namespace Stubs.Phone
             }
 
             var row = items[k];
+            if (NativeList(view) is AListView nativeList)
+            {
+                nativeList.PerformItemClick(nativeList.GetChildAt(k), k, k);
+                return;
+            }
+
             if (view is ListView lv)
             {
                 int group = rows.Take(rows.IndexOf(row)).Count(r => r.Header) - 1;

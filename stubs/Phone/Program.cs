@@ -29,6 +29,9 @@ namespace Stubs.Phone
                     case "--camera":
                         DeviceSettings.CameraImagePath = Path.GetFullPath(value);
                         break;
+                    case "--gps" when value == "nofix":
+                        DeviceSettings.GpsOnWithoutFix = true;
+                        break;
                     case "--gps":
                         var ll = value.Split(',').Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray();
                         DeviceSettings.GpsLatitude = ll[0];
@@ -38,7 +41,7 @@ namespace Stubs.Phone
                         DeviceSettings.DeniedPermissions.Add(value);
                         break;
                     default:
-                        Console.Error.WriteLine("usage: Phone [--data DIR] [--camera FILE] [--gps LAT,LON] [--deny PERMISSION]...");
+                        Console.Error.WriteLine("usage: Phone [--data DIR] [--camera FILE] [--gps LAT,LON|nofix] [--deny PERMISSION]...");
                         return 2;
                 }
 

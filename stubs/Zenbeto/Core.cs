@@ -73,6 +73,7 @@ namespace Zenbeto.Projections {
         internal Projection(IntPtr cPtr, bool cMemoryOwn) : base(cPtr, cMemoryOwn) { }
         public static Projection SwigCreatePolymorphicInstanceProjection(IntPtr cPtr, bool cMemoryOwn) => Wrap<Projection>(cPtr, cMemoryOwn);
         public virtual MapPos FromWgs84(MapPos wgs84Pos) => throw new NotSupportedException(N.Class);
+        public virtual MapPos ToWgs84(MapPos pos) => throw new NotSupportedException(N.Class);
     }
 
     /// <summary>Spherical (web) mercator on the WGS84 semi-major axis.</summary>
@@ -85,6 +86,9 @@ namespace Zenbeto.Projections {
             double lat = Math.Clamp(wgs84Pos.Y, -85.0511287798, 85.0511287798) * Math.PI / 180;
             return new MapPos(R * wgs84Pos.X * Math.PI / 180, R * Math.Log(Math.Tan(Math.PI / 4 + lat / 2)));
         }
+
+        public override MapPos ToWgs84(MapPos pos) =>
+            new MapPos(pos.X / R * 180 / Math.PI, (2 * Math.Atan(Math.Exp(pos.Y / R)) - Math.PI / 2) * 180 / Math.PI);
     }
 }
 

@@ -1,6 +1,7 @@
 // Stand-in for the map SDK's offline package manager (Zenbeto.PackageManager): the package list and
 // packages come over HTTP from the server named by ZENBETO_PACKAGE_SERVER ({base}packages.json,
-// {base}packages/{id}); downloaded packages are files in the manager's folder.
+// {base}packages/{id}); downloaded packages are files in the manager's folder. A listed package
+// covers its "bounds" (west, south, east, north in WGS84 degrees).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,6 +10,8 @@ using System.Linq;
 using System.Net.Http;
 using System.Text.Json;
 using System.Threading;
+using Zenbeto.Core;
+using Zenbeto.Projections;
 
 namespace Zenbeto.PackageManager {
     public enum PackageAction { PackageActionReady, PackageActionWaiting, PackageActionDownloading, PackageActionCopying, PackageActionRemoving }
@@ -63,6 +66,13 @@ namespace Zenbeto.PackageManager {
         public PackageInfo GetLocalPackage(string packageId) =>
             M.Local().FirstOrDefault(p => p.Get<PackageRecord>("Record").Id == packageId) is NObj o ? new PackageInfo(Engine.New(o), true) : null;
 
+        /// <summary>The listed packages whose area holds the position (given in <paramref name="projection"/>).</summary>
+        public PackageInfoVector SuggestPackages(MapPos mapPos, Projection projection) {
+            var p = projection.ToWgs84(mapPos);
+            return new PackageInfoVector(Engine.New(Engine.Vector("PackageInfoVector", M.Server(r =>
+                r.Bounds?.Length == 4 && p.X >= r.Bounds[0] && p.Y >= r.Bounds[1] && p.X <= r.Bounds[2] && p.Y <= r.Bounds[3]))), true);
+        }
+
         public bool Start() => M.Start();
         public bool StartPackageListDownload() => M.Enqueue(null, PackageManagerNative.JobKind.List);
         public bool StartPackageDownload(string packageId) => M.Enqueue(packageId, PackageManagerNative.JobKind.Download);
@@ -75,6 +85,7 @@ namespace Zenbeto.PackageManager {
         public int Version { get; set; }
         public ulong Size { get; set; }
         public Dictionary<string, string[]> Names { get; set; }
+        public double[] Bounds { get; set; }
     }
 
     /// <summary>The engine side of a package manager: a job queue run by one worker thread once
@@ -124,7 +135,7 @@ namespace Zenbeto.PackageManager {
 
         private static NObj Info(PackageRecord r) => new NObj("PackageInfo").Set("Record", r);
 
-        public IEnumerable<NObj> Server() { lock (_jobs) return _server.Select(Info).ToList(); }
+        public IEnumerable<NObj> Server(Func<PackageRecord, bool> where = null) { lock (_jobs) return _server.Where(where ?? (r => true)).Select(Info).ToList(); }
 
         public IEnumerable<NObj> Local() { lock (_jobs) return _local.Select(Info).ToList(); }
 

@@ -21,6 +21,7 @@ namespace BRIRIBEX.WEEDastic.Maps
         private ZenbetoPackageManager _packageManager;
         private readonly PackageMapListener _packageManagerListener;
         private List<MapRegion> _mapRegions;
+        private Task<bool> _packageListDownload;
 
         #endregion
         #region Properties
@@ -68,6 +69,11 @@ namespace BRIRIBEX.WEEDastic.Maps
             if (!_isPackageManagerInitialized)
             {
                 await InitializePackageManager();
+            }
+
+            if (_packageListDownload != null)
+            {
+                await _packageListDownload;
             }
 
             var list = _packageManager.ServerPackages;
@@ -132,8 +138,8 @@ namespace BRIRIBEX.WEEDastic.Maps
         }
 
         /// <summary>
-        /// Returns true only when the package is already local; false means a download was just
-        /// started.
+        /// Returns true only when the package is already local in the listed version; false means a
+        /// download (or refresh) was just started.
         /// </summary>
         public async Task<bool> DownloadPackage(string packageId)
         {
@@ -142,9 +148,10 @@ namespace BRIRIBEX.WEEDastic.Maps
                 await InitializePackageManager();
             }
 
-            // Check if there is already downloaded package
+            // Check if there is already downloaded package, in the listed version
             var alreadyDownloadedPackage = _packageManager.GetLocalPackage(packageId);
-            if (alreadyDownloadedPackage == null)
+            if (alreadyDownloadedPackage == null
+                || _packageManager.ServerPackages.Any(p => p.PackageId == packageId && p.Version != alreadyDownloadedPackage.Version))
             {
                 // Start the package download
                 _packageManager.StartPackageDownload(packageId);
@@ -194,6 +201,10 @@ namespace BRIRIBEX.WEEDastic.Maps
             // The server package list is refreshed only when older than 24 hours (86,400 seconds).
             if (_packageManager.ServerPackageListAge > 24 * 3600 )
             {
+                // GetAllOfflineMaps waits for this download, so the first list it gives is not empty.
+                var downloaded = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+                _packageListDownload = downloaded.Task;
+                _packageManagerListener.StartPackageListDownloadListerner(() => downloaded.TrySetResult(true), () => downloaded.TrySetResult(false));
                 _packageManager.StartPackageListDownload();
 
                 //Start package manager. This is reguired to do package operations

@@ -54,10 +54,10 @@ namespace Android.Locations
         public const string GpsProvider = "gps";
         public const string NetworkProvider = "network";
 
-        /// <summary>Location is on when the host gave the phone a GPS fix.</summary>
+        /// <summary>Location is on when the host gave the phone a GPS fix or switched GPS on without one.</summary>
         public bool IsProviderEnabled(string provider) =>
             (provider == GpsProvider || provider == NetworkProvider)
-            && DeviceSettings.GpsLatitude != null && DeviceSettings.GpsLongitude != null;
+            && (DeviceSettings.GpsOnWithoutFix || DeviceSettings.GpsLatitude != null && DeviceSettings.GpsLongitude != null);
     }
 }
 

@@ -29,6 +29,9 @@ namespace Stubs.Android
         /// <summary>GPS fix; null = no fix.</summary>
         public static double? GpsLatitude, GpsLongitude;
 
+        /// <summary>GPS switched on while it has no fix yet.</summary>
+        public static bool GpsOnWithoutFix;
+
         /// <summary>Resting accelerometer reading (m/s^2).</summary>
         public static double AccelerationX, AccelerationY, AccelerationZ = 9.81;
 

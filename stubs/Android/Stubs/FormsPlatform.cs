@@ -30,7 +30,8 @@ namespace Stubs.Android
 
         /// <summary>
         /// Tells pages when they come onto the screen and leave it, as Android's page renderers do:
-        /// the page shown is the top modal page, else the current page of the navigation.
+        /// the page shown is the top modal page, else the current page of the navigation. Its views'
+        /// renderers are made then, as Android's navigation does, before the page is bound.
         /// </summary>
         internal static void UpdateShownPage()
         {
@@ -45,6 +46,8 @@ namespace Stubs.Android
                 return;
             _shownPage = new WeakReference<Page>(shown);
             ((IPageController)previous)?.SendDisappearing();
+            foreach (var view in ((IElementController)shown)?.Descendants().OfType<VisualElement>() ?? Enumerable.Empty<VisualElement>())
+                GetOrCreateRenderer(view);
             ((IPageController)shown)?.SendAppearing();
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for FortySevenDeg SwipeListView (Xamarin binding): a ListView whose rows can be swiped open; a tap on a
-// row's front view raises FrontViewClicked.
+// row's front view raises FrontViewClicked; a row swiped open shows its back view (the row's actions).
 using System;
 using Android.Content;
 using Android.Views;
@@ -31,6 +31,20 @@ namespace FortySevenDeg.SwipeListView
         public void OpenAnimate(int position) => OpenedItem = position;
 
         public void CloseOpenedItems() => OpenedItem = -1;
+
+        /// <summary>A new adapter starts with every row closed.</summary>
+        public new IListAdapter Adapter
+        {
+            get => base.Adapter;
+            set
+            {
+                CloseOpenedItems();
+                base.Adapter = value;
+            }
+        }
+
+        /// <summary>The part of a row shown when it is swiped open: the view with the library's default id swipelist_backview.</summary>
+        public View BackViewOf(View row) => row?.FindViewById(Stubs.Android.AppResources.IdOf("id", "swipelist_backview"));
 
         /// <summary>A tap on a row's front view.</summary>
         public override bool PerformItemClick(View view, int position, long id)

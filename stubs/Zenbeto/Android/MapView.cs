@@ -1,5 +1,6 @@
 // Stand-in for the map SDK's Android map view (Zenbeto.Ui.MapView): an Android view over a
-// BaseMapView of the stand-in engine; layout sets its surface size, touches go to its input.
+// BaseMapView of the stand-in engine; layout sets its surface size, touches go to its input. The
+// phone host reads LicenseRegistered: without a registered licence the view draws no map.
 using Android.Content;
 using Android.Views;
 using Zenbeto.Components;
@@ -7,13 +8,16 @@ using Zenbeto.Core;
 
 namespace Zenbeto.Ui {
     public class MapView : View, IMapView {
+        private static bool _licenseRegistered;
         private readonly BaseMapView _baseMapView = new BaseMapView();
 
         public MapView(Context context) : base(context) {
         }
 
         /// <summary>Registers the SDK licence; the stand-in engine refuses every key (and logs it).</summary>
-        public static bool RegisterLicense(string licenseKey, Context context) => BaseMapView.RegisterLicense(licenseKey, null);
+        public static bool RegisterLicense(string licenseKey, Context context) => _licenseRegistered = BaseMapView.RegisterLicense(licenseKey, null);
+
+        public bool LicenseRegistered => _licenseRegistered;
 
         public Options Options => _baseMapView.GetOptions();
 

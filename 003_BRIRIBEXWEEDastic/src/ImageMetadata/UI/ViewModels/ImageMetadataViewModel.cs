@@ -393,9 +393,8 @@ namespace BRIRIBEX.WEEDastic.ImageMetadata.UI.ViewModels
                 IsBusy = true;
                 await Task.Run(() =>
                 {
-                    // Unlike taking another photo, this saves the capture without checking
-                    // ImageCapturedGuidList.
-                    if (CapturedImage != null)
+                    // As when taking another photo, a capture removed from the gallery is not saved.
+                    if (CapturedImage != null && ImageCapturedGuidList.Any(x => x.ImageGuid == CapturedImage.Id))
                     {
                         UpdateCapturedImageInDatabase();
                         _imageDataManager.StoreCapturedImageInDatabase(HiResImage, CapturedImage);

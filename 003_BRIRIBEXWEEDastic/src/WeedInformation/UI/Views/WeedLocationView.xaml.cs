@@ -1,17 +1,10 @@
 using Xamarin.Forms.Xaml;
-using BRIRIBEX.WEEDastic.Weed.Model;
-using BRIRIBEX.WEEDastic.Map.Configuration;
-using BRIRIBEX.WEEDastic.Map.ViewModel;
-using BRIRIBEX.WEEDastic.App.Model;
-using MvvmCross.Core.Platform;
 using BRIRIBEX.WEEDastic.Map.Controls;
 using BRIRIBEX.WEEDastic.WeedInformation.UI.Views;
 using BRIRIBEX.WEEDastic.WeedInformation.UI.ViewModels;
-using BRIRIBEX.WEEDastic.Main.UI.ViewModels.Tabs;
 
 namespace BRIRIBEX.WEEDastic.WeedInformation.UI.Views
 {
-    [XamlFilePath("WeedInformation/UI/Views/WeedLocationView.xaml")]
     public partial class WeedLocationView : CustomMapPage
     {
         public WeedLocationView()

@@ -64,6 +64,9 @@ namespace BRIRIBEX.WEEDastic.IoC.Autofac.Droid
             builder.RegisterType<GeoLocation.Services.LocationService>()
                 .As<GeoLocation.Services.ILocationService>()
                 .SingleInstance();
+            builder.RegisterType<Maps.MapPackageManager>()
+                .As<Map.Service.IMapPackageManager>()
+                .SingleInstance();
         }
     }
 }

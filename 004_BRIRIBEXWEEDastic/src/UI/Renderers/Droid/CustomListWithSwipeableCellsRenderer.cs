@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
+using Activity = Android.App.Activity;
 using Android.App;
 using Android.Views;
 using FortySevenDeg.SwipeListView;

@@ -23,6 +23,7 @@ using Object = Java.Lang.Object;
 using Color = Android.Graphics.Color;
 using Trace = System.Diagnostics.Trace;
 
+[assembly: ExportRenderer(typeof(GalleryView), typeof(GalleryViewRenderer))]
 namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
 {
     public class GalleryViewRenderer : ViewRenderer<GalleryView, RecyclerView>
@@ -89,7 +90,7 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
                 this._dataCollection.NotifyItemChanged(position);
             }
 
-            if (item.State == GalleryItem.GalleryItemState.Selected)
+            if (item.State == GalleryItem.GalleryItemState.Process)
             {
                 //Select item
                 var nextStepItemScroll = (float) position * this._itemWidth + this._paddingItemWidth;
@@ -356,17 +357,17 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
         {
             switch (state)
             {
-                case GalleryItem.GalleryItemState.Ready:
-                    // Ready maps to the not-ready icon as written. Deleted and any unlisted state
-                    // fall through to the photo icon.
+                case GalleryItem.GalleryItemState.Queue:
+                    // A queued item shows the not-ready icon. Deleted and any unlisted state fall
+                    // through to the photo icon.
                     return Resource.Drawable.ic_gallery_item_notready_round;
                 case GalleryItem.GalleryItemState.Error:
                     return Resource.Drawable.ic_gallery_item_error_round;
-                case GalleryItem.GalleryItemState.Analyzed:
+                case GalleryItem.GalleryItemState.Done:
                     return Resource.Drawable.ic_gallery_item_done_vector;
-                case GalleryItem.GalleryItemState.Selected:
+                case GalleryItem.GalleryItemState.Process:
                     return Resource.Drawable.ic_gallery_item_selected_vector;
-                case GalleryItem.GalleryItemState.New:
+                case GalleryItem.GalleryItemState.Action:
                     return Resource.Drawable.ic_gallery_item_photo_vector;
                 default:
                     return Resource.Drawable.ic_gallery_item_photo_vector;

@@ -1,0 +1,306 @@
+using System;
+using System.IO;
+using System.Linq;
+using BRIRIBEX.App.Common.Entities;
+using BRIRIBEX.WEEDastic.Entities;
+using BRIRIBEX.WEEDastic.ImageMetadata.UI.ViewModels;
+using BRIRIBEX.WEEDastic.Persistence.ContextMgmt;
+using BRIRIBEX.WEEDastic.SettingsMgmt;
+using SkiaSharp;
+using Stubs.Android;
+using Stubs.Phone;
+using Xunit;
+
+namespace WEEDastic.Tests
+{
+    public class CaptureTests
+    {
+        private const string Chickweed = "#7BC043";
+        private const string Shutter = "Button \"Take photo\" [Button";
+
+        /// <summary>A 640x480 JPEG of brown soil with, when a colour is given, a plant of that colour in the middle.</summary>
+        private static string Photo(string leaf)
+        {
+            var path = Path.Combine(Path.GetTempPath(), "weedastic-photo-" + Guid.NewGuid().ToString("N") + ".jpg");
+            using (var bitmap = new SKBitmap(640, 480))
+            using (var canvas = new SKCanvas(bitmap))
+            using (var paint = new SKPaint { IsAntialias = true })
+            {
+                canvas.Clear(new SKColor(120, 85, 55));
+                if (leaf != null)
+                {
+                    paint.Color = SKColor.Parse(leaf);
+                    for (var i = 0; i < 6; i++)
+                    {
+                        canvas.Save();
+                        canvas.RotateDegrees(i * 30, 320, 240);
+                        canvas.DrawOval(320, 240, 110, 30, paint);
+                        canvas.Restore();
+                    }
+                }
+
+                using (var data = bitmap.Encode(SKEncodedImageFormat.Jpeg, 90))
+                {
+                    File.WriteAllBytes(path, data.ToArray());
+                }
+            }
+
+            return path;
+        }
+
+        /// <summary>Accepts the terms, closes the tutorial and opens the camera.</summary>
+        private static void OpenCamera(AppSession app)
+        {
+            app.WaitFor("Before you start");
+            app.Do("toggle " + (app.NumberOf("conditions of use") + 1));
+            app.Do("toggle " + (app.NumberOf("data privacy") + 1));
+            app.Tap("Button \"Accept\"");
+            app.WaitFor("Button \"Close\"");
+            app.Tap("Button \"Close\"");
+            app.WaitFor("Button \"Camera\"");
+            app.Tap("Button \"Camera\"");
+            app.WaitFor("Button \"Take photo\"");
+        }
+
+        /// <summary>Takes a photo once the shutter opens and waits for the session page.</summary>
+        private static void TakePhoto(AppSession app)
+        {
+            app.WaitFor(Shutter);
+            app.Do("key volume");
+            app.WaitFor("Button \"Recognize photos\"");
+        }
+
+        /// <summary>From the camera: takes a photo, sends it and waits for the results.</summary>
+        private static void PhotoToResults(AppSession app)
+        {
+            TakePhoto(app);
+            app.Tap("Button \"Recognize photos\"");
+            app.WaitFor("Button \"Cancel\"");
+        }
+
+        private static CapturedImage[] Stored(AppSession app)
+        {
+            using (var context = app.Resolve<IPersistenceContextFactory>().Create())
+            {
+                return context.CreateRepositoryFor<CapturedImage>().Load(i => true).ToArray();
+            }
+        }
+
+        /// <summary>Taps the Select button of the suggestion row that names <paramref name="weed"/>.</summary>
+        private static void Select(AppSession app, string weed)
+        {
+            var lines = app.Screen().Split('\n');
+            var row = Array.FindIndex(lines, l => l.Contains("Label \"" + weed + "\""));
+            var button = lines.Skip(row).First(l => l.Contains("Button \"Select\"")).Trim();
+            app.Do("tap " + button.Substring(1, button.IndexOf(']') - 1));
+        }
+
+        private static ImageMetadataViewModel Session(AppSession app) =>
+            (ImageMetadataViewModel)app.OnUi(() => PageText.ShownPage(FormsPlatform.LoadedApplication).BindingContext);
+
+        [Fact]
+        public void A_photo_of_a_plant_is_cropped_thumbnailed_and_tagged_with_position_and_acceleration()
+        {
+            using (var app = new AppSession(camera: Photo("#28A028")))
+            {
+                OpenCamera(app);
+                app.WaitFor(Shutter);
+                app.Tap("Button \"Take photo\"");
+                app.WaitFor("Button \"Recognize photos\"");
+
+                var session = Session(app);
+                using (var hiRes = SKBitmap.Decode(session.HiResImage.RawData))
+                using (var thumbnail = SKBitmap.Decode(session.CapturedImage.ThumbnailRawData))
+                {
+                    // The plant (about 220 pixels across) with a margin, not the whole 640x480 photo.
+                    Assert.InRange(hiRes.Width, 220, 300);
+                    Assert.InRange(hiRes.Height, 220, 300);
+                    Assert.Equal(200, Math.Max(thumbnail.Width, thumbnail.Height));
+                }
+
+                Assert.Equal(50.77, session.CapturedImage.LocationLatitude);
+                Assert.Equal(7.27, session.CapturedImage.LocationLongitude);
+                Assert.Equal(9.81, session.CapturedImage.AccelerationZ);
+            }
+        }
+
+        [Fact]
+        public void A_photo_without_a_plant_keeps_the_shutter_closed()
+        {
+            using (var app = new AppSession(camera: Photo(null)))
+            {
+                OpenCamera(app);
+                System.Threading.Thread.Sleep(2500);
+                app.Do("key volume");
+
+                var screen = app.Screen();
+                Assert.Contains("Button \"Take photo\" (disabled)", screen);
+                Assert.DoesNotContain("Recognize photos", screen);
+
+                // Leaving the page releases the camera for the next test.
+                app.Tap("Button \"Home\"");
+                app.WaitFor("Button \"Camera\"");
+            }
+        }
+
+        [Fact]
+        public void A_camera_page_left_with_home_releases_the_camera_for_the_next_one()
+        {
+            using (var app = new AppSession(camera: Photo("#28A028")))
+            {
+                OpenCamera(app);
+                app.WaitFor(Shutter);
+                app.Tap("Button \"Home\"");
+                app.WaitFor("Button \"Camera\"");
+
+                // The main page takes no second tap within two seconds.
+                System.Threading.Thread.Sleep(2500);
+                app.Tap("Button \"Camera\"");
+                TakePhoto(app);
+            }
+        }
+
+        [Fact]
+        public void Without_a_gps_fix_the_shutter_opens_after_five_seconds_with_the_region_position()
+        {
+            using (var app = new AppSession(camera: Photo("#28A028")))
+            {
+                try
+                {
+                    DeviceSettings.GpsLatitude = DeviceSettings.GpsLongitude = null;
+                    DeviceSettings.GpsOnWithoutFix = true;
+                    OpenCamera(app);
+                    System.Threading.Thread.Sleep(3000);
+                    Assert.Contains("Button \"Take photo\" (disabled)", app.Screen());
+
+                    TakePhoto(app);
+                    var region = app.Resolve<ISettingsManager>().CurrentRegion.ToDefaultGpsCoordinates();
+                    Assert.Equal(region.Latitude, Session(app).CapturedImage.LocationLatitude);
+                    Assert.Equal(region.Longitude, Session(app).CapturedImage.LocationLongitude);
+                }
+                finally
+                {
+                    DeviceSettings.GpsOnWithoutFix = false;
+                }
+            }
+        }
+
+        [Fact]
+        public void A_photo_deleted_from_the_session_is_neither_sent_nor_stored()
+        {
+            using (var app = new AppSession(camera: Photo(Chickweed)))
+            {
+                OpenCamera(app);
+                TakePhoto(app);
+                var first = Session(app).CapturedImage.Id;
+                app.Tap("Button \"Take another photo\"");
+                TakePhoto(app);
+                app.WaitFor("[3] Button \"Delete\"");
+
+                // The photo just taken is the last row.
+                app.Do("tap 3");
+                Assert.DoesNotContain("[3] Button \"Delete\"", app.Screen());
+                app.Tap("Button \"Recognize photos\"");
+
+                var results = app.WaitFor("Button \"Cancel\"");
+                Assert.DoesNotContain("1/2", results);
+                Assert.Equal(first, Assert.Single(Stored(app)).Id);
+                Assert.Single(app.Recorded("weed-recognition"));
+            }
+        }
+
+        [Fact]
+        public void A_session_takes_photos_up_to_the_device_limit()
+        {
+            using (var app = new AppSession(camera: Photo(Chickweed)))
+            {
+                OpenCamera(app);
+                for (var i = 1; i < 8; i++)
+                {
+                    TakePhoto(app);
+                    app.WaitFor("Button \"Take another photo\" [");
+                    app.Tap("Button \"Take another photo\"");
+                }
+
+                TakePhoto(app);
+                var screen = app.WaitFor("You can take at most 8 photos in one session.");
+                Assert.Contains("Button \"Take another photo\" (disabled)", screen);
+                Assert.Equal(7, Stored(app).Length);
+            }
+        }
+
+        [Fact]
+        public void A_photo_the_server_does_not_recognize_asks_and_is_saved_as_unrecognized()
+        {
+            // A pale green the camera takes for a plant, too pale for the recognizer.
+            using (var app = new AppSession(camera: Photo("#6E806E")))
+            {
+                OpenCamera(app);
+                TakePhoto(app);
+                app.Tap("Button \"Recognize photos\"");
+
+                var dialog = app.WaitFor("Buttons: Discard | Save anyway");
+                Assert.Contains("The weed was not recognized.", dialog);
+                Assert.Contains("Label \"1 / 1\"", dialog);
+                app.Do("answer no");
+
+                var results = app.WaitFor("We could not recognize this weed");
+                Assert.Contains("I don't know", results);
+                Assert.Equal(CapturedImageStates.Unrecognized, Assert.Single(Stored(app)).State);
+                Assert.Equal(6, (int)Assert.Single(app.Recorded("weed-recognition"))["Response"]["StatusCode"]);
+            }
+        }
+
+        [Fact]
+        public void A_picked_weed_is_stored_on_the_photo_sent_as_feedback_and_kept_after_a_restart()
+        {
+            string data;
+            using (var app = new AppSession(camera: Photo(Chickweed)))
+            {
+                data = app.DataDirectory;
+                OpenCamera(app);
+                PhotoToResults(app);
+
+                var results = app.Screen();
+                Assert.Contains("Common chickweed", results);
+                Assert.Contains("three_stars_rate", results);
+                Assert.DoesNotContain("Button \"Done\"", results);
+
+                Select(app, "Common chickweed");
+                app.Tap("Button \"Done\"");
+                app.WaitFor("Button \"Camera\"");
+
+                var feedback = Assert.Single(app.Recorded("recognition-feedback"));
+                Assert.Equal("3f1c8a52-6b0e-4a51-9d3e-0c6a1e2f7a04", (string)feedback["WeedId"]);
+            }
+
+            using (var app = new AppSession(data))
+            {
+                app.WaitFor("Button \"Camera\"");
+                var photo = Assert.Single(Stored(app));
+                Assert.Equal("Stellaria media", photo.PlantLatinName);
+                Assert.Equal(CapturedImageStates.Recognized, photo.State);
+            }
+        }
+
+        [Fact]
+        public void Leaving_the_results_without_a_pick_asks_first_and_cancel_keeps_a_pick()
+        {
+            using (var app = new AppSession(camera: Photo(Chickweed)))
+            {
+                OpenCamera(app);
+                PhotoToResults(app);
+
+                app.Do("back");
+                Assert.Contains("All results were discarded. Close the results?", app.WaitFor("-- Dialog: Warning --"));
+                app.Do("answer no");
+                Assert.Contains("Common chickweed", app.Screen());
+
+                Select(app, "Common chickweed");
+                app.Tap("Button \"Cancel\"");
+                app.WaitFor("Button \"Camera\"");
+                Assert.Equal("Stellaria media", Assert.Single(Stored(app)).PlantLatinName);
+            }
+        }
+    }
+}
