@@ -29,6 +29,7 @@ namespace WEEDastic.Tests
                     { "CONDITIONS OF USE", typeof(ConditionsOfUseView) },
                     { "DATA PRIVACY", typeof(LegalView) },
                     { "FEEDBACK", typeof(FeedbackView) },
+                    { "OFFLINE MAPS", typeof(BRIRIBEX.WEEDastic.Map.UI.Views.MapConfigurationView) },
                     { "TUTORIAL", typeof(TutorialView) }
                 };
                 app.Tap("More options");
