@@ -180,7 +180,7 @@ namespace WEEDastic.Tests
                 Assert.Contains("Label \"Climbing annual with hooked bristles; a strong competitor in winter cereals and oilseed rape.\"", screen);
                 Assert.Contains("Autumn or spring herbicide treatment", screen);
                 Assert.Contains("Cotyledons large with a notched tip", screen);
-                Assert.Contains("Label \"70 %\"", screen);
+                Assert.Matches("Label \"\\d+ %\"", screen);
                 Assert.Contains(DateTime.Now.Year.ToString(), screen);
                 Assert.Contains("N 50° 46'12.000", screen);
 

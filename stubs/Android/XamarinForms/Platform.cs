@@ -19,14 +19,12 @@ namespace Xamarin.Forms.Platform.Android
 {
     /// <summary>
     /// Shows a Forms Application: LoadApplication hands it to the host (FormsPlatform.LoadedApplication) and the
-    /// activity's lifecycle drives the application's Start/Resume/Sleep; back goes to the Forms navigation first;
-    /// the page that comes on screen gets Appearing, the one that leaves it Disappearing.
+    /// activity's lifecycle drives the application's Start/Resume/Sleep; back goes to the Forms navigation first.
     /// </summary>
     public class FormsAppCompatActivity : AppCompatActivity
     {
         private Application _application;
         private bool _started;
-        private Page _shownPage;
 
         public int ToolbarResource { get; set; }
 
@@ -37,23 +35,8 @@ namespace Xamarin.Forms.Platform.Android
             _application = application ?? throw new ArgumentNullException(nameof(application));
             global::Xamarin.Forms.Application.Current = application;
             FormsPlatform.LoadedApplication = application;
-            application.DescendantAdded += (s, e) => MainLooper.Instance.Post(UpdateShownPage);
-            application.DescendantRemoved += (s, e) => MainLooper.Instance.Post(UpdateShownPage);
             if (ToolbarResource != 0)
                 SetContentView(LayoutInflater.Inflate(ToolbarResource, null));
-        }
-
-        private void UpdateShownPage()
-        {
-            var modals = _application.MainPage?.Navigation.ModalStack;
-            var page = modals?.Count > 0 ? modals[modals.Count - 1] : _application.MainPage;
-            while (page is NavigationPage navigation && navigation.CurrentPage != null)
-                page = navigation.CurrentPage;
-            if (page == _shownPage)
-                return;
-            _shownPage?.SendDisappearing();
-            _shownPage = page;
-            page?.SendAppearing();
         }
 
         protected override void OnCreate(Bundle savedInstanceState) => base.OnCreate(savedInstanceState);
