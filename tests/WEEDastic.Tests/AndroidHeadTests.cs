@@ -26,17 +26,6 @@ namespace WEEDastic.Tests
 {
     public class AndroidHeadTests
     {
-        /// <summary>Accepts the terms and closes the tutorial, as a user does on first start.</summary>
-        private static void ReachMainPage(AppSession app)
-        {
-            app.WaitFor("Before you start");
-            app.Do("toggle " + (app.NumberOf("conditions of use") + 1));
-            app.Do("toggle " + (app.NumberOf("data privacy") + 1));
-            app.Tap("Button \"Accept\"");
-            app.WaitFor("Button \"Close\"");
-            app.Tap("Button \"Close\"");
-            app.WaitFor("Button \"Camera\"");
-        }
 
         private static string WritePhoto(string folder)
         {
@@ -96,7 +85,7 @@ namespace WEEDastic.Tests
         {
             using (var app = new AppSession())
             {
-                ReachMainPage(app);
+                app.PastFirstRun();
                 app.Tap("Button \"Gallery\"");
                 app.WaitFor("Toolbar \"Sort by\"");
                 app.Tap("Toolbar \"Sort by\"");
@@ -119,7 +108,7 @@ namespace WEEDastic.Tests
             {
                 using (var app = new AppSession(camera: WritePhoto(Path.GetTempPath())))
                 {
-                    ReachMainPage(app);
+                    app.PastFirstRun();
                     app.Tap("Button \"Camera\"");
 
                     app.WaitFor("The app needs the camera to take photos of weeds.");

@@ -207,13 +207,7 @@ namespace WEEDastic.Tests
 
         private static void AcceptTerms(AppSession app)
         {
-            app.WaitFor("Before you start");
-            app.Do("toggle " + (app.NumberOf("conditions of use") + 1));
-            app.Do("toggle " + (app.NumberOf("data privacy") + 1));
-            app.Tap("Button \"Accept\"");
-            app.WaitFor("Button \"Close\"");
-            app.Tap("Button \"Close\"");
-            app.WaitFor("Button \"Camera\"");
+            app.PastFirstRun();
             // The catalogue is read into the cache once at the start; photos' results are cached after it.
             var catalogue = app.Resolve<IWeedCatalogCacheManager>();
             for (int i = 0; i < 100 && catalogue.IsCacheUpdateInProgress; i++)
