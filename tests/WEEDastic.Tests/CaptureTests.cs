@@ -51,13 +51,7 @@ namespace WEEDastic.Tests
         /// <summary>Accepts the terms, closes the tutorial and opens the camera.</summary>
         private static void OpenCamera(AppSession app)
         {
-            app.WaitFor("Before you start");
-            app.Do("toggle " + (app.NumberOf("conditions of use") + 1));
-            app.Do("toggle " + (app.NumberOf("data privacy") + 1));
-            app.Tap("Button \"Accept\"");
-            app.WaitFor("Button \"Close\"");
-            app.Tap("Button \"Close\"");
-            app.WaitFor("Button \"Camera\"");
+            app.PastFirstRun();
             app.Tap("Button \"Camera\"");
             app.WaitFor("Button \"Take photo\"");
         }

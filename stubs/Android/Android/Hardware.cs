@@ -46,6 +46,13 @@ namespace Android.Hardware
 
         public static Camera Open() => Open(0);
 
+        /// <summary>The app's process ended: the system takes its camera back.</summary>
+        internal static void ReleaseAll()
+        {
+            lock (Lock)
+                _open = null;
+        }
+
         /// <summary>Throws like Android when there is no camera, the permission is denied or the camera is in use.</summary>
         public static Camera Open(int cameraId)
         {

@@ -34,7 +34,7 @@ namespace Stubs.Android
         public static event Action ProcessKilled;
 
         /// <summary>
-        /// Forgets the app's process: its application, activities, setup, Forms app and dialogs, as
+        /// Forgets the app's process: its application, activities, setup, Forms app, dialogs and camera, as
         /// when the process ends; the next start begins afresh.
         /// </summary>
         public static void Reset()
@@ -44,6 +44,7 @@ namespace Stubs.Android
             MvvmCross.Droid.Platform.MvxAndroidSetup.Instance = null;
             FormsPlatform.LoadedApplication = null;
             DialogManager.Clear();
+            global::Android.Hardware.Camera.ReleaseAll();
             MainLooper.Instance.Reset();
         }
 
