@@ -54,6 +54,7 @@ namespace WEEDastic.Tests
             DeviceSettings.GpsLongitude = 7.27;
 
             MainLooper.Instance.UnhandledException += OnUnhandledException;
+            DeviceEvents.UriOpened += OnUriOpened;
             _looperThread = new Thread(() => MainLooper.Instance.Run(_stop.Token)) { IsBackground = true, Name = "main" };
             _looperThread.Start();
             OnUi(() =>
@@ -160,6 +161,14 @@ namespace WEEDastic.Tests
             return port;
         }
 
+        /// <summary>The URIs the app asked the device to open.</summary>
+        public System.Collections.Generic.List<Uri> OpenedUris { get; } = new System.Collections.Generic.List<Uri>();
+
+        private void OnUriOpened(Uri uri)
+        {
+            lock (OpenedUris) OpenedUris.Add(uri);
+        }
+
         private void OnUnhandledException(Exception e)
         {
             lock (_errors) _errors.Add(e);
@@ -168,6 +177,7 @@ namespace WEEDastic.Tests
         public void Dispose()
         {
             MainLooper.Instance.UnhandledException -= OnUnhandledException;
+            DeviceEvents.UriOpened -= OnUriOpened;
             _stop.Cancel();
             _looperThread.Join(TimeSpan.FromSeconds(5));
             Task.Run(_backend.Dispose).Wait(TimeSpan.FromSeconds(5));

@@ -195,18 +195,8 @@ namespace WEEDastic.Tests
                 app.Tap("[1] Image");
                 Assert.Same(details.WebImageSource, details.WeedImage);
 
-                var opened = new List<Uri>();
-                Action<Uri> onOpened = opened.Add;
-                DeviceEvents.UriOpened += onOpened;
-                try
-                {
-                    app.Tap("Button \"Beta Duo");
-                    Assert.Equal(app.BackendUrl + "/products/herbicide-beta", Assert.Single(opened).ToString());
-                }
-                finally
-                {
-                    DeviceEvents.UriOpened -= onOpened;
-                }
+                app.Tap("Button \"Beta Duo");
+                Assert.Equal(app.BackendUrl + "/products/herbicide-beta", Assert.Single(app.OpenedUris).ToString());
 
                 app.Tap("This is my weed");
                 screen = app.WaitFor("Button \"Done\"");

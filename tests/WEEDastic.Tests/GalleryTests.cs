@@ -76,22 +76,9 @@ namespace WEEDastic.Tests
                 Thread.Sleep(1100);
                 app.Do("item " + app.NumberOf("NativeListWithSwipeableCells") + " 1");
                 app.WaitFor("Button \"Send feedback\"");
-                Uri opened = null;
-                Action<Uri> onUri = uri => opened = uri;
-                DeviceEvents.UriOpened += onUri;
-                try
-                {
-                    app.Tap("Button \"Send feedback\"");
-                    app.WaitFor("Thank you, your feedback was sent.");
-                    for (int i = 0; i < 50 && opened == null; i++)
-                    {
-                        Thread.Sleep(100);
-                    }
-                }
-                finally
-                {
-                    DeviceEvents.UriOpened -= onUri;
-                }
+                app.Tap("Button \"Send feedback\"");
+                app.WaitFor("Thank you, your feedback was sent.");
+                var opened = Assert.Single(app.OpenedUris);
 
                 Assert.Equal("mailto", opened?.Scheme);
                 Assert.Contains(unrecognized.Id.ToString(), Uri.UnescapeDataString(opened.ToString()));

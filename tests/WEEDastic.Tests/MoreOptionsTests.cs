@@ -52,21 +52,11 @@ namespace WEEDastic.Tests
         {
             using (var app = new AppSession().PastFirstRun())
             {
-                var opened = new List<Uri>();
-                Action<Uri> onOpened = opened.Add;
-                DeviceEvents.UriOpened += onOpened;
-                try
-                {
-                    app.Tap("More options");
-                    app.Tap("Label \"ABOUT\"");
-                    app.WaitFor("Licences");
-                    app.Tap("Autofac (MIT)");
-                    Assert.Equal(new Uri("https://opensource.org/licenses/MIT"), Assert.Single(opened));
-                }
-                finally
-                {
-                    DeviceEvents.UriOpened -= onOpened;
-                }
+                app.Tap("More options");
+                app.Tap("Label \"ABOUT\"");
+                app.WaitFor("Licences");
+                app.Tap("Autofac (MIT)");
+                Assert.Equal(new Uri("https://opensource.org/licenses/MIT"), Assert.Single(app.OpenedUris));
             }
         }
 
@@ -75,30 +65,20 @@ namespace WEEDastic.Tests
         {
             using (var app = new AppSession().PastFirstRun())
             {
-                var opened = new List<Uri>();
-                Action<Uri> onOpened = opened.Add;
-                DeviceEvents.UriOpened += onOpened;
-                try
-                {
-                    app.Tap("More options");
-                    app.Tap("Label \"FEEDBACK\"");
-                    app.Do("text " + app.NumberOf("Editor") + " The map is slow");
+                app.Tap("More options");
+                app.Tap("Label \"FEEDBACK\"");
+                app.Do("text " + app.NumberOf("Editor") + " The map is slow");
 
-                    // The page ignores taps for a second after it opened.
-                    System.Threading.Thread.Sleep(1100);
-                    app.Tap("Button \"Send\"");
-                    app.WaitFor("Thank you, your feedback was sent.");
+                // The page ignores taps for a second after it opened.
+                System.Threading.Thread.Sleep(1100);
+                app.Tap("Button \"Send\"");
+                app.WaitFor("Thank you, your feedback was sent.");
 
-                    var mail = Assert.Single(opened).OriginalString;
-                    Assert.StartsWith("mailto:field.support@contoso.example?subject=WEEDSCOUT%20feedback", mail);
-                    Assert.Contains("The%20map%20is%20slow", mail);
-                    Assert.Contains("Model%3A%20Phone%20stand-in", mail);
-                    Assert.Contains("assembly%20version%3A%201.0.0", mail);
-                }
-                finally
-                {
-                    DeviceEvents.UriOpened -= onOpened;
-                }
+                var mail = Assert.Single(app.OpenedUris).OriginalString;
+                Assert.StartsWith("mailto:field.support@contoso.example?subject=WEEDSCOUT%20feedback", mail);
+                Assert.Contains("The%20map%20is%20slow", mail);
+                Assert.Contains("Model%3A%20Phone%20stand-in", mail);
+                Assert.Contains("assembly%20version%3A%201.0.0", mail);
             }
         }
 
