@@ -93,5 +93,25 @@ namespace WEEDastic.Tests
                 Assert.Equal(userId, (string)Assert.Single(app.Recorded("conditions-of-use-acceptance"))["UserId"]);
             }
         }
+
+        [Fact]
+        public void The_texts_come_from_the_translation_service_before_the_resources_and_the_download_date_is_stored()
+        {
+            using (var app = new AppSession())
+            {
+                app.WaitFor("Before you start");
+                var localizationManager = app.Resolve<ILocalizationManager>();
+                Assert.Equal("Sending failed", localizationManager.GetLocalizedString("SendFailed"));
+
+                // Ten seconds after the start the whole set is downloaded and its date stored.
+                var dateFile = Path.Combine(app.DataDirectory, "LokaliseLastDownloadDate");
+                var until = System.DateTime.UtcNow.AddSeconds(20);
+                while (!File.Exists(dateFile) && System.DateTime.UtcNow < until) System.Threading.Thread.Sleep(200);
+
+                Assert.True(File.Exists(dateFile));
+                Assert.True(File.Exists(Path.Combine(app.DataDirectory, "Localisations_en_US.json")));
+                Assert.Equal("Sending failed. Please try again later.", localizationManager.GetLocalizedString("SendFailed"));
+            }
+        }
     }
 }
