@@ -24,24 +24,15 @@ namespace BRIRIBEX.WEEDastic.ConfigurationMgmt
         private readonly JObject _settings;
 
         public BackendConfigurationManager(bool useDevelopmentServices)
-            : this(ReadSettingsFile(), useDevelopmentServices)
         {
-        }
-
-        /// <param name="settingsJson">The content of a settings file.</param>
-        /// <param name="useDevelopmentServices">Whether the development set is used.</param>
-        public BackendConfigurationManager(string settingsJson, bool useDevelopmentServices)
-        {
-            if (settingsJson == null) throw new ArgumentNullException(nameof(settingsJson));
-
             UseDevelopmentServices = useDevelopmentServices;
-            _settings = (JObject)JObject.Parse(settingsJson)[useDevelopmentServices ? "Development" : "Production"];
+            _settings = (JObject)JObject.Parse(ReadSettingsFile())[useDevelopmentServices ? "Development" : "Production"];
         }
 
         /// <summary>
         /// The content of the settings file shipped with the app.
         /// </summary>
-        public static string ReadSettingsFile()
+        private static string ReadSettingsFile()
         {
             using (var stream = typeof(BackendConfigurationManager).GetTypeInfo().Assembly.GetManifestResourceStream(SettingsResourceName))
             using (var reader = new StreamReader(stream))
