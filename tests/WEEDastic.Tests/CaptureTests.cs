@@ -80,13 +80,13 @@ namespace WEEDastic.Tests
             }
         }
 
-        /// <summary>Taps the Select button of the suggestion row that names <paramref name="weed"/>.</summary>
+        /// <summary>Picks <paramref name="weed"/> as the photo's weed: its details, then "This is my weed".</summary>
         private static void Select(AppSession app, string weed)
         {
-            var lines = app.Screen().Split('\n');
-            var row = Array.FindIndex(lines, l => l.Contains("Label \"" + weed + "\""));
-            var button = lines.Skip(row).First(l => l.Contains("Button \"Select\"")).Trim();
-            app.Do("tap " + button.Substring(1, button.IndexOf(']') - 1));
+            app.Tap("Label \"" + weed + "\"");
+            app.WaitFor("Button \"This is my weed\"");
+            app.Tap("Button \"This is my weed\"");
+            app.WaitFor("Button \"Done\"");
         }
 
         private static ImageMetadataViewModel Session(AppSession app) =>
@@ -238,7 +238,7 @@ namespace WEEDastic.Tests
                 Assert.Contains("Label \"1 / 1\"", dialog);
                 app.Do("answer no");
 
-                var results = app.WaitFor("We could not recognize this weed");
+                var results = app.WaitFor("Please take another photo.");
                 Assert.Contains("I don't know", results);
                 Assert.Equal(CapturedImageStates.Unrecognized, Assert.Single(Stored(app)).State);
                 Assert.Equal(6, (int)Assert.Single(app.Recorded("weed-recognition"))["Response"]["StatusCode"]);
@@ -257,7 +257,7 @@ namespace WEEDastic.Tests
 
                 var results = app.Screen();
                 Assert.Contains("Common chickweed", results);
-                Assert.Contains("three_stars_rate", results);
+                Assert.Contains("Most often selected", results);
                 Assert.DoesNotContain("Button \"Done\"", results);
 
                 Select(app, "Common chickweed");

@@ -79,7 +79,7 @@ namespace WEEDastic.Tests
         }
 
         [Fact]
-        public void The_catalogue_is_fetched_at_start_cached_per_weed_and_not_fetched_again_within_the_week()
+        public void The_catalogue_is_fetched_at_each_start_cached_per_weed_and_not_fetched_again_within_the_week()
         {
             string data;
             using (var app = new AppSession().PastFirstRun())
@@ -96,11 +96,12 @@ namespace WEEDastic.Tests
                 File.Delete(Path.Combine(CacheFolder(app), weeds[0].Id.ToString()));
             }
 
+            // None is in memory at a new start, so the catalogue is fetched again.
             using (var app = new AppSession(data))
             {
                 app.WaitFor("Button \"Camera\"");
-                Thread.Sleep(1500);
-                Assert.Equal(5, Directory.GetFiles(CacheFolder(app)).Length);
+                WaitForCatalogue(app);
+                Assert.Equal(6, Directory.GetFiles(CacheFolder(app)).Length);
                 var manager = app.Resolve<IWeedCatalogCacheManager>();
                 Assert.False(manager.IsUpdateRequired);
 
@@ -128,20 +129,12 @@ namespace WEEDastic.Tests
         [Fact]
         public void More_lists_the_cached_catalogue_with_a_search_and_a_weed_picked_there_is_the_photos_choice()
         {
-            string data;
             using (var app = new AppSession().PastFirstRun())
             {
-                data = app.DataDirectory;
                 WaitForCatalogue(app);
-            }
-
-            // A later start reads the catalogue from the file cache.
-            using (var app = new AppSession(data))
-            {
-                app.WaitFor("Button \"Camera\"");
                 var captured = ShowResultsOfAPhoto(app);
                 Assert.DoesNotContain("Black-grass", app.Screen());
-                app.Tap("Button \"More\"");
+                app.Tap("Label \"More\"");
                 var screen = app.WaitFor("Weed catalogue");
                 foreach (var name in new[] { "Fat hen", "Redroot pigweed", "Cleavers", "Common chickweed", "Black-grass", "Barnyard grass" })
                 {
@@ -154,7 +147,10 @@ namespace WEEDastic.Tests
                 Assert.Contains("Barnyard grass", screen);
                 Assert.DoesNotContain("Cleavers", screen);
 
-                app.Do("tap " + (app.NumberOf("Black-grass") + 1));
+                app.Tap("Label \"Black-grass\"");
+                app.WaitFor("Button \"This is my weed\"");
+                app.Tap("Button \"This is my weed\"");
+                app.WaitFor("Button \"Done\"");
                 app.Tap("Button \"Done\"");
                 app.WaitFor("Button \"Camera\"");
                 var feedback = Assert.Single(app.Recorded("recognition-feedback"));
@@ -199,8 +195,9 @@ namespace WEEDastic.Tests
                 Assert.Equal(app.BackendUrl + "/products/herbicide-beta", Assert.Single(app.OpenedUris).ToString());
 
                 app.Tap("This is my weed");
-                screen = app.WaitFor("Button \"Done\"");
-                Assert.Contains("Button \"Select\" selected_icon", screen.Substring(screen.IndexOf("Cleavers"), 200));
+                app.WaitFor("Button \"Done\"");
+                var results = (WeedRecognitionViewModel)app.OnUi(() => PageText.ShownPage(FormsPlatform.LoadedApplication).BindingContext);
+                Assert.Equal("Cleavers", results.Weeds.OfType<WeedItem>().Single(w => w.IsSelected).Name);
             }
         }
     }

@@ -137,6 +137,11 @@ namespace BRIRIBEX.WEEDastic.WeedInformation
                     }
                 }
 
+                if (_weedInformationCache.InMemoryWeeds == null)
+                {
+                    return true;
+                }
+
                 // Example: if the catalogue was cached at noon on the 1st, a refresh becomes due
                 // after noon on the 8th.
                 return DateTime.Now > _settingsManager.FullWeedCatalogueCacheDate.AddDays(7);

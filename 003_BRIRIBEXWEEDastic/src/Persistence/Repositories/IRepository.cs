@@ -7,6 +7,7 @@ namespace BRIRIBEX.WEEDastic.Persistence.Repositories
 {
     /// <summary>
     ///     Implements the base for repositories to retrieve or save entities.
+    ///     Generic data access for EntityBase types with a parameterless constructor.
     /// </summary>
     /// <typeparam name="T">Type of entity handled by repository.</typeparam>
     public interface IRepository<T> where T : EntityBase, new()
@@ -36,13 +37,14 @@ namespace BRIRIBEX.WEEDastic.Persistence.Repositories
         void Remove(T obsoleteEntity);
 
         /// <summary>
-        ///     Removes the entity with the given id from the database.
+        ///     Removes an entity by its Guid key, without needing a loaded instance.
         /// </summary>
         /// <param name="id">The id of the obsolete entity.</param>
         void RemoveById(Guid id);
 
         /// <summary>
-        ///     Loads the entities that match the predicate.
+        ///     Filters with an expression tree, so the predicate must stay translatable rather than
+        ///     calling arbitrary code.
         /// </summary>
         /// <param name="predicate">The condition the entities must meet.</param>
         IEnumerable<T> Load(Expression<Func<T, bool>> predicate);

@@ -26,7 +26,7 @@ namespace BRIRIBEX.WEEDastic.IO.Droid
 
         public IFileInfo GetFile(string path)
         {
-            if (!File.Exists(path)) throw new FileNotFoundException("File not found.", path);
+            if (!File.Exists(path)) return null;
 
             return new FileInfo(path);
         }

@@ -35,24 +35,28 @@ namespace BRIRIBEX.WEEDastic.ImageMgmt.UI.Views
             base.OnAppearing();
         }
 
-        void OnItemSelected(object sender, ItemTappedEventArgs tappedItem)
+        /// <summary>
+        /// Assumes the binding context is a CapturedImageMgmtViewModel; any other type makes the
+        /// cast yield null and the call throw.
+        /// </summary>
+        void OnItemSelected(object sender, ItemTappedEventArgs selectedItem)
         {
-            (BindingContext as CapturedImageMgmtViewModel)?.CapturedImageTappedCommand.Execute(tappedItem.Item);
+			(BindingContext as CapturedImageMgmtViewModel).CapturedImageTappedCommand.Execute(selectedItem.Item);
         }
 
         void OnDeleteItem(object sender, ItemTappedEventArgs tappedItem)
         {
-            Execute((BindingContext as CapturedImageMgmtViewModel)?.RemoveItemCommand, tappedItem.Item);
+            Execute((BindingContext as CapturedImageMgmtViewModel).RemoveItemCommand, tappedItem.Item);
         }
 
         void OnSendItem(object sender, ItemTappedEventArgs tappedItem)
         {
-            Execute((BindingContext as CapturedImageMgmtViewModel)?.SendItemCommand, tappedItem.Item);
+            Execute((BindingContext as CapturedImageMgmtViewModel).SendItemCommand, tappedItem.Item);
         }
 
         private static void Execute(System.Windows.Input.ICommand command, object item)
         {
-            if (command != null && command.CanExecute(item))
+            if (command.CanExecute(item))
                 command.Execute(item);
         }
 

@@ -1,4 +1,5 @@
 using Xamarin.Forms.Xaml;
+using MvvmCross.Core.Platform;
 using BRIRIBEX.WEEDastic.Map.Controls;
 using BRIRIBEX.WEEDastic.WeedInformation.UI.Views;
 using BRIRIBEX.WEEDastic.WeedInformation.UI.ViewModels;

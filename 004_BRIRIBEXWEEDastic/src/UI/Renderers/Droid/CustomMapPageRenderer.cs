@@ -1,14 +1,14 @@
 using Android.Views;
-using BRIRIBEX.WEEDastic.Map.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using CustomMapPageRenderer = BRIRIBEX.WEEDastic.UI.Renderers.Droid.CustomMapPageRenderer;
 
-[assembly: ExportRenderer(typeof(CustomMapPage), typeof(CustomMapPageRenderer))]
+[assembly: ExportRenderer(typeof(Page), typeof(CustomMapPageRenderer))]
 namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
 {
     /// <summary>
-    /// The renderer of the map pages; it only forwards visibility changes.
+    /// Registered for every Page, so all pages on Android use this renderer; it only forwards
+    /// visibility changes.
     /// </summary>
     public class CustomMapPageRenderer : PageRenderer
     {

@@ -193,7 +193,7 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.EmguCV
             await this.PreviewProvider.StartPreviewAsync();
 
             this.SetNativeControl(this.PreviewProvider.InitializeNativeControl());
-            e.NewElement.StopCameraHandler += (sender, args) => this.PhotoProvider?.Stop();
+            e.NewElement.StopCameraHandler += (sender, args) => this.PhotoProvider.Stop();
 
             Trace.TraceInformation("OK. Native control set and preview started.");
         }
