@@ -108,9 +108,12 @@ namespace Zenbeto {
 
         public MapViewNative() : base("BaseMapView") { }
 
+        /// <summary>The engine's licence state, which the view and the package manager follow; no key sets it.</summary>
+        public static bool LicenseRegistered { get; private set; }
+
         public static bool RegisterLicense(string key) {
             Utils.Log.Error("License refused: the map license key '" + key + "' is not valid; this engine accepts no key.");
-            return false;
+            return LicenseRegistered = false;
         }
 
         private double Scale => 256 * Math.Pow(2, ZoomLevel) / World;

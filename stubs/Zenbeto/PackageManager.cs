@@ -1,17 +1,23 @@
 // Stand-in for the map SDK's offline package manager (Zenbeto.PackageManager): the package list and
 // packages come over HTTP from the server named by ZENBETO_PACKAGE_SERVER ({base}packages.json,
 // {base}packages/{id}); downloaded packages are files in the manager's folder. A listed package
-// covers its "bounds" (west, south, east, north in WGS84 degrees).
+// covers its "bounds" (west, south, east, north in WGS84 degrees). It follows the engine's licence:
+// unlicensed (and the placeholder key never licenses it), Start fails, a list download reports a
+// failed list and each package download fails for want of an offline plan. Only the test assembly,
+// which sees this assembly's internals, passes a manager behind that check by its own call.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Runtime.CompilerServices;
 using System.Text.Json;
 using System.Threading;
 using Zenbeto.Core;
 using Zenbeto.Projections;
+
+[assembly: InternalsVisibleTo("WEEDastic.Tests")]
 
 namespace Zenbeto.PackageManager {
     public enum PackageAction { PackageActionReady, PackageActionWaiting, PackageActionDownloading, PackageActionCopying, PackageActionRemoving }
@@ -36,10 +42,8 @@ namespace Zenbeto.PackageManager {
 
     public class PackageInfoVector : SwigObject, IEnumerable<PackageInfo> {
         internal PackageInfoVector(IntPtr cPtr, bool cMemoryOwn) : base(cPtr, cMemoryOwn) { }
-        private List<NObj> Items => ((ListNative)N).Items;
-        public int Count => Items.Count;
-        public PackageInfo this[int index] => new PackageInfo(Engine.New(Items[index]), true);
-        public IEnumerator<PackageInfo> GetEnumerator() => Enumerable.Range(0, Count).Select(i => this[i]).GetEnumerator();
+        public IEnumerator<PackageInfo> GetEnumerator() =>
+            ((ListNative)N).Items.Select(o => new PackageInfo(Engine.New(o), true)).GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
@@ -52,7 +56,6 @@ namespace Zenbeto.PackageManager {
         private PackageManagerNative M => (PackageManagerNative)N;
 
         public PackageManagerListener PackageManagerListener {
-            get => PackageManagerListener.SwigCreatePolymorphicInstancePackageManagerListener(Engine.New(M.Listener), true);
             set {
                 M.Listener = value == null ? null : Engine.Obj(PackageManagerListener.getCPtr(value));
                 M.Set("ListenerRef", value);
@@ -78,6 +81,9 @@ namespace Zenbeto.PackageManager {
         public bool StartPackageDownload(string packageId) => M.Enqueue(packageId, PackageManagerNative.JobKind.Download);
         public bool StartPackageRemove(string packageId) => M.Enqueue(packageId, PackageManagerNative.JobKind.Remove);
         public void SetPackagePriority(string packageId, int priority) => M.SetPriority(packageId, priority);
+
+        /// <summary>A test's own call: this manager then acts as a licensed one. Nothing else calls it.</summary>
+        internal void TestBehindTheLicence() => M.TestLicensed = true;
     }
 
     internal sealed class PackageRecord {
@@ -109,6 +115,9 @@ namespace Zenbeto.PackageManager {
         private Thread _worker;
         private bool _running;
         public NObj Listener;
+        public bool TestLicensed;
+
+        private bool Licensed => MapViewNative.LicenseRegistered || TestLicensed;
 
         public PackageManagerNative(string source, string folder) : base("ZenbetoPackageManager") {
             Set("Source", source);
@@ -150,6 +159,10 @@ namespace Zenbeto.PackageManager {
         }
 
         public bool Start() {
+            if (!Licensed) {
+                Utils.Log.Error("Package manager not started: no map licence is registered.");
+                return false;
+            }
             lock (_jobs) {
                 _running = true;
                 if (_worker == null) {
@@ -162,6 +175,13 @@ namespace Zenbeto.PackageManager {
         }
 
         public bool Enqueue(string id, JobKind kind) {
+            if (!Licensed && kind != JobKind.Remove) {
+                ThreadPool.QueueUserWorkItem(_ => {
+                    if (kind == JobKind.List) Engine.Fire(Listener, 1);
+                    else Engine.Fire(Listener, 5, id, VersionOf(id), (int)PackageErrorType.PackageErrorTypeNoOfflinePlan);
+                });
+                return false;
+            }
             lock (_jobs) {
                 if (kind == JobKind.Download && !_server.Any(p => p.Id == id)) return false;
                 if (kind == JobKind.Remove) {

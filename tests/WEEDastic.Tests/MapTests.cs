@@ -29,9 +29,9 @@ using MapView = Zenbeto.Ui.MapView;
 namespace WEEDastic.Tests
 {
     /// <summary>
-    /// The map licence is refused, so the phone shows no map; behind that check the tests drive the
-    /// app's map code (MapService, MapListener, MapPackageManager, the view models) on a map view of
-    /// the engine stand-in.
+    /// The map licence is refused, so the phone shows no map and gets no offline map package; behind
+    /// that check the tests drive the app's map code (MapService, MapListener, MapPackageManager, the
+    /// view models) on a map view of the engine stand-in and a package manager passed by their own call.
     /// </summary>
     public class MapTests
     {
@@ -120,6 +120,7 @@ namespace WEEDastic.Tests
             using (var app = Started())
             {
                 data = app.DataDirectory;
+                BehindTheLicence(app);
                 OpenOfflineMaps(app);
                 var node = Node(app, "DE-NW");
                 var changes = new List<MapConfigurationChangedMessage>();
@@ -150,6 +151,7 @@ namespace WEEDastic.Tests
             using (var app = new AppSession(data))
             {
                 app.WaitFor("Button \"Map\"");
+                BehindTheLicence(app);
                 OpenOfflineMaps(app);
                 var node = Node(app, "DE-NW");
                 Assert.Equal(MapDownloadState.Refresh, node.DownloadState);
@@ -161,6 +163,21 @@ namespace WEEDastic.Tests
                 Until(() => node.Info == "available (2 MB)");
                 Assert.Equal(MapDownloadState.Download, node.DownloadState);
                 Assert.Empty(app.Resolve<IMapPackageManager>().GetLocalMaps().Result);
+            }
+        }
+
+        [Fact]
+        public void Offline_maps_list_no_package_while_the_licence_is_refused()
+        {
+            using (var app = Started())
+            {
+                app.Tap("Button \"More options\"");
+                TapNumberedAbove(app, "OFFLINE MAPS");
+                app.WaitFor("Use offline maps");
+                ((MapConfigurationViewModel)Shown(app).BindingContext).WaitForInitialization().Wait();
+                var screen = app.WaitFor("Africa");
+                Assert.Contains("Germany", screen);
+                Assert.DoesNotContain("available", screen);
             }
         }
 
@@ -177,6 +194,7 @@ namespace WEEDastic.Tests
             using (var app = new AppSession())
             {
                 app.WaitFor("Before you start");
+                BehindTheLicence(app);
                 var viewModel = app.OnUi(() => MvvmCross.Platform.Mvx.IocConstruct<MapConfigurationViewModel>());
                 viewModel.WaitForInitialization().Wait();
                 var report = app.Resolve<IMapPackageManager>().DownloadPackageStatus;
@@ -200,11 +218,12 @@ namespace WEEDastic.Tests
             using (var app = new AppSession())
             {
                 app.WaitFor("Before you start");
-                var german = new MapPackageManager(app.Resolve<IFileManager>()).GetAllOfflineMaps("de-AT").Result;
+                var german = BehindTheLicence(new MapPackageManager(app.Resolve<IFileManager>())).GetAllOfflineMaps("de-AT").Result;
                 var bavaria = german.Single(r => r.Id == "DE-BY");
                 Assert.Equal(("Europa/Deutschland/Bayern", "Bayern", 2, 1), (bavaria.Name, bavaria.GetCountryName(), bavaria.Size, bavaria.Version));
-                Assert.Equal("Europe/Austria", new MapPackageManager(app.Resolve<IFileManager>()).GetAllOfflineMaps("pl").Result.Single(r => r.Id == "AT").Name);
+                Assert.Equal("Europe/Austria", BehindTheLicence(new MapPackageManager(app.Resolve<IFileManager>())).GetAllOfflineMaps("pl").Result.Single(r => r.Id == "AT").Name);
 
+                BehindTheLicence(app);
                 var viewModel = app.OnUi(() => MvvmCross.Platform.Mvx.IocConstruct<MapConfigurationViewModel>());
                 viewModel.WaitForInitialization().Wait();
                 var europe = viewModel.MapNodes.TakeWhile(n => n.Name != "North America").Select(n => (n.ViewType, n.Name, n.Id)).ToList();
@@ -229,7 +248,7 @@ namespace WEEDastic.Tests
             using (var app = new AppSession())
             {
                 app.WaitFor("Before you start");
-                var packageManager = app.Resolve<IMapPackageManager>();
+                var packageManager = BehindTheLicence(app);
                 var settings = app.Resolve<ISettingsManager>();
                 packageManager.GetAllOfflineMaps("en").Wait();
                 var ready = new ManualResetEventSlim();
@@ -269,6 +288,15 @@ namespace WEEDastic.Tests
             app.WaitFor("Button \"Map\"");
             return app;
         }
+
+        /// <summary>The test's own call past the refused licence: the package manager then reaches the package server.</summary>
+        private static MapPackageManager BehindTheLicence(MapPackageManager packageManager)
+        {
+            packageManager.PackageManager.TestBehindTheLicence();
+            return packageManager;
+        }
+
+        private static MapPackageManager BehindTheLicence(AppSession app) => BehindTheLicence((MapPackageManager)app.Resolve<IMapPackageManager>());
 
         private static Page Shown(AppSession app) => app.OnUi(() => PageText.ShownPage(FormsPlatform.LoadedApplication));
 

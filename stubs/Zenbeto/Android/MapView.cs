@@ -8,16 +8,15 @@ using Zenbeto.Core;
 
 namespace Zenbeto.Ui {
     public class MapView : View, IMapView {
-        private static bool _licenseRegistered;
         private readonly BaseMapView _baseMapView = new BaseMapView();
 
         public MapView(Context context) : base(context) {
         }
 
         /// <summary>Registers the SDK licence; the stand-in engine refuses every key (and logs it).</summary>
-        public static bool RegisterLicense(string licenseKey, Context context) => _licenseRegistered = BaseMapView.RegisterLicense(licenseKey, null);
+        public static bool RegisterLicense(string licenseKey, Context context) => BaseMapView.RegisterLicense(licenseKey, null);
 
-        public bool LicenseRegistered => _licenseRegistered;
+        public bool LicenseRegistered => MapViewNative.LicenseRegistered;
 
         public Options Options => _baseMapView.GetOptions();
 
