@@ -135,6 +135,9 @@ namespace Stubs.Phone
                     case "key" when parts.Length > 1 && parts[1] == "volume":
                         ActivityManager.DispatchKey(global::Android.Views.Keycode.VolumeDown);
                         break;
+                    case "network" when parts.Length > 1 && (parts[1] == "on" || parts[1] == "off"):
+                        PhoneNetwork.Switch(parts[1] == "on");
+                        break;
                     case "push":
                         PushService.Deliver(line.Length > 5 ? line.Substring(5) : "");
                         Write(Notifications());
@@ -147,7 +150,7 @@ namespace Stubs.Phone
                     case "show":
                         break;
                     default:
-                        throw new HostError("commands: tap N, text N words, toggle N, item N K, swipe N K, answer ok|yes|no|K, back, key volume, push TEXT, open K, wait SECONDS, show, quit");
+                        throw new HostError("commands: tap N, text N words, toggle N, item N K, swipe N K, answer ok|yes|no|K, back, key volume, network off|on, push TEXT, open K, wait SECONDS, show, quit");
                 }
             }
             catch (Exception e) when (e is HostError || e.TargetSite?.DeclaringType == typeof(PageText))

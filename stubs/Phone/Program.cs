@@ -55,6 +55,7 @@ namespace Stubs.Phone
             var backendUrl = new Uri(Environment.GetEnvironmentVariable("WEEDASTIC_BACKEND_URL") ?? "http://127.0.0.1:5080");
             Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_SNS", new Uri(backendUrl, "/sns/").ToString());
             Environment.SetEnvironmentVariable("ZENBETO_PACKAGE_SERVER", new Uri(backendUrl, "/maps/").ToString());
+            PhoneNetwork.Reset();
 
             var host = new Host(Console.Out);
             host.Write($"Phone: data {data}");

@@ -40,6 +40,7 @@ namespace WEEDastic.Tests
             typeof(PersistenceContextBase).GetField("HasDatastoreInitializationCheckBeenPerfomed", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
             ActivityManager.Reset();
             PushService.Reset();
+            PhoneNetwork.Reset();
 
             Port = FreePort();
             BackendUrl = "http://127.0.0.1:" + Port;

@@ -1,12 +1,9 @@
 // Stand-in for Plugin.Connectivity (CrossConnectivity, Abstractions.IConnectivity,
-// ConnectivityChangedEventArgs, ConnectivityChangedEventHandler) over
-// System.Net.NetworkInformation. IsConnected is true when any network interface other than
-// loopback is up, or when the loopback interface is up: the app's servers run on 127.0.0.1
-// here, so loopback alone is a working connection. ConnectivityChanged is raised from
-// NetworkChange.NetworkAvailabilityChanged / NetworkAddressChanged when IsConnected flips.
+// ConnectivityChangedEventArgs, ConnectivityChangedEventHandler): reports the phone's network,
+// which is on at start and which the phone (Stubs.Android.PhoneNetwork) switches through
+// ConnectivityImplementation.OnNetworkChanged, as Android's connectivity broadcast does.
+// ConnectivityChanged is raised when IsConnected flips.
 using System;
-using System.Linq;
-using System.Net.NetworkInformation;
 using Plugin.Connectivity.Abstractions;
 
 namespace Plugin.Connectivity.Abstractions
@@ -30,84 +27,38 @@ namespace Plugin.Connectivity
 {
     public static class CrossConnectivity
     {
-        private static readonly Lazy<IConnectivity> Implementation = new Lazy<IConnectivity>(() => new NetworkConnectivity());
+        public static IConnectivity Current => ConnectivityImplementation.Current;
+    }
 
-        public static IConnectivity Current => Implementation.Value;
+    public sealed class ConnectivityImplementation : IConnectivity
+    {
+        private readonly object _gate = new object();
+        private bool _isConnected = true;
 
-        private sealed class NetworkConnectivity : IConnectivity
+        public static ConnectivityImplementation Current { get; } = new ConnectivityImplementation();
+
+        public bool IsConnected
         {
-            private readonly object _gate = new object();
-            private ConnectivityChangedEventHandler _handlers;
-            private bool _lastState;
-            private bool _listening;
+            get { lock (_gate) return _isConnected; }
+        }
 
-            public bool IsConnected
+        public event ConnectivityChangedEventHandler ConnectivityChanged;
+
+        /// <summary>The phone's network went on or off; raises ConnectivityChanged when that flips IsConnected.</summary>
+        public void OnNetworkChanged(bool isConnected)
+        {
+            lock (_gate)
             {
-                get
-                {
-                    try
-                    {
-                        if (NetworkInterface.GetIsNetworkAvailable())
-                            return true;
-                        return NetworkInterface.GetAllNetworkInterfaces().Any(n =>
-                            n.NetworkInterfaceType == NetworkInterfaceType.Loopback && n.OperationalStatus != OperationalStatus.Down);
-                    }
-                    catch (NetworkInformationException)
-                    {
-                        return false;
-                    }
-                }
+                if (_isConnected == isConnected)
+                    return;
+                _isConnected = isConnected;
             }
 
-            public event ConnectivityChangedEventHandler ConnectivityChanged
-            {
-                add
-                {
-                    lock (_gate)
-                    {
-                        _handlers += value;
-                        if (!_listening)
-                        {
-                            _lastState = IsConnected;
-                            NetworkChange.NetworkAvailabilityChanged += OnNetworkChanged;
-                            NetworkChange.NetworkAddressChanged += OnNetworkChanged;
-                            _listening = true;
-                        }
-                    }
-                }
-                remove
-                {
-                    lock (_gate)
-                    {
-                        _handlers -= value;
-                        if (_handlers == null && _listening)
-                        {
-                            NetworkChange.NetworkAvailabilityChanged -= OnNetworkChanged;
-                            NetworkChange.NetworkAddressChanged -= OnNetworkChanged;
-                            _listening = false;
-                        }
-                    }
-                }
-            }
+            ConnectivityChanged?.Invoke(this, new ConnectivityChangedEventArgs { IsConnected = isConnected });
+        }
 
-            public void Dispose()
-            {
-            }
-
-            private void OnNetworkChanged(object sender, EventArgs e)
-            {
-                ConnectivityChangedEventHandler handlers;
-                bool state;
-                lock (_gate)
-                {
-                    state = IsConnected;
-                    if (state == _lastState)
-                        return;
-                    _lastState = state;
-                    handlers = _handlers;
-                }
-                handlers?.Invoke(this, new ConnectivityChangedEventArgs { IsConnected = state });
-            }
+        public void Dispose()
+        {
         }
     }
 }
