@@ -246,6 +246,32 @@ namespace WEEDastic.Tests
         }
 
         [Fact]
+        public void A_photo_taken_offline_is_kept_unsent_and_recognize_all_sends_it_when_the_network_is_back()
+        {
+            using (var app = new AppSession(camera: Photo(Chickweed)))
+            {
+                OpenCamera(app);
+                app.Do("network off");
+                TakePhoto(app);
+                app.Tap("Button \"Recognize photos\"");
+                Assert.Contains("The photos could not be sent.", app.WaitFor("-- Dialog: Sending failed --"));
+                app.Do("answer ok");
+                app.WaitFor("Button \"Gallery\"");
+                Assert.Equal(CapturedImageStates.Pending, Assert.Single(Stored(app)).State);
+
+                app.Do("network on");
+                Assert.Empty(app.Recorded("weed-recognition"));
+                System.Threading.Thread.Sleep(2100);
+                app.Tap("Button \"Gallery\"");
+                app.WaitFor("TextView \"n/a\"");
+                app.Tap("Toolbar \"Recognize all\"");
+
+                Assert.Contains("Common chickweed", app.WaitFor("Button \"Cancel\""));
+                Assert.Equal(CapturedImageStates.Transmitted, Assert.Single(Stored(app)).State);
+            }
+        }
+
+        [Fact]
         public void A_picked_weed_is_stored_on_the_photo_sent_as_feedback_and_kept_after_a_restart()
         {
             string data;
