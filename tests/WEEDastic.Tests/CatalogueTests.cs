@@ -203,5 +203,21 @@ namespace WEEDastic.Tests
                 Assert.Contains("Button \"Select\" selected_icon", screen.Substring(screen.IndexOf("Cleavers"), 200));
             }
         }
+
+        [Fact]
+        public void Show_on_map_of_a_lower_ranked_result_names_that_weed()
+        {
+            using (var app = new AppSession().PastFirstRun())
+            {
+                WaitForCatalogue(app);
+                ShowResultsOfAPhoto(app);
+                app.Tap("Label \"Barnyard grass\"");
+                app.WaitFor("Button \"Show on map\"");
+                app.Tap("Button \"Show on map\"");
+                var screen = app.WaitFor("[map not shown: licence refused]");
+                Assert.Contains("Label \"Barnyard grass\"", screen);
+                Assert.DoesNotContain("Cleavers", screen);
+            }
+        }
     }
 }

@@ -1,7 +1,7 @@
 namespace BRIRIBEX.WEEDastic.WeedInformation.Dtos
 {
 	   /// <summary>
-	   /// The first entry of Weeds is the one shown on the location page.
+	   /// The location page shows the entry of the result's WeedId, or the first one when no WeedId is given.
 	   /// </summary>
 	   public class WeedInformationResponse
     {

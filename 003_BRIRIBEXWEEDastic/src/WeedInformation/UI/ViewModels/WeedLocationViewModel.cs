@@ -294,7 +294,7 @@ namespace BRIRIBEX.WEEDastic.WeedInformation.UI.ViewModels
 			if (parameter.WeedInformationResponse.Weeds == null)
 				throw new ArgumentNullException(nameof(parameter), $"{nameof(parameter)}.{nameof(parameter.WeedInformationResponse)}.{nameof(parameter.WeedInformationResponse.Weeds)} has not to be NULL.");
 
-			var weed = parameter.WeedInformationResponse.Weeds.FirstOrDefault();
+			var weed = parameter.WeedInformationResponse.Weeds.FirstOrDefault(x => parameter.WeedRecognitionResult.WeedId == Guid.Empty || x.Id == parameter.WeedRecognitionResult.WeedId);
 			// With no weed or with a missing coordinate there is nothing to place on the map, so
 			// the view closes instead of showing.
 			if (weed == null || !(parameter.WeedRecognitionRequest.LocationLatitude != null && parameter.WeedRecognitionRequest.LocationLongitude != null))
