@@ -180,6 +180,28 @@ namespace WEEDastic.Tests
         }
 
         [Fact]
+        public void With_gps_on_and_no_new_fix_a_photo_takes_the_last_seen_position()
+        {
+            using (var app = new AppSession(camera: Photo("#28A028")))
+            {
+                try
+                {
+                    OpenCamera(app);
+                    TakePhoto(app);
+                    DeviceSettings.GpsLatitude = DeviceSettings.GpsLongitude = null;
+                    DeviceSettings.GpsOnWithoutFix = true;
+                    app.Tap("Button \"Take another photo\"");
+                    TakePhoto(app);
+                    Assert.Equal((50.77, 7.27), (Session(app).CapturedImage.LocationLatitude, Session(app).CapturedImage.LocationLongitude));
+                }
+                finally
+                {
+                    DeviceSettings.GpsOnWithoutFix = false;
+                }
+            }
+        }
+
+        [Fact]
         public void A_photo_deleted_from_the_session_is_neither_sent_nor_stored()
         {
             using (var app = new AppSession(camera: Photo(Chickweed)))

@@ -297,7 +297,7 @@ namespace BRIRIBEX.WEEDastic.ImageAcquisition.UI.ViewModels
         private void StartAcquireLocation()
         {
             // After the delay, a location is filled in only if no real fix arrived. The last-seen
-            // location is used only when GPS is not enabled; otherwise the current region's
+            // location is used when one exists; otherwise the current region's
             // default coordinates are used, so the shutter never waits forever for a fix.
             Task.Delay(_startGpsWatchingDelay).ContinueWith(task =>
             {
@@ -307,8 +307,7 @@ namespace BRIRIBEX.WEEDastic.ImageAcquisition.UI.ViewModels
                     {
                         if (_currentLocation == null)
                         {
-                            if (_deviceService.GpsAvailability != GpsAvailabilityStates.Enabled &&
-                                _locationService.LastSeenLocation != null &&
+                            if (_locationService.LastSeenLocation != null &&
                                 _locationService.LastSeenLocation.Coordinates != null)
                             {
                                 _currentLocation = new GpsLocation()
