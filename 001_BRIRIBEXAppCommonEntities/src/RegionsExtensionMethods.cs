@@ -260,9 +260,7 @@ namespace BRIRIBEX.App.Common.Entities
                     return Regions.SriLanka;
                 case "sa":
                     return Regions.SaudiArabia;
-                // "sz" is the code this switch uses for Sudan. There is no "sd" case, so "sd"
-                // reaches the default.
-                case "sz":
+                case "sd":
                     return Regions.Sudan;
                 // "sv" is matched here, so "se" reaches the default and gives Germany.
                 case "sv":

@@ -9,6 +9,7 @@ namespace WEEDastic.Tests
         [InlineData("DE", Regions.Germany)]
         [InlineData("at", Regions.Austria)]
         [InlineData("da", Regions.Denmark)]
+        [InlineData("sd", Regions.Sudan)]
         [InlineData("xx", Regions.Germany)]
         public void GetRegionByString_maps_codes_and_falls_back_to_Germany(string code, Regions expected)
         {
