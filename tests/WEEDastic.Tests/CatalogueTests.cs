@@ -200,5 +200,21 @@ namespace WEEDastic.Tests
                 Assert.Equal("Cleavers", results.Weeds.OfType<WeedItem>().Single(w => w.IsSelected).Name);
             }
         }
+
+        [Fact]
+        public void Show_on_map_of_a_lower_ranked_result_names_that_weed()
+        {
+            using (var app = new AppSession().PastFirstRun())
+            {
+                WaitForCatalogue(app);
+                ShowResultsOfAPhoto(app);
+                app.Tap("Label \"Barnyard grass\"");
+                app.WaitFor("Button \"Show on map\"");
+                app.Tap("Button \"Show on map\"");
+                var screen = app.WaitFor("[map not shown: licence refused]");
+                Assert.Contains("Label \"Barnyard grass\"", screen);
+                Assert.DoesNotContain("Cleavers", screen);
+            }
+        }
     }
 }
