@@ -127,6 +127,24 @@ namespace WEEDastic.Tests
         }
 
         [Fact]
+        public void A_refresh_that_fails_leaves_no_catalogue_and_the_next_check_asks_for_one()
+        {
+            using (var app = new AppSession().PastFirstRun())
+            {
+                WaitForCatalogue(app);
+                app.Do("network off");
+                var manager = app.Resolve<IWeedCatalogCacheManager>();
+                Assert.True(manager.UpdateWeedCatalogCacheAsync().Wait(TimeSpan.FromSeconds(20)));
+                app.Do("network on");
+
+                Assert.Null(app.Resolve<IJsonFileCache<WeedInfo>>().InMemoryWeeds);
+                Assert.Empty(Directory.GetFiles(CacheFolder(app)));
+                Assert.Equal(DateTime.MinValue, app.Resolve<ISettingsManager>().FullWeedCatalogueCacheDate);
+                Assert.True(manager.IsUpdateRequired);
+            }
+        }
+
+        [Fact]
         public void More_lists_the_cached_catalogue_with_a_search_and_a_weed_picked_there_is_the_photos_choice()
         {
             using (var app = new AppSession().PastFirstRun())
