@@ -14,6 +14,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using AListView = Android.Widget.ListView;
 using AView = Android.Views.View;
+using AViewGroup = Android.Views.ViewGroup;
 
 namespace Stubs.Phone
 {
@@ -143,7 +144,7 @@ namespace Stubs.Phone
             }
 
             var rows = Rows(view);
-            if (NativeList(view) is AListView nativeList)
+            if (NativeList(view) is AViewGroup nativeList)
             {
                 NativeRows(w, nativeList, depth + 1);
             }
@@ -172,7 +173,7 @@ namespace Stubs.Phone
         private static string Describe(View v) => v switch
         {
             Label l => $" \"{(l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(s => s.Text)) : l.Text)}\"",
-            Button b => $" \"{b.Text}\"{Source(b.ImageSource)}",
+            Button b => $" \"{b.Text}\"{Source(b.ImageSource ?? b.GetType().GetProperty("Source")?.GetValue(b) as ImageSource)}",
             SearchBar s => $" \"{s.Text}\" (placeholder \"{s.Placeholder}\")",
             Entry e => $" \"{e.Text}\" (placeholder \"{e.Placeholder}\")",
             Editor e => $" \"{e.Text}\" (placeholder \"{e.Placeholder}\")",
@@ -354,13 +355,14 @@ namespace Stubs.Phone
             return $" [{t.Name}{(text != null ? $" \"{text}\"" : "")}{image}{(on == null ? "" : on.Value ? " on" : " off")}{(enabled == false ? " disabled" : "")}]";
         }
 
-        // The native list a renderer draws for a view (e.g. a swipe list), or null.
-        private static AListView NativeList(View v)
+        // The native list a renderer draws for a view (e.g. a swipe list, a gallery's RecyclerView), or null.
+        private static AViewGroup NativeList(View v)
         {
             try
             {
                 var renderer = FormsPlatform.GetOrCreateRenderer(v);
-                return renderer?.GetType().GetProperty("Control")?.GetValue(renderer) as AListView;
+                var native = renderer?.GetType().GetProperty("Control")?.GetValue(renderer);
+                return native is AListView or global::Android.Support.V7.Widget.RecyclerView ? (AViewGroup)native : null;
             }
             catch (Exception)
             {
@@ -369,7 +371,7 @@ namespace Stubs.Phone
         }
 
         // The row views of a native list; a swipe list shows a row's back view (its actions) only while it is swiped open.
-        private static void NativeRows(Writer w, AListView list, int depth)
+        private static void NativeRows(Writer w, AViewGroup list, int depth)
         {
             var swipe = list as SwipeListView;
             for (int i = 0; i < list.ChildCount; i++)
@@ -396,7 +398,7 @@ namespace Stubs.Phone
                     w.Line(depth, $"TextView \"{t.Text}\"");
                     break;
                 case global::Android.Widget.ImageView img when img.Drawable != null || img.ImageResource != 0:
-                    w.Line(depth, "ImageView " + (img.ImageResource != 0 ? AppResources.NameOf(img.ImageResource)
+                    w.Line(depth, (img.HasOnClickListeners ? w.Number(img) : "") + "ImageView " + (img.ImageResource != 0 ? AppResources.NameOf(img.ImageResource)
                         : img.Drawable is global::Android.Graphics.Drawables.BitmapDrawable bd ? $"bitmap {bd.Bitmap?.Width}x{bd.Bitmap?.Height}" : "drawable"));
                     break;
                 case global::Android.Views.ViewGroup g:

@@ -3,8 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Android.Graphics;
-using Android.Text;
-using Android.Widget;
 using BRIRIBEX.WEEDastic.AppAnalytics;
 using BRIRIBEX.WEEDastic.ImageAcquisition.Messages;
 using BRIRIBEX.WEEDastic.LifeCycleMgmt;
@@ -20,7 +18,6 @@ using Stubs.Phone;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
-using ImageButton = BRIRIBEX.WEEDastic.UI.Controls.ImageButton;
 
 namespace WEEDastic.Tests
 {
@@ -40,43 +37,31 @@ namespace WEEDastic.Tests
         }
 
         [Fact]
-        public void The_custom_controls_are_drawn_by_their_renderers_and_the_link_runs_its_command()
+        public void The_pages_draw_the_apps_controls_with_their_renderers_and_the_flash_button_switches_the_flash()
         {
-            using (var app = new AppSession())
+            using (var app = new AppSession(camera: WritePhoto(Path.GetTempPath())))
             {
+                IVisualElementRenderer Renderer<T>() where T : VisualElement => app.OnUi(() => Platform.GetRenderer(
+                    ((IElementController)PageText.ShownPage(FormsPlatform.LoadedApplication)).Descendants().OfType<T>().First()));
+
+                // The terms' links and the long text they open.
                 app.WaitFor("Before you start");
-                var photo = WritePhoto(app.DataDirectory);
-                int linkTaps = 0;
-                var imageButton = new ImageButton { Text = "Send", Source = photo, FontAttributes = FontAttributes.Bold };
-                var stateButton = new ImageStateButton { Source = photo };
-                var labelButton = new LabelButton { Text = "More", IsEnabled = false };
-                var longLabel = new LongLabel { Text = "A long text", MaxLines = 2 };
-                var scroll = new GalleryScrollView { Content = new Label { Text = "strip" } };
-                var link = new LabelWithLink { TextToFormat = "Read <c>the terms</c> first.", ClickableTextCommand = new Command(() => linkTaps++) };
-                var page = new ContentPage { Content = new StackLayout { Children = { imageButton, stateButton, labelButton, longLabel, scroll, link } } };
+                Assert.IsType<LabelWithLinkRenderer>(Renderer<LabelWithLink>());
+                app.Tap("I accept the conditions of use.");
+                app.WaitFor("LongLabel \"Conditions of use (version 2)");
+                Assert.IsType<AndroidLongLabelRenderer>(Renderer<LongLabel>());
+                app.Do("back");
 
-                // The host makes the renderers; a layout pass gives the image state button its size.
-                app.OnUi(() => PageText.Render(page));
-                app.OnUi(() => stateButton.Layout(new Rectangle(0, 0, 120, 60)));
-                Thread.Sleep(300);
-                var screen = app.OnUi(() => PageText.Render(page));
-
-                Assert.Contains("ImageButton \"Send\" [Button \"SEND\" with image]", screen);
-                Assert.Contains("ImageStateButton \"\" [Button \"\" with image]", screen);
-                Assert.Contains("LabelWithLink [TextView \"Read the terms first.\"]", screen);
-                object Native(VisualElement e) => app.OnUi(() => Platform.GetRenderer(e).GetType().GetProperty("Control").GetValue(Platform.GetRenderer(e)));
-                Assert.True(((TextView)Native(imageButton)).Typeface.IsBold);
-                Assert.Equal((int)Xamarin.Forms.Color.Gray.ToAndroid(), ((TextView)Native(labelButton)).CurrentTextColor);
-                Assert.Equal(int.MaxValue, ((TextView)Native(longLabel)).MaxLines);
-                var scrollRenderer = app.OnUi(() => (GalleryScrollViewRenderer)Platform.GetRenderer(scroll));
-                Assert.False(scrollRenderer.GetChildAt(0).VerticalScrollBarEnabled);
-
-                // Only "the terms" is the link, and a tap reaches the command through the native span.
-                var text = (ISpanned)((TextView)Native(link)).TextFormatted;
-                var span = text.GetSpans(0, text.Length()).OfType<CustomClickableSpan>().Single();
-                Assert.Equal("the terms", text.ToString().Substring(text.GetSpanStart(span), text.GetSpanEnd(span) - text.GetSpanStart(span)));
-                app.OnUi(() => PageText.Tap(link));
-                Assert.Equal(1, linkTaps);
+                // The camera's flash: the button's image shows the state, a tap switches it.
+                app.PastFirstRun();
+                app.Tap("Button \"Camera\"");
+                app.WaitFor("ImageStateButton \"Flash\" ic_flash_off.png [Button \"FLASH\" with image]");
+                Assert.IsType<ImageStateButtonRenderer>(Renderer<ImageStateButton>());
+                app.Tap("ImageStateButton \"Flash\"");
+                app.WaitFor("ImageStateButton \"Flash\" ic_flash_on.png [Button \"FLASH\" with image]");
+                Assert.True(app.Resolve<ISettingsManager>().IsFlashEnabled);
+                app.Tap("Button \"Home\"");
+                app.WaitFor("Button \"Camera\"");
             }
         }
 

@@ -189,11 +189,11 @@ namespace WEEDastic.Tests
                 var first = Session(app).CapturedImage.Id;
                 app.Tap("Button \"Take another photo\"");
                 TakePhoto(app);
-                app.WaitFor("[3] Button \"Delete\"");
+                app.WaitFor("[3] ImageView ic_gallery_item_photo_vector");
 
-                // The photo just taken is the last row.
+                // The photo just taken is the last one; its state icon deletes it.
                 app.Do("tap 3");
-                Assert.DoesNotContain("[3] Button \"Delete\"", app.Screen());
+                Assert.DoesNotContain("[3] ImageView", app.Screen());
                 app.Tap("Button \"Recognize photos\"");
 
                 var results = app.WaitFor("Button \"Cancel\"");

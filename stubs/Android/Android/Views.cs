@@ -198,6 +198,8 @@ namespace Android.Views
 
         public event EventHandler Click;
 
+        public bool HasOnClickListeners => Click != null;
+
         public void SetPadding(int left, int top, int right, int bottom)
         {
             PaddingLeft = left;

@@ -24,14 +24,34 @@ namespace Stubs.Android
         private static int _scannedAssemblies;
         private static bool _initialized;
 
-        public static Xamarin.Forms.Application LoadedApplication { get; internal set; }
+        private static Xamarin.Forms.Application _loadedApplication;
+
+        public static Xamarin.Forms.Application LoadedApplication
+        {
+            get => _loadedApplication;
+            internal set
+            {
+                if (_loadedApplication != null)
+                    _loadedApplication.DescendantAdded -= OnDescendantAdded;
+                _loadedApplication = value;
+                if (value != null)
+                    value.DescendantAdded += OnDescendantAdded;
+            }
+        }
+
+        /// <summary>As Android's navigation does, a pushed page's views get their renderers at once, before the app binds the page.</summary>
+        private static void OnDescendantAdded(object sender, ElementEventArgs e)
+        {
+            if (e.Element is VisualElement view)
+                GetOrCreateRenderer(view);
+        }
 
         private static WeakReference<Page> _shownPage = new WeakReference<Page>(null);
 
         /// <summary>
         /// Tells pages when they come onto the screen and leave it, as Android's page renderers do:
         /// the page shown is the top modal page, else the current page of the navigation. Its views'
-        /// renderers are made then, as Android's navigation does, before the page is bound.
+        /// renderers are made (if the push has not made them), and it is laid out.
         /// </summary>
         internal static void UpdateShownPage()
         {
@@ -47,8 +67,18 @@ namespace Stubs.Android
             _shownPage = new WeakReference<Page>(shown);
             ((IPageController)previous)?.SendDisappearing();
             foreach (var view in ((IElementController)shown)?.Descendants().OfType<VisualElement>() ?? Enumerable.Empty<VisualElement>())
+            {
                 GetOrCreateRenderer(view);
+                view.IsPlatformEnabled = true;
+            }
+
             ((IPageController)shown)?.SendAppearing();
+            if (shown == null)
+                return;
+            // As on the phone, the shown page is laid out at the screen's size, so its views get their bounds.
+            shown.IsPlatformEnabled = true;
+            shown.Layout(new Rectangle(0, 0, DeviceSettings.ScreenWidthPixels / DeviceSettings.Density,
+                DeviceSettings.ScreenHeightPixels / DeviceSettings.Density));
         }
 
         /// <summary>Sets Device.PlatformServices and the system resources provider; safe to call twice.</summary>
@@ -60,6 +90,7 @@ namespace Stubs.Android
                     return;
                 _initialized = true;
                 Device.PlatformServices = new AndroidPlatformServices();
+                Device.Info = new PhoneDeviceInfo();
                 Device.SetIdiom(TargetIdiom.Phone);
                 DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
             }
@@ -116,6 +147,17 @@ namespace Stubs.Android
 
                 return null;
             }
+        }
+
+        /// <summary>The screen's size and density, as Forms reads them for its layout.</summary>
+        private sealed class PhoneDeviceInfo : DeviceInfo
+        {
+            public override Size PixelScreenSize => new Size(DeviceSettings.ScreenWidthPixels, DeviceSettings.ScreenHeightPixels);
+
+            public override Size ScaledScreenSize => new Size(DeviceSettings.ScreenWidthPixels / DeviceSettings.Density,
+                DeviceSettings.ScreenHeightPixels / DeviceSettings.Density);
+
+            public override double ScalingFactor => DeviceSettings.Density;
         }
 
         private sealed class SystemResourcesProvider : ISystemResourcesProvider
