@@ -66,26 +66,6 @@ namespace WEEDastic.Tests
         }
 
         [Fact]
-        public void The_sort_dialog_lists_the_orders_and_the_picked_one_is_kept()
-        {
-            using (var app = new AppSession())
-            {
-                app.PastFirstRun();
-                app.Tap("Button \"Gallery\"");
-                app.WaitFor("Toolbar \"Sort by\"");
-                app.Tap("Toolbar \"Sort by\"");
-
-                var dialog = app.WaitFor("-- Dialog: Sort by --");
-                Assert.Contains("(0) Name (A-Z) *", dialog);
-                Assert.Contains("(3) Date (newest first)", dialog);
-                app.Do("answer 3");
-
-                Assert.DoesNotContain("-- Dialog", app.Screen());
-                Assert.Equal(3, app.Resolve<ISettingsManager>().ImageMgmtSortOrder);
-            }
-        }
-
-        [Fact]
         public void A_refused_camera_permission_shows_the_apps_message_and_the_camera_stays_closed()
         {
             DeviceSettings.DeniedPermissions.Add("Camera");

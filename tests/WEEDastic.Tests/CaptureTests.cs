@@ -5,6 +5,7 @@ using BRIRIBEX.App.Common.Entities;
 using BRIRIBEX.WEEDastic.Entities;
 using BRIRIBEX.WEEDastic.ImageMetadata.UI.ViewModels;
 using BRIRIBEX.WEEDastic.Persistence.ContextMgmt;
+using BRIRIBEX.WEEDastic.RecognitionFeedback.Dtos;
 using BRIRIBEX.WEEDastic.SettingsMgmt;
 using SkiaSharp;
 using Stubs.Android;
@@ -19,7 +20,7 @@ namespace WEEDastic.Tests
         private const string Shutter = "Button \"Take photo\" [Button";
 
         /// <summary>A 640x480 JPEG of brown soil with, when a colour is given, a plant of that colour in the middle.</summary>
-        private static string Photo(string leaf)
+        internal static string Photo(string leaf)
         {
             var path = Path.Combine(Path.GetTempPath(), "weedastic-photo-" + Guid.NewGuid().ToString("N") + ".jpg");
             using (var bitmap = new SKBitmap(640, 480))
@@ -49,7 +50,7 @@ namespace WEEDastic.Tests
         }
 
         /// <summary>Accepts the terms, closes the tutorial and opens the camera.</summary>
-        private static void OpenCamera(AppSession app)
+        internal static void OpenCamera(AppSession app)
         {
             app.PastFirstRun();
             app.Tap("Button \"Camera\"");
@@ -57,7 +58,7 @@ namespace WEEDastic.Tests
         }
 
         /// <summary>Takes a photo once the shutter opens and waits for the session page.</summary>
-        private static void TakePhoto(AppSession app)
+        internal static void TakePhoto(AppSession app)
         {
             app.WaitFor(Shutter);
             app.Do("key volume");
@@ -65,14 +66,14 @@ namespace WEEDastic.Tests
         }
 
         /// <summary>From the camera: takes a photo, sends it and waits for the results.</summary>
-        private static void PhotoToResults(AppSession app)
+        internal static void PhotoToResults(AppSession app)
         {
             TakePhoto(app);
             app.Tap("Button \"Recognize photos\"");
             app.WaitFor("Button \"Cancel\"");
         }
 
-        private static CapturedImage[] Stored(AppSession app)
+        internal static CapturedImage[] Stored(AppSession app)
         {
             using (var context = app.Resolve<IPersistenceContextFactory>().Create())
             {
@@ -146,6 +147,8 @@ namespace WEEDastic.Tests
                 app.WaitFor(Shutter);
                 app.Tap("Button \"Home\"");
                 app.WaitFor("Button \"Camera\"");
+                // Released: another user of the phone can open the camera.
+                Assert.Null(Record.Exception(() => app.OnUi(() => Android.Hardware.Camera.Open()).Release()));
 
                 // The main page takes no second tap within two seconds.
                 System.Threading.Thread.Sleep(2500);
@@ -314,6 +317,7 @@ namespace WEEDastic.Tests
 
                 var feedback = Assert.Single(app.Recorded("recognition-feedback"));
                 Assert.Equal("3f1c8a52-6b0e-4a51-9d3e-0c6a1e2f7a04", (string)feedback["WeedId"]);
+                Assert.Equal(RecognitionFeedbackType.SeletedFromList, (RecognitionFeedbackType)(int)feedback["FeedbackType"]);
             }
 
             using (var app = new AppSession(data))

@@ -1,14 +1,10 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using BRIRIBEX.WEEDastic.Entities;
-using BRIRIBEX.WEEDastic.ImageMgmt;
 using BRIRIBEX.WEEDastic.Persistence.Repositories;
-using BRIRIBEX.WEEDastic.RequestSubmission;
+using BRIRIBEX.WEEDastic.RecognitionFeedback.Dtos;
 using BRIRIBEX.WEEDastic.SettingsMgmt;
-using BRIRIBEX.WEEDastic.UI.ViewModels.MvvmCross;
 using BRIRIBEX.WEEDastic.WeedInformation;
 using BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels;
 using SkiaSharp;
@@ -31,45 +27,15 @@ namespace WEEDastic.Tests
             while ((cache.InMemoryWeeds == null || manager.IsCacheUpdateInProgress) && DateTime.UtcNow < until) Thread.Sleep(100);
         }
 
-        /// <summary>A photo of a green plant on brown soil, taken and sent as the app does, and its results page shown.</summary>
-        private static CapturedImage ShowResultsOfAPhoto(AppSession app)
+        /// <summary>Takes a photo of a dark green plant with the camera, sends it and waits for its results.</summary>
+        private static AppSession ResultsOfAPhoto()
         {
-            byte[] photo;
-            using (var bitmap = new SKBitmap(640, 480))
-            using (var canvas = new SKCanvas(bitmap))
-            using (var paint = new SKPaint { Color = SKColor.Parse("#3E6B2C"), IsAntialias = true })
-            {
-                canvas.Clear(SKColor.Parse("#6E3C1E"));
-                canvas.DrawCircle(320, 240, 120, paint);
-                using var image = SKImage.FromBitmap(bitmap);
-                photo = image.Encode(SKEncodedImageFormat.Jpeg, 90).ToArray();
-            }
-
-            var hiRes = new HiResImage(photo);
-            var captured = new CapturedImage
-            {
-                HiResImageId = hiRes.Id,
-                ThumbnailRawData = photo,
-                CapturedAtUtc = DateTime.UtcNow,
-                CapturedAt = DateTime.Now,
-                LocationLatitude = 50.77,
-                LocationLongitude = 7.27,
-                State = CapturedImageStates.Pending
-            };
-            app.Resolve<IImageDataManager>().StoreCapturedImageInDatabase(hiRes, captured);
-            var processing = app.Resolve<ICapturedImagesProcessing>();
-            var sent = app.OnUi(() => processing.SendRequest(captured, new CancellationTokenSource()));
-            Assert.True(sent.Wait(TimeSpan.FromSeconds(20)));
-            Assert.NotNull(sent.Result.Item2);
-
-            app.OnUi(() =>
-            {
-                var shown = (BaseViewModel)PageText.ShownPage(FormsPlatform.LoadedApplication).BindingContext;
-                shown.AsParameterizedViewModel().ShowViewModel<WeedRecognitionViewModel, List<WeedRecognitionParameter>>(
-                    new List<WeedRecognitionParameter> { sent.Result.Item2 });
-            });
+            var app = new AppSession(camera: CaptureTests.Photo("#3E6B2C"));
+            CaptureTests.OpenCamera(app);
+            WaitForCatalogue(app);
+            CaptureTests.PhotoToResults(app);
             app.WaitFor("Cleavers");
-            return captured;
+            return app;
         }
 
         private static int Width(Xamarin.Forms.ImageSource source)
@@ -111,22 +77,6 @@ namespace WEEDastic.Tests
         }
 
         [Fact]
-        public void The_catalogue_is_kept_in_the_language_of_the_app()
-        {
-            using (var app = new AppSession().PastFirstRun())
-            {
-                WaitForCatalogue(app);
-                app.Resolve<ISettingsManager>().CurrentLanguage = new System.Globalization.CultureInfo("de-DE");
-                Assert.True(app.Resolve<IWeedCatalogCacheManager>().UpdateWeedCatalogCacheAsync().Wait(TimeSpan.FromSeconds(20)));
-
-                var weeds = app.Resolve<IJsonFileCache<WeedInfo>>().InMemoryWeeds;
-                Assert.Contains(weeds, w => w.Name == "Weißer Gänsefuß");
-                Assert.Equal(6, Directory.GetFiles(CacheFolder(app)).Length);
-                Assert.Contains("Weißer Gänsefuß", File.ReadAllText(Path.Combine(CacheFolder(app), "3f1c8a52-6b0e-4a51-9d3e-0c6a1e2f7a01")));
-            }
-        }
-
-        [Fact]
         public void A_refresh_that_fails_leaves_no_catalogue_and_the_next_check_asks_for_one()
         {
             using (var app = new AppSession().PastFirstRun())
@@ -147,10 +97,8 @@ namespace WEEDastic.Tests
         [Fact]
         public void More_lists_the_cached_catalogue_with_a_search_and_a_weed_picked_there_is_the_photos_choice()
         {
-            using (var app = new AppSession().PastFirstRun())
+            using (var app = ResultsOfAPhoto())
             {
-                WaitForCatalogue(app);
-                var captured = ShowResultsOfAPhoto(app);
                 Assert.DoesNotContain("Black-grass", app.Screen());
                 app.Tap("Label \"More\"");
                 var screen = app.WaitFor("Weed catalogue");
@@ -173,21 +121,16 @@ namespace WEEDastic.Tests
                 app.WaitFor("Button \"Camera\"");
                 var feedback = Assert.Single(app.Recorded("recognition-feedback"));
                 Assert.Equal(new Guid("3f1c8a52-6b0e-4a51-9d3e-0c6a1e2f7a05"), (Guid)feedback["WeedId"]);
-                using (var context = app.Resolve<BRIRIBEX.WEEDastic.Persistence.ContextMgmt.IPersistenceContextFactory>().Create())
-                {
-                    var stored = context.CreateRepositoryFor<CapturedImage>().Load(c => c.Id == captured.Id).Single();
-                    Assert.Equal("Alopecurus myosuroides", stored.PlantLatinName);
-                }
+                Assert.Equal(RecognitionFeedbackType.SelectedFromAll, (RecognitionFeedbackType)(int)feedback["FeedbackType"]);
+                Assert.Equal("Alopecurus myosuroides", Assert.Single(CaptureTests.Stored(app)).PlantLatinName);
             }
         }
 
         [Fact]
         public void A_weeds_details_show_its_texts_pictures_products_and_this_is_my_weed_takes_it()
         {
-            using (var app = new AppSession().PastFirstRun())
+            using (var app = ResultsOfAPhoto())
             {
-                WaitForCatalogue(app);
-                ShowResultsOfAPhoto(app);
                 app.Tap("Label \"Cleavers\"");
                 var screen = app.WaitFor("Button \"Beta Duo (example product)\"");
                 Assert.Contains("Label \"Galium aparine\"", screen);
@@ -205,7 +148,7 @@ namespace WEEDastic.Tests
                 Assert.Equal(480, Width(details.WeedImage));
                 app.Tap("[1] Image");
                 Assert.Same(details.DatabaseImageSource, details.WeedImage);
-                Assert.Equal(640, Width(details.WeedImage));
+                Assert.InRange(Width(details.WeedImage), 220, 300);
                 app.Tap("[1] Image");
                 Assert.Same(details.WebImageSource, details.WeedImage);
 
@@ -222,10 +165,8 @@ namespace WEEDastic.Tests
         [Fact]
         public void Show_on_map_of_a_lower_ranked_result_names_that_weed()
         {
-            using (var app = new AppSession().PastFirstRun())
+            using (var app = ResultsOfAPhoto())
             {
-                WaitForCatalogue(app);
-                ShowResultsOfAPhoto(app);
                 app.Tap("Label \"Barnyard grass\"");
                 app.WaitFor("Button \"Show on map\"");
                 app.Tap("Button \"Show on map\"");

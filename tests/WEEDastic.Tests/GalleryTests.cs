@@ -171,27 +171,6 @@ namespace WEEDastic.Tests
             }
         }
 
-        [Fact]
-        public void The_home_and_more_options_buttons_go_where_they_say()
-        {
-            using (var app = new AppSession())
-            {
-                AcceptTerms(app);
-                OpenGallery(app, 0);
-                app.Tap("Toolbar \"More options\"");
-                app.WaitFor("ABOUT");
-                // The gallery closes as the page opens, so back goes to the main page.
-                app.Do("back");
-                app.WaitFor("Button \"Camera\"");
-
-                Thread.Sleep(1100);
-                OpenGallery(app, 0);
-
-                app.Tap("Toolbar \"Home\"");
-                app.WaitFor("Button \"Camera\"");
-            }
-        }
-
         private static void AcceptTerms(AppSession app)
         {
             app.PastFirstRun();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using Android.Views;
 using BRIRIBEX.WEEDastic.Entities;
@@ -13,12 +14,14 @@ using BRIRIBEX.WEEDastic.Map.UI.ViewModels;
 using BRIRIBEX.WEEDastic.Maps;
 using BRIRIBEX.WEEDastic.Persistence.ContextMgmt;
 using BRIRIBEX.WEEDastic.SettingsMgmt;
+using BRIRIBEX.WEEDastic.UI.Renderers.Droid;
 using BRIRIBEX.WEEDastic.WeedInformation.UI.ViewModels;
 using MvvmCross.Plugins.Messenger;
 using SkiaSharp;
 using Stubs.Android;
 using Stubs.Phone;
 using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 using Xunit;
 using Zenbeto.Core;
 using Zenbeto.DataSources;
@@ -31,7 +34,8 @@ namespace WEEDastic.Tests
     /// <summary>
     /// The map licence is refused, so the phone shows no map and gets no offline map package; behind
     /// that check the tests drive the app's map code (MapService, MapListener, MapPackageManager, the
-    /// view models) on a map view of the engine stand-in and a package manager passed by their own call.
+    /// view models) on the map view and map service of the page's own renderer, and a package manager
+    /// passed by their own call.
     /// </summary>
     public class MapTests
     {
@@ -60,15 +64,19 @@ namespace WEEDastic.Tests
                 var viewModel = (CapturedImageMgmtByLocationViewModel)page.BindingContext;
                 Until(() => viewModel.CapturedImages.Count == 2);
 
-                var (mapView, mapService) = MapBehindTheLicence(app);
+                var (mapView, _) = PageMap(app);
                 var mapElement = page.FindByName<CustomMapView>("MapView");
-                app.OnUi(() => mapService.AddOverlay(viewModel.CapturedImages, model => mapElement.SelectedCommand.Execute(model))).Wait();
-                var balloons = ((LocalVectorDataSource)((VectorLayer)mapView.Layers[1]).DataSource).GetAll();
+                var opensThePhoto = mapElement.SelectedCommand;
+                CapturedImageViewModel hit = null;
+                app.OnUi(() => mapElement.SelectedCommand = new Command<CapturedImageViewModel>(model => hit = model));
+                var (x, y) = BalloonSpot(app, mapView, () => hit != null);
+                var balloons = app.OnUi(() => Balloons(mapView));
                 Assert.Equal(1, balloons.Count);
                 Assert.Equal(0, balloons.Get(0).GetMetaDataElement("Data").Long);
 
-                // The map is fitted to the balloons, so the only one is in the middle.
-                TapMap(app, mapView, 500, 800);
+                // The page's own command opens the tapped balloon's photo.
+                app.OnUi(() => mapElement.SelectedCommand = opensThePhoto);
+                TapMap(app, mapView, x, y);
                 app.WaitFor("Show on map");
                 Assert.Contains("Located weed", app.Screen());
             }
@@ -94,21 +102,22 @@ namespace WEEDastic.Tests
                 Assert.Contains("E 7° 16'12.000\"", screen);
                 var viewModel = (WeedLocationViewModel)Shown(app).BindingContext;
 
-                var (mapView, mapService) = MapBehindTheLicence(app);
+                var (mapView, _) = PageMap(app);
                 CapturedImageViewModel tapped = null;
-                app.OnUi(() => mapService.AddOverlay(viewModel.CapturedImages, model => tapped = model)).Wait();
+                Shown(app).FindByName<CustomMapView>("MapView").SelectedCommand = new Command<CapturedImageViewModel>(model => tapped = model);
 
-                // Dragged away, the balloon is no longer in the middle; centre map brings it back.
-                TouchMap(app, mapView, (MotionEventActions.Down, 500, 800), (MotionEventActions.Move, 900, 1300), (MotionEventActions.Up, 900, 1300));
-                TapMap(app, mapView, 500, 800);
+                // Dragged away, the balloon is no longer where the map put it; centre map brings it back.
+                var (x, y) = BalloonSpot(app, mapView, () => tapped != null);
+                tapped = null;
+                TouchMap(app, mapView, (MotionEventActions.Down, x, y), (MotionEventActions.Move, x + 400, y + 500), (MotionEventActions.Up, x + 400, y + 500));
+                TapMap(app, mapView, x, y);
                 Assert.Null(tapped);
-                app.Tap("Button \"Centre map\"");
+                app.Tap("Centre map");
                 Assert.Equal((50.77, 7.27), (viewModel.CenterMapLocation.Latitude, viewModel.CenterMapLocation.Longitude));
-                app.OnUi(() => mapService.CenterMap());
-                TapMap(app, mapView, 500, 800);
+                TapMap(app, mapView, x, y);
                 Assert.Same(viewModel.CapturedImages[0], tapped);
 
-                app.Tap("Button \"Offline maps\"");
+                app.Tap("Offline maps");
                 app.WaitFor("Use offline maps");
             }
         }
@@ -245,9 +254,8 @@ namespace WEEDastic.Tests
         [Fact]
         public void A_point_has_an_offline_map_when_a_downloaded_package_covers_it()
         {
-            using (var app = new AppSession())
+            using (var app = Started())
             {
-                app.WaitFor("Before you start");
                 var packageManager = BehindTheLicence(app);
                 var settings = app.Resolve<ISettingsManager>();
                 packageManager.GetAllOfflineMaps("en").Wait();
@@ -256,7 +264,9 @@ namespace WEEDastic.Tests
                 packageManager.DownloadPackage("DE-NW").Wait();
                 Assert.True(ready.Wait(TimeSpan.FromSeconds(20)));
 
-                var (_, mapService) = MapBehindTheLicence(app);
+                app.Tap("Button \"Map\"");
+                app.WaitFor("[map not shown: licence refused]");
+                var (_, mapService) = PageMap(app);
                 Assert.True(mapService.ExistOfflineMapForPoint(new MapLocation { Latitude = 50.77, Longitude = 7.27 }).Result);
                 Assert.False(mapService.ExistOfflineMapForPoint(new MapLocation { Latitude = 48.14, Longitude = 11.58 }).Result);
                 Assert.False(mapService.ExistOfflineMapForPoint(new MapLocation { Latitude = 48.21, Longitude = 16.37 }).Result);
@@ -300,20 +310,42 @@ namespace WEEDastic.Tests
 
         private static Page Shown(AppSession app) => app.OnUi(() => PageText.ShownPage(FormsPlatform.LoadedApplication));
 
-        private static (MapView, MapService) MapBehindTheLicence(AppSession app)
+        /// <summary>The shown page's map: the native view and the map service that its renderer made.</summary>
+        private static (MapView, MapService) PageMap(AppSession app) => app.OnUi(() =>
         {
-            var settings = app.Resolve<ISettingsManager>();
-            var packageManager = app.Resolve<IMapPackageManager>();
-            return app.OnUi(() =>
+            var renderer = (CustomMapViewRenderer)Platform.GetRenderer(
+                PageText.ShownPage(FormsPlatform.LoadedApplication).FindByName<CustomMapView>("MapView"));
+            return (renderer.Control, (MapService)typeof(CustomMapViewRenderer)
+                .GetField("_mapService", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(renderer));
+        });
+
+        private static Zenbeto.VectorElements.VectorElementVector Balloons(MapView mapView) =>
+            mapView.Layers.Count > 1 ? ((LocalVectorDataSource)((VectorLayer)mapView.Layers[1]).DataSource).GetAll() : null;
+
+        /// <summary>
+        /// A spot where a tap hits a balloon through the map's own click handling (on a 50 px grid),
+        /// once the page's renderer has put its overlay on the map.
+        /// </summary>
+        private static (float X, float Y) BalloonSpot(AppSession app, MapView mapView, Func<bool> hit)
+        {
+            (float X, float Y)? spot = null;
+            Until(() => (spot = app.OnUi(() => FirstHit(mapView, hit))) != null);
+            return spot.Value;
+        }
+
+        private static (float X, float Y)? FirstHit(MapView mapView, Func<bool> hit)
+        {
+            for (float y = 0; y < mapView.Height; y += 50)
             {
-                var mapView = new MapView(Forms.Context);
-                mapView.Layout(0, 0, 1000, 1600);
-                var mapService = new MapService(mapView, settings, packageManager)
+                for (float x = 0; x < mapView.Width; x += 50)
                 {
-                    Screen = new ScreenBounds(new ScreenPos(0, 0), new ScreenPos(1000, 1600))
-                };
-                return (mapView, mapService);
-            });
+                    mapView.OnTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Down, x, y, 0));
+                    mapView.OnTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Up, x, y, 0));
+                    if (hit()) return (x, y);
+                }
+            }
+
+            return null;
         }
 
         private static void TapMap(AppSession app, MapView mapView, float x, float y) =>

@@ -1,15 +1,20 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
+using System.Linq;
+using BRIRIBEX.App.Common.Entities;
 using BRIRIBEX.WEEDastic.About.Views;
 using BRIRIBEX.WEEDastic.ConditionsOfUse.UI.Views;
 using BRIRIBEX.WEEDastic.FeedbackMgmt.UI.Views;
 using BRIRIBEX.WEEDastic.Legal.UI.View;
+using BRIRIBEX.WEEDastic.Persistence.Repositories;
 using BRIRIBEX.WEEDastic.SettingsMgmt;
 using BRIRIBEX.WEEDastic.Tutorial.Views;
 using Stubs.Android;
 using Stubs.Phone;
 using Xunit;
+using WeedInfo = BRIRIBEX.WEEDastic.WeedInformation.Dtos.WeedInformation;
 
 namespace WEEDastic.Tests
 {
@@ -83,24 +88,41 @@ namespace WEEDastic.Tests
         }
 
         [Fact]
-        public void A_new_language_is_saved_and_the_texts_are_reloaded_in_it()
+        public void A_new_language_or_region_is_saved_and_the_texts_catalogue_and_push_topics_follow_it()
         {
             using (var app = new AppSession().PastFirstRun())
             {
+                PushTests.WaitForDeviceRecord(app, r => r.Endpoint != null);
+                var settings = app.Resolve<ISettingsManager>();
+                void WaitForUpdate()
+                {
+                    var until = DateTime.UtcNow.AddSeconds(20);
+                    while (settings.NeedUpdateCulture && DateTime.UtcNow < until) System.Threading.Thread.Sleep(100);
+                    Assert.False(settings.NeedUpdateCulture);
+                }
+
                 app.Tap("More options");
                 app.Tap("Label \"LANGUAGE\"");
                 app.WaitFor("Deutsch (Deutschland)");
                 app.Do("answer 1");
-
-                var settings = app.Resolve<ISettingsManager>();
                 app.WaitFor("Label \"Deutsch (Deutschland)\"");
-                var until = DateTime.UtcNow.AddSeconds(20);
-                while (settings.NeedUpdateCulture && DateTime.UtcNow < until) System.Threading.Thread.Sleep(100);
+                WaitForUpdate();
 
-                Assert.False(settings.NeedUpdateCulture);
                 Assert.Equal(new CultureInfo("de-DE"), settings.CurrentLanguage);
                 Assert.Equal("Ich akzeptiere die <c>Nutzungsbedingungen</c>.",
                     app.Resolve<BRIRIBEX.WEEDastic.LocalizationMgmt.ILocalizationManager>().GetLocalizedString("TermsToAccept_ConditionsOfUse"));
+                Assert.Contains(app.Resolve<IJsonFileCache<WeedInfo>>().InMemoryWeeds, w => w.Name == "Weißer Gänsefuß");
+                Assert.Contains("Weißer Gänsefuß", File.ReadAllText(Path.Combine(app.DataDirectory, "WeedInformationCache", "3f1c8a52-6b0e-4a51-9d3e-0c6a1e2f7a01")));
+                var record = PushTests.WaitForDeviceRecord(app, r => r.EndpointSubscriptions.Any(s => s.SubscriptionId.Contains("-de:")));
+                Assert.DoesNotContain(record.EndpointSubscriptions, s => s.SubscriptionId.Contains("-en:"));
+
+                app.Tap("Label \"REGION\"");
+                app.WaitFor("(2) Austria");
+                app.Do("answer 2");
+                app.WaitFor("Label \"Austria\"");
+                WaitForUpdate();
+                Assert.Equal(Regions.Austria, settings.CurrentRegion);
+                PushTests.WaitForDeviceRecord(app, r => r.EndpointSubscriptions.Any(s => s.SubscriptionId.Contains(":weedastic-prod-regions-austria-de:")));
             }
         }
     }

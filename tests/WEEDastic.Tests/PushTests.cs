@@ -13,7 +13,7 @@ namespace WEEDastic.Tests
 {
     public class PushTests
     {
-        private static DeviceEndpoint WaitForDeviceRecord(AppSession app, Func<DeviceEndpoint, bool> condition)
+        internal static DeviceEndpoint WaitForDeviceRecord(AppSession app, Func<DeviceEndpoint, bool> condition)
         {
             var settings = app.Resolve<ISettingsManager>();
             var client = app.Resolve<IDeviceEndpointClient>();
@@ -44,21 +44,6 @@ namespace WEEDastic.Tests
                 var again = app.OnUi(() => pushNotificationsManager.OnRegistrationsSucceed(record.DeviceId)).Result;
                 Assert.Equal(record.Endpoint, again.Endpoint);
                 Assert.Equal(record.EndpointSubscriptions.Count, WaitForDeviceRecord(app, r => true).EndpointSubscriptions.Count);
-            }
-        }
-
-        [Fact]
-        public void A_language_change_moves_the_subscriptions_to_the_topics_of_the_new_language()
-        {
-            using (var app = new AppSession().PastFirstRun())
-            {
-                WaitForDeviceRecord(app, r => r.Endpoint != null);
-                var cultureUpdateManager = app.Resolve<ICultureUpdateManager>();
-                app.OnUi(() => cultureUpdateManager.UpdateLanguageBaseOnCulture(new CultureInfo("de-DE")));
-                app.OnUi(() => cultureUpdateManager.UpdateApplicationLocalizedDataIfNeeded()).Wait();
-
-                var record = WaitForDeviceRecord(app, r => r.EndpointSubscriptions.Any(s => s.SubscriptionId.Contains("-de:")));
-                Assert.DoesNotContain(record.EndpointSubscriptions, s => s.SubscriptionId.Contains("-en:"));
             }
         }
 
