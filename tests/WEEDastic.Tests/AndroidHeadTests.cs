@@ -161,9 +161,19 @@ namespace WEEDastic.Tests
                 Assert.Equal(new[] { "OnPause", "OnResume" }, Adjust.Recorded.Skip(adjustCalls));
 
                 var crash = new InvalidOperationException("crash on the main thread");
-                MainLooper.Instance.Post(() => throw crash);
-                Thread.Sleep(300);
-                Assert.Contains(RaygunClient.SentReports, r => r.Exception == crash);
+                var errors = Console.Error;
+                var reports = new System.IO.StringWriter();
+                Console.SetError(reports);
+                try
+                {
+                    MainLooper.Instance.Post(() => throw crash);
+                    Thread.Sleep(300);
+                }
+                finally
+                {
+                    Console.SetError(errors);
+                }
+                Assert.Contains("[Raygun] System.InvalidOperationException: crash on the main thread", reports.ToString());
                 GC.KeepAlive(photoToken);
                 GC.KeepAlive(lifeToken);
             }

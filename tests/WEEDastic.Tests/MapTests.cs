@@ -124,7 +124,7 @@ namespace WEEDastic.Tests
                 OpenOfflineMaps(app);
                 var node = Node(app, "DE-NW");
                 var changes = new List<MapConfigurationChangedMessage>();
-                var token = app.Resolve<IMvxMessenger>().Subscribe<MapConfigurationChangedMessage>(changes.Add, MvxReference.Strong);
+                var token = app.Resolve<IMvxMessenger>().Subscribe<MapConfigurationChangedMessage>(changes.Add);
 
                 TapRow(app, "North Rhine-Westphalia");
                 app.WaitFor("downloading");
@@ -195,7 +195,7 @@ namespace WEEDastic.Tests
             {
                 app.WaitFor("Before you start");
                 BehindTheLicence(app);
-                var viewModel = app.OnUi(() => MvvmCross.Platform.Mvx.IocConstruct<MapConfigurationViewModel>());
+                var viewModel = app.OnUi(() => (MapConfigurationViewModel)MvvmCross.Platform.Mvx.IocConstruct(typeof(MapConfigurationViewModel)));
                 viewModel.WaitForInitialization().Wait();
                 var report = app.Resolve<IMapPackageManager>().DownloadPackageStatus;
                 var node = viewModel.MapNodes.Single(n => n.Id == "AT");
@@ -224,7 +224,7 @@ namespace WEEDastic.Tests
                 Assert.Equal("Europe/Austria", BehindTheLicence(new MapPackageManager(app.Resolve<IFileManager>())).GetAllOfflineMaps("pl").Result.Single(r => r.Id == "AT").Name);
 
                 BehindTheLicence(app);
-                var viewModel = app.OnUi(() => MvvmCross.Platform.Mvx.IocConstruct<MapConfigurationViewModel>());
+                var viewModel = app.OnUi(() => (MapConfigurationViewModel)MvvmCross.Platform.Mvx.IocConstruct(typeof(MapConfigurationViewModel)));
                 viewModel.WaitForInitialization().Wait();
                 var europe = viewModel.MapNodes.TakeWhile(n => n.Name != "North America").Select(n => (n.ViewType, n.Name, n.Id)).ToList();
                 Assert.Equal(new[]

@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using System.Reflection;
 using Autofac;
-using Autofac.Builder;
 using MvvmCross.Platform.Core;
 using MvvmCross.Platform.Exceptions;
 using MvvmCross.Platform.IoC;
@@ -25,22 +24,9 @@ namespace Autofac.Extras.MvvmCross
             _container = container ?? throw new ArgumentNullException(nameof(container));
         }
 
-        public bool CanResolve(Type type) => _container.IsRegistered(type);
-
-        public bool CanResolve<T>() => CanResolve(typeof(T));
-
         public object Resolve(Type type) => _container.Resolve(type);
 
-        public T Resolve<T>() => (T)Resolve(typeof(T));
-
         public bool TryResolve(Type type, out object resolved) => _container.TryResolve(type, out resolved);
-
-        public bool TryResolve<T>(out T resolved)
-        {
-            var found = TryResolve(typeof(T), out var obj);
-            resolved = found ? (T)obj : default(T);
-            return found;
-        }
 
         /// <summary>
         /// A registered type comes from the container; any other concrete type is built with its
@@ -64,48 +50,14 @@ namespace Autofac.Extras.MvvmCross
             return constructor.Invoke(args);
         }
 
-        public T IoCConstruct<T>() => (T)IoCConstruct(typeof(T));
-
         public void RegisterSingleton(Type serviceType, object theObject)
         {
             if (theObject == null)
                 throw new ArgumentNullException(nameof(theObject));
-            Update(builder => builder.RegisterInstance(theObject).As(serviceType).ExternallyOwned());
-        }
-
-        public void RegisterSingleton(Type serviceType, Func<object> theConstructor)
-        {
-            Update(builder => builder.RegisterComponent(
-                RegistrationBuilder.ForDelegate(serviceType, (context, parameters) => theConstructor())
-                    .As(serviceType)
-                    .SingleInstance()
-                    .CreateRegistration()));
-        }
-
-        public void RegisterSingleton<TInterface>(TInterface theObject) => RegisterSingleton(typeof(TInterface), theObject);
-
-        public void RegisterSingleton<TInterface>(Func<TInterface> theConstructor) =>
-            RegisterSingleton(typeof(TInterface), () => theConstructor());
-
-        public void RegisterType(Type serviceType, Type implementationType)
-        {
-            Update(builder => builder.RegisterType(implementationType).As(serviceType));
-        }
-
-        public void RegisterType(Type serviceType, Func<object> constructor)
-        {
-            Update(builder => builder.RegisterComponent(
-                RegistrationBuilder.ForDelegate(serviceType, (context, parameters) => constructor())
-                    .As(serviceType)
-                    .CreateRegistration()));
-        }
-
-        private void Update(Action<ContainerBuilder> register)
-        {
             lock (_updateLock)
             {
                 var builder = new ContainerBuilder();
-                register(builder);
+                builder.RegisterInstance(theObject).As(serviceType).ExternallyOwned();
 #pragma warning disable CS0618 // Update is obsolete in Autofac 4.x but still works
                 builder.Update(_container);
 #pragma warning restore CS0618

@@ -1,5 +1,5 @@
 // Stand-in for PCLCrypto (WinRTCrypto.HashAlgorithmProvider, IHashAlgorithmProvider, HashAlgorithm):
-// hashing over System.Security.Cryptography.
+// SHA-1 hashing over System.Security.Cryptography.
 using System;
 using System.Security.Cryptography;
 
@@ -7,11 +7,7 @@ namespace PCLCrypto
 {
     public enum HashAlgorithm
     {
-        Md5,
         Sha1,
-        Sha256,
-        Sha384,
-        Sha512,
     }
 
     public interface IHashAlgorithmProviderFactory
@@ -21,8 +17,6 @@ namespace PCLCrypto
 
     public interface IHashAlgorithmProvider
     {
-        HashAlgorithm Algorithm { get; }
-
         byte[] HashData(byte[] data);
     }
 
@@ -34,31 +28,16 @@ namespace PCLCrypto
         {
             public IHashAlgorithmProvider OpenAlgorithm(HashAlgorithm algorithm)
             {
-                return new SystemHashAlgorithmProvider(algorithm);
+                return new Sha1Provider();
             }
         }
 
-        private sealed class SystemHashAlgorithmProvider : IHashAlgorithmProvider
+        private sealed class Sha1Provider : IHashAlgorithmProvider
         {
-            public SystemHashAlgorithmProvider(HashAlgorithm algorithm)
-            {
-                Algorithm = algorithm;
-            }
-
-            public HashAlgorithm Algorithm { get; }
-
             public byte[] HashData(byte[] data)
             {
                 if (data == null) throw new ArgumentNullException(nameof(data));
-                switch (Algorithm)
-                {
-                    case HashAlgorithm.Md5: return MD5.HashData(data);
-                    case HashAlgorithm.Sha1: return SHA1.HashData(data);
-                    case HashAlgorithm.Sha256: return SHA256.HashData(data);
-                    case HashAlgorithm.Sha384: return SHA384.HashData(data);
-                    case HashAlgorithm.Sha512: return SHA512.HashData(data);
-                    default: throw new NotSupportedException(Algorithm.ToString());
-                }
+                return SHA1.HashData(data);
             }
         }
     }

@@ -3,9 +3,7 @@ namespace PCLStorage
 {
     public enum CreationCollisionOption
     {
-        GenerateUniqueName = 0,
         ReplaceExisting = 1,
-        FailIfExists = 2,
         OpenIfExists = 3,
     }
 

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
 
 namespace PCLStorage
@@ -79,16 +78,12 @@ namespace PCLStorage
         public FileSystemFolder(string path)
         {
             Path = System.IO.Path.GetFullPath(path);
-            Name = System.IO.Path.GetFileName(Path.TrimEnd(System.IO.Path.DirectorySeparatorChar));
         }
-
-        public string Name { get; }
 
         public string Path { get; }
 
-        public async Task<IFile> CreateFileAsync(string desiredName, CreationCollisionOption option, CancellationToken cancellationToken = default)
+        public async Task<IFile> CreateFileAsync(string desiredName, CreationCollisionOption option)
         {
-            cancellationToken.ThrowIfCancellationRequested();
             EnsureExists();
             var path = Resolve(desiredName, option, File.Exists, p => File.Delete(p));
             if (!File.Exists(path))
@@ -96,59 +91,38 @@ namespace PCLStorage
             return new FileSystemFile(path);
         }
 
-        public async Task<IFile> GetFileAsync(string name, CancellationToken cancellationToken = default)
+        public async Task<IFile> GetFileAsync(string name)
         {
-            cancellationToken.ThrowIfCancellationRequested();
             var path = Child(name);
             if (!File.Exists(path))
                 throw new FileNotFoundException("File does not exist: " + path, path);
             return new FileSystemFile(path);
         }
 
-        public async Task<IList<IFile>> GetFilesAsync(CancellationToken cancellationToken = default)
+        public async Task<IList<IFile>> GetFilesAsync()
         {
-            cancellationToken.ThrowIfCancellationRequested();
             EnsureExists();
             IList<IFile> files = Directory.GetFiles(Path).OrderBy(p => p, StringComparer.Ordinal)
                 .Select(p => (IFile)new FileSystemFile(p)).ToList();
             return files;
         }
 
-        public async Task<IFolder> CreateFolderAsync(string desiredName, CreationCollisionOption option, CancellationToken cancellationToken = default)
+        public async Task<IFolder> CreateFolderAsync(string desiredName, CreationCollisionOption option)
         {
-            cancellationToken.ThrowIfCancellationRequested();
             EnsureExists();
             var path = Resolve(desiredName, option, Directory.Exists, p => Directory.Delete(p, true));
             Directory.CreateDirectory(path);
             return new FileSystemFolder(path);
         }
 
-        public async Task<IFolder> GetFolderAsync(string name, CancellationToken cancellationToken = default)
+        public async Task<ExistenceCheckResult> CheckExistsAsync(string name)
         {
-            cancellationToken.ThrowIfCancellationRequested();
-            var path = Child(name);
-            if (!Directory.Exists(path))
-                throw new DirectoryNotFoundException("Directory does not exist: " + path);
-            return new FileSystemFolder(path);
-        }
-
-        public async Task<ExistenceCheckResult> CheckExistsAsync(string name, CancellationToken cancellationToken = default)
-        {
-            cancellationToken.ThrowIfCancellationRequested();
             var path = Child(name);
             if (File.Exists(path))
                 return ExistenceCheckResult.FileExists;
             if (Directory.Exists(path))
                 return ExistenceCheckResult.FolderExists;
             return ExistenceCheckResult.NotFound;
-        }
-
-        public async Task DeleteAsync(CancellationToken cancellationToken = default)
-        {
-            cancellationToken.ThrowIfCancellationRequested();
-            if (!Directory.Exists(Path))
-                throw new DirectoryNotFoundException("Directory does not exist: " + Path);
-            Directory.Delete(Path, true);
         }
 
         private void EnsureExists()
@@ -168,29 +142,11 @@ namespace PCLStorage
             var path = Child(desiredName);
             if (!File.Exists(path) && !Directory.Exists(path))
                 return path;
-            switch (option)
-            {
-                case CreationCollisionOption.OpenIfExists:
-                    if (!exists(path))
-                        throw new IOException("Another kind of item with that name exists: " + path);
-                    return path;
-                case CreationCollisionOption.ReplaceExisting:
-                    if (!exists(path))
-                        throw new IOException("Another kind of item with that name exists: " + path);
-                    delete(path);
-                    return path;
-                case CreationCollisionOption.GenerateUniqueName:
-                    var stem = System.IO.Path.GetFileNameWithoutExtension(desiredName);
-                    var extension = System.IO.Path.GetExtension(desiredName);
-                    for (var i = 2; ; i++)
-                    {
-                        var candidate = Child($"{stem} ({i}){extension}");
-                        if (!File.Exists(candidate) && !Directory.Exists(candidate))
-                            return candidate;
-                    }
-                default:
-                    throw new IOException("Item already exists: " + path);
-            }
+            if (!exists(path))
+                throw new IOException("Another kind of item with that name exists: " + path);
+            if (option == CreationCollisionOption.ReplaceExisting)
+                delete(path);
+            return path;
         }
     }
 
@@ -199,28 +155,16 @@ namespace PCLStorage
         public FileSystemFile(string path)
         {
             Path = path;
-            Name = System.IO.Path.GetFileName(path);
         }
-
-        public string Name { get; }
 
         public string Path { get; }
 
-        public async Task<Stream> OpenAsync(FileAccess fileAccess, CancellationToken cancellationToken = default)
+        public async Task<Stream> OpenAsync(FileAccess fileAccess)
         {
-            cancellationToken.ThrowIfCancellationRequested();
             Stream stream = fileAccess == FileAccess.Read
                 ? new FileStream(Path, FileMode.Open, System.IO.FileAccess.Read, FileShare.Read)
                 : new FileStream(Path, FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite, FileShare.None);
             return stream;
-        }
-
-        public async Task DeleteAsync(CancellationToken cancellationToken = default)
-        {
-            cancellationToken.ThrowIfCancellationRequested();
-            if (!File.Exists(Path))
-                throw new FileNotFoundException("File does not exist: " + Path, Path);
-            File.Delete(Path);
         }
     }
 }

@@ -15,7 +15,7 @@ namespace Plugin.Connectivity.Abstractions
 
     public delegate void ConnectivityChangedEventHandler(object sender, ConnectivityChangedEventArgs e);
 
-    public interface IConnectivity : IDisposable
+    public interface IConnectivity
     {
         bool IsConnected { get; }
 
@@ -55,10 +55,6 @@ namespace Plugin.Connectivity
             }
 
             ConnectivityChanged?.Invoke(this, new ConnectivityChangedEventArgs { IsConnected = isConnected });
-        }
-
-        public void Dispose()
-        {
         }
     }
 }

@@ -11,19 +11,14 @@ namespace Plugin.Permissions.Abstractions
 {
     public enum Permission
     {
-        Unknown,
         Camera,
-        Location,
-        Storage
+        Location
     }
 
     public enum PermissionStatus
     {
         Denied,
-        Disabled,
-        Granted,
-        Restricted,
-        Unknown
+        Granted
     }
 
     public interface IPermissions
@@ -59,10 +54,7 @@ namespace Plugin.Permissions
             var type = AppDomain.CurrentDomain.GetAssemblies()
                 .Select(a => a.GetType("Plugin.Permissions.PermissionsImplementation", false))
                 .FirstOrDefault(t => t != null);
-            if (type == null) return null;
-
-            var current = type.GetProperty("Current");
-            return (IPermissions)(current != null ? current.GetValue(null) : Activator.CreateInstance(type));
+            return (IPermissions)type?.GetProperty("Current").GetValue(null);
         }
     }
 }

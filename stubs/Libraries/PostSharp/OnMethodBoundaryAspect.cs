@@ -1,7 +1,6 @@
 // Stand-in for PostSharp (PostSharp.Aspects.OnMethodBoundaryAspect, MethodExecutionArgs, Arguments,
-// FlowBehavior, PostSharp.Serialization.PSerializableAttribute). These are the aspect base classes
-// only: there is no IL weaving here, so nothing calls the On* methods of an aspect applied as an
-// attribute; code that wants the tracing calls them itself with a MethodExecutionArgs.
+// PostSharp.Serialization.PSerializableAttribute). These are the aspect base classes only: there is
+// no IL weaving here, so nothing calls the On* methods of an aspect applied as an attribute.
 using System;
 using System.Reflection;
 
@@ -26,19 +25,6 @@ namespace PostSharp.Aspects
         public virtual void OnException(MethodExecutionArgs args)
         {
         }
-
-        public virtual void OnExit(MethodExecutionArgs args)
-        {
-        }
-    }
-
-    public enum FlowBehavior
-    {
-        Default = 0,
-        Continue = 1,
-        RethrowException = 2,
-        Return = 3,
-        ThrowException = 4,
     }
 
     public class Arguments
@@ -50,14 +36,6 @@ namespace PostSharp.Aspects
             _values = values ?? Array.Empty<object>();
         }
 
-        public int Count => _values.Length;
-
-        public object this[int index]
-        {
-            get => _values[index];
-            set => _values[index] = value;
-        }
-
         public object[] ToArray()
         {
             return (object[])_values.Clone();
@@ -66,23 +44,11 @@ namespace PostSharp.Aspects
 
     public class MethodExecutionArgs
     {
-        public MethodExecutionArgs(object instance, Arguments arguments)
-        {
-            Instance = instance;
-            Arguments = arguments ?? new Arguments();
-        }
-
-        public object Instance { get; set; }
-
-        public Arguments Arguments { get; }
+        public Arguments Arguments { get; set; }
 
         public MethodBase Method { get; set; }
 
-        public object ReturnValue { get; set; }
-
         public Exception Exception { get; set; }
-
-        public FlowBehavior FlowBehavior { get; set; }
     }
 }
 

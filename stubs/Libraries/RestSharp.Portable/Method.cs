@@ -5,7 +5,5 @@ namespace RestSharp.Portable
     {
         GET,
         POST,
-        PUT,
-        DELETE,
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for RestSharp.Portable (RestSharp.Portable.RestRequest): a resource path, a verb, headers
-// and an optional JSON body, which RestSharp.Portable.HttpClient.RestClient sends.
+// Stand-in for RestSharp.Portable (RestSharp.Portable.RestRequest): a verb, headers and an optional
+// JSON body, which RestSharp.Portable.HttpClient.RestClient sends to its BaseUrl.
 using System;
 using System.Collections.Generic;
 
@@ -10,30 +10,16 @@ namespace RestSharp.Portable
         private readonly List<KeyValuePair<string, string>> _headers = new List<KeyValuePair<string, string>>();
 
         public RestRequest()
-            : this(string.Empty, Method.GET)
+            : this(Method.GET)
         {
         }
 
         public RestRequest(Method method)
-            : this(string.Empty, method)
         {
-        }
-
-        public RestRequest(string resource)
-            : this(resource, Method.GET)
-        {
-        }
-
-        public RestRequest(string resource, Method method)
-        {
-            Resource = resource ?? string.Empty;
             Method = method;
         }
 
         public Method Method { get; set; }
-
-        /// <summary>Path relative to the client's BaseUrl; empty means BaseUrl itself.</summary>
-        public string Resource { get; set; }
 
         internal IReadOnlyList<KeyValuePair<string, string>> Headers => _headers;
 

@@ -1,4 +1,4 @@
-// Stand-in for MvvmCross 5 (MvvmCross.Platform.Core): process-wide singletons and the main-thread dispatcher contract.
+// Stand-in for MvvmCross 5 (MvvmCross.Platform.Core): process-wide singletons and running work on the UI thread.
 using System;
 using Xamarin.Forms;
 
@@ -8,7 +8,7 @@ namespace MvvmCross.Platform.Core
     /// The constructor makes the new object the current <see cref="Instance"/>. Unlike the
     /// original, a later instance replaces an earlier one, so a process can set up twice.
     /// </summary>
-    public abstract class MvxSingleton<TInterface> : IDisposable
+    public abstract class MvxSingleton<TInterface>
         where TInterface : class
     {
         protected MvxSingleton()
@@ -17,17 +17,6 @@ namespace MvvmCross.Platform.Core
         }
 
         public static TInterface Instance { get; internal set; }
-
-        public void Dispose()
-        {
-            if (ReferenceEquals(Instance, this))
-                Instance = null;
-        }
-    }
-
-    public interface IMvxMainThreadDispatcher
-    {
-        bool RequestMainThreadAction(Action action, bool maskExceptions = true);
     }
 
     /// <summary>
@@ -36,7 +25,7 @@ namespace MvvmCross.Platform.Core
     /// </summary>
     internal static class MvxMainThread
     {
-        public static void Run(Action action, bool maskExceptions)
+        public static void Run(Action action, bool maskExceptions = true)
         {
             Action guarded = maskExceptions ? () => Masked(action) : action;
             bool invokeRequired;

@@ -5,10 +5,6 @@ namespace MvvmCross.Platform.Exceptions
 {
     public class MvxException : Exception
     {
-        public MvxException()
-        {
-        }
-
         public MvxException(string message) : base(message)
         {
         }

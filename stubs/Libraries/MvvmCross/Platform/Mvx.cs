@@ -21,13 +21,7 @@ namespace MvvmCross.Platform
             }
         }
 
-        public static bool CanResolve<T>() => CanResolve(typeof(T));
-
-        public static bool CanResolve(Type type) => MvxSingleton<IMvxIoCProvider>.Instance?.CanResolve(type) ?? false;
-
         public static T Resolve<T>() => (T)Provider.Resolve(typeof(T));
-
-        public static object Resolve(Type type) => Provider.Resolve(type);
 
         public static bool TryResolve<T>(out T resolved)
         {
@@ -44,24 +38,10 @@ namespace MvvmCross.Platform
         public static void RegisterSingleton<TInterface>(TInterface theObject) =>
             Provider.RegisterSingleton(typeof(TInterface), theObject);
 
-        public static void RegisterSingleton<TInterface>(Func<TInterface> theConstructor) =>
-            Provider.RegisterSingleton(typeof(TInterface), () => theConstructor());
-
-        public static void RegisterType<TFrom, TTo>() where TTo : TFrom =>
-            Provider.RegisterType(typeof(TFrom), typeof(TTo));
-
-        public static void RegisterType<TInterface>(Func<TInterface> constructor) =>
-            Provider.RegisterType(typeof(TInterface), () => constructor());
-
-        public static T IocConstruct<T>() => (T)Provider.IoCConstruct(typeof(T));
-
         public static object IocConstruct(Type type) => Provider.IoCConstruct(type);
 
         public static void Trace(string format, params object[] args) =>
             Debug.WriteLine("mvx:Diagnostic: " + Format(format, args));
-
-        public static void Warning(string format, params object[] args) =>
-            Console.Error.WriteLine("mvx:Warning: " + Format(format, args));
 
         public static void Error(string format, params object[] args) =>
             Console.Error.WriteLine("mvx:Error: " + Format(format, args));

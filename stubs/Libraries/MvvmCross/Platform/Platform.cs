@@ -1,5 +1,4 @@
 // Stand-in for MvvmCross 5 (MvvmCross.Platform.Platform): the JSON converter contract and setup bootstrap actions.
-using System;
 
 namespace MvvmCross.Platform.Platform
 {
@@ -7,7 +6,6 @@ namespace MvvmCross.Platform.Platform
     {
         string SerializeObject(object toSerialise);
         T DeserializeObject<T>(string inputText);
-        object DeserializeObject(Type type, string inputText);
     }
 
     /// <summary>Found by type in the app's assembly during setup, created and run once.</summary>

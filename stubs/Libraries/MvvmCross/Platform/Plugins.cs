@@ -24,15 +24,14 @@ namespace MvvmCross.Platform.Plugins
     {
         void EnsurePluginLoaded<TLoader>() where TLoader : IMvxPluginLoader;
         void EnsurePlatformAdaptionLoaded<TLoader>() where TLoader : IMvxPluginLoader;
-        bool IsPluginLoaded<TLoader>() where TLoader : IMvxPluginLoader;
     }
 
     /// <summary>
     /// Platform adaptions are found by name: for a loader in namespace N the adaption is the type
     /// <c>N.{PlatformName}.Plugin</c> implementing <see cref="IMvxPlugin"/> (for example
-    /// MvvmCross.Plugins.Location.Droid.Plugin). It is looked for in the loaded assemblies, then in
-    /// an assembly named <c>N.{PlatformName}</c> if one can be loaded. The platform's stand-ins
-    /// (stubs/Android) supply those Plugin classes.
+    /// MvvmCross.Plugins.Location.Droid.Plugin), looked for in the loaded assemblies. The platform's
+    /// stand-ins (stubs/Android) supply those Plugin classes. A loader is found by its static
+    /// Instance field.
     /// </summary>
     public class MvxPluginManager : IMvxPluginManager
     {
@@ -44,18 +43,13 @@ namespace MvvmCross.Platform.Plugins
             PlatformName = platformName;
         }
 
-        public string PlatformName { get; }
-
-        public bool IsPluginLoaded<TLoader>() where TLoader : IMvxPluginLoader
-        {
-            lock (_lock)
-                return _loaded.Contains(typeof(TLoader));
-        }
+        private string PlatformName { get; }
 
         public void EnsurePluginLoaded<TLoader>() where TLoader : IMvxPluginLoader
         {
-            if (IsPluginLoaded<TLoader>())
-                return;
+            lock (_lock)
+                if (_loaded.Contains(typeof(TLoader)))
+                    return;
             GetLoaderInstance(typeof(TLoader)).EnsureLoaded();
             lock (_lock)
                 _loaded.Add(typeof(TLoader));
@@ -65,40 +59,16 @@ namespace MvvmCross.Platform.Plugins
         {
             var adaptionNamespace = typeof(TLoader).Namespace + "." + PlatformName;
             var typeName = adaptionNamespace + ".Plugin";
-            var pluginType = FindType(typeName, adaptionNamespace);
+            var pluginType = AppDomain.CurrentDomain.GetAssemblies()
+                .Select(a => a.GetType(typeName, false)).FirstOrDefault(t => t != null);
             if (pluginType == null || !typeof(IMvxPlugin).IsAssignableFrom(pluginType))
                 throw new MvxException("Platform adaption " + typeName + " not found for plugin " + typeof(TLoader).FullName);
 
             ((IMvxPlugin)Activator.CreateInstance(pluginType)).Load();
         }
 
-        private static IMvxPluginLoader GetLoaderInstance(Type loaderType)
-        {
-            const BindingFlags flags = BindingFlags.Public | BindingFlags.Static;
-            var instance = loaderType.GetField("Instance", flags)?.GetValue(null)
-                           ?? loaderType.GetProperty("Instance", flags)?.GetValue(null)
-                           ?? Activator.CreateInstance(loaderType);
-            return (IMvxPluginLoader)instance;
-        }
-
-        private static Type FindType(string typeName, string assemblyName)
-        {
-            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic))
-            {
-                var type = assembly.GetType(typeName, false);
-                if (type != null)
-                    return type;
-            }
-
-            try
-            {
-                return Assembly.Load(new AssemblyName(assemblyName)).GetType(typeName, false);
-            }
-            catch (Exception)
-            {
-                return null;
-            }
-        }
+        private static IMvxPluginLoader GetLoaderInstance(Type loaderType) =>
+            (IMvxPluginLoader)loaderType.GetField("Instance", BindingFlags.Public | BindingFlags.Static).GetValue(null);
     }
 
     /// <summary>Subclassed (empty) by the app so setup finds it and loads the plugin.</summary>

@@ -1,5 +1,4 @@
 // Stand-in for MvvmCross 5 Json plugin (MvvmCross.Plugins.Json): IMvxJsonConverter over Newtonsoft.Json.
-using System;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Platform;
 using MvvmCross.Platform.Plugins;
@@ -18,8 +17,6 @@ namespace MvvmCross.Plugins.Json
         public string SerializeObject(object toSerialise) => JsonConvert.SerializeObject(toSerialise, Settings);
 
         public T DeserializeObject<T>(string inputText) => JsonConvert.DeserializeObject<T>(inputText, Settings);
-
-        public object DeserializeObject(Type type, string inputText) => JsonConvert.DeserializeObject(inputText, type, Settings);
     }
 
     /// <summary>Registers IMvxJsonConverter; the plugin has no platform part.</summary>

@@ -10,9 +10,7 @@ namespace MvvmCross.Plugins.Location
     {
         public double Latitude { get; set; }
         public double Longitude { get; set; }
-        public double? Altitude { get; set; }
         public double? Accuracy { get; set; }
-        public double? AltitudeAccuracy { get; set; }
     }
 
     public class MvxGeoLocation
@@ -28,10 +26,8 @@ namespace MvvmCross.Plugins.Location
 
     public enum MvxLocationErrorCode
     {
-        ServiceUnavailable,
         PermissionDenied,
-        PositionUnavailable,
-        Timeout
+        PositionUnavailable
     }
 
     public class MvxLocationError
@@ -44,16 +40,8 @@ namespace MvvmCross.Plugins.Location
         public MvxLocationErrorCode Code { get; }
     }
 
-    public enum MvxLocationAccuracy
-    {
-        Fine,
-        Coarse
-    }
-
     public class MvxLocationOptions
     {
-        public MvxLocationAccuracy Accuracy { get; set; } = MvxLocationAccuracy.Fine;
-        public TimeSpan TimeBetweenUpdates { get; set; } = TimeSpan.Zero;
         public int MovementThresholdInM { get; set; }
     }
 
@@ -67,8 +55,8 @@ namespace MvvmCross.Plugins.Location
     }
 
     /// <summary>
-    /// Keeps the callbacks and the last fix; a platform watcher implements the two
-    /// PlatformSpecific methods and reports through SendLocation / SendError.
+    /// Keeps the callbacks and the last fix; a platform watcher implements CurrentLocation and the
+    /// two PlatformSpecific methods and reports through SendLocation / SendError.
     /// </summary>
     public abstract class MvxLocationWatcher : IMvxLocationWatcher
     {
@@ -78,8 +66,7 @@ namespace MvvmCross.Plugins.Location
 
         public bool Started { get; private set; }
 
-        /// <summary>By default the last fix while started; a platform may ask its own service.</summary>
-        public virtual MvxGeoLocation CurrentLocation => Started ? LastSeenLocation : null;
+        public abstract MvxGeoLocation CurrentLocation { get; }
 
         public MvxGeoLocation LastSeenLocation { get; private set; }
 

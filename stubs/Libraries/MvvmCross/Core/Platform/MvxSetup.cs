@@ -1,7 +1,6 @@
 // Stand-in for MvvmCross 5 (MvvmCross.Core.Platform): the platform-neutral part of app setup.
 using System;
 using System.Linq;
-using System.Reflection;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Core.Views;
 using MvvmCross.Platform;
@@ -14,10 +13,10 @@ namespace MvvmCross.Core.Platform
 {
     /// <summary>
     /// Initialize runs, in order: CreateIocProvider (made the current provider), the view model
-    /// loader and plugin manager registrations, every IMvxBootstrapAction class found in the
-    /// bootstrap assemblies (plugin loading), CreateApp + Initialize (registered as
-    /// IMvxApplication), CreateViewDispatcher (registered as IMvxViewDispatcher and
-    /// IMvxMainThreadDispatcher), then InitializeLastChance. A platform setup derives from this.
+    /// loader and plugin manager (platform "Droid") registrations, every IMvxBootstrapAction class
+    /// found in the setup's assembly (plugin loading), CreateApp + Initialize (registered as
+    /// IMvxApplication), then CreateViewDispatcher (registered as IMvxViewDispatcher). A platform
+    /// setup derives from this.
     /// </summary>
     public abstract class MvxSetup
     {
@@ -31,8 +30,8 @@ namespace MvvmCross.Core.Platform
             var provider = CreateIocProvider();
             MvxSingleton<IMvxIoCProvider>.Instance = provider;
 
-            Mvx.RegisterSingleton<IMvxViewModelLoader>(CreateViewModelLoader());
-            Mvx.RegisterSingleton<IMvxPluginManager>(CreatePluginManager());
+            Mvx.RegisterSingleton<IMvxViewModelLoader>(new MvxViewModelLoader());
+            Mvx.RegisterSingleton<IMvxPluginManager>(new MvxPluginManager("Droid"));
             RunBootstrapActions();
 
             var app = CreateApp();
@@ -41,9 +40,7 @@ namespace MvvmCross.Core.Platform
 
             var dispatcher = CreateViewDispatcher();
             Mvx.RegisterSingleton<IMvxViewDispatcher>(dispatcher);
-            Mvx.RegisterSingleton<IMvxMainThreadDispatcher>(dispatcher);
 
-            InitializeLastChance();
             IsInitialized = true;
         }
 
@@ -53,24 +50,10 @@ namespace MvvmCross.Core.Platform
 
         protected abstract IMvxViewDispatcher CreateViewDispatcher();
 
-        protected virtual IMvxViewModelLoader CreateViewModelLoader() => new MvxViewModelLoader();
-
-        /// <summary>Names the platform adaption folder of plugins, e.g. MvvmCross.Plugins.Location.Droid.</summary>
-        protected virtual string PluginPlatformName => "Droid";
-
-        protected virtual IMvxPluginManager CreatePluginManager() => new MvxPluginManager(PluginPlatformName);
-
-        /// <summary>Assemblies searched for IMvxBootstrapAction classes; by default the setup's own.</summary>
-        protected virtual Assembly[] GetBootstrapOwningAssemblies() => new[] { GetType().Assembly };
-
-        protected virtual void InitializeLastChance()
-        {
-        }
-
+        /// <summary>Runs the IMvxBootstrapAction classes of the setup's own assembly.</summary>
         private void RunBootstrapActions()
         {
-            var actionTypes = GetBootstrapOwningAssemblies()
-                .SelectMany(a => a.GetTypes())
+            var actionTypes = GetType().Assembly.GetTypes()
                 .Where(t => typeof(IMvxBootstrapAction).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition
                             && t.GetConstructor(Type.EmptyTypes) != null)
                 .OrderBy(t => t.FullName, StringComparer.Ordinal);

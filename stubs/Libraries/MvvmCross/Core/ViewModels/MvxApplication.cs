@@ -1,5 +1,4 @@
 // Stand-in for MvvmCross 5 (MvvmCross.Core.ViewModels): the application object and the app start that shows the first view model.
-using MvvmCross.Core.Platform;
 using MvvmCross.Core.Views;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Exceptions;
@@ -13,7 +12,7 @@ namespace MvvmCross.Core.ViewModels
 
     public interface IMvxAppStart
     {
-        void Start(object hint = null);
+        void Start();
     }
 
     public abstract class MvxApplication : IMvxApplication
@@ -33,13 +32,12 @@ namespace MvvmCross.Core.ViewModels
         }
     }
 
-    /// <summary>Shows TViewModel through the registered view dispatcher; a hint becomes its parameters.</summary>
+    /// <summary>Shows TViewModel through the registered view dispatcher.</summary>
     public class MvxAppStart<TViewModel> : IMvxAppStart where TViewModel : IMvxViewModel
     {
-        public void Start(object hint = null)
+        public void Start()
         {
-            var parameters = hint == null ? null : new MvxBundle(hint.ToSimplePropertyDictionary());
-            var request = new MvxViewModelRequest(typeof(TViewModel), parameters, null);
+            var request = new MvxViewModelRequest(typeof(TViewModel), null, null);
             if (!Mvx.Resolve<IMvxViewDispatcher>().ShowViewModel(request))
                 throw new MvxException("Could not show the start view model " + typeof(TViewModel).Name);
         }

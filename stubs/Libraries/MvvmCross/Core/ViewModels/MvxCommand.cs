@@ -32,7 +32,7 @@ namespace MvvmCross.Core.ViewModels
         public void Execute(object parameter) => Execute();
 
         public void RaiseCanExecuteChanged() =>
-            MvxMainThread.Run(() => CanExecuteChanged?.Invoke(this, EventArgs.Empty), true);
+            MvxMainThread.Run(() => CanExecuteChanged?.Invoke(this, EventArgs.Empty));
     }
 
     public class MvxCommand<T> : ICommand
@@ -59,9 +59,6 @@ namespace MvvmCross.Core.ViewModels
         }
 
         public void Execute(object parameter) => Execute(Cast(parameter));
-
-        public void RaiseCanExecuteChanged() =>
-            MvxMainThread.Run(() => CanExecuteChanged?.Invoke(this, EventArgs.Empty), true);
 
         private static T Cast(object parameter)
         {

@@ -11,10 +11,6 @@ namespace MvvmCross.Core.ViewModels
 
     public class MvxBundle : IMvxBundle
     {
-        public MvxBundle() : this(null)
-        {
-        }
-
         /// <summary>Keeps the given dictionary (not a copy); null gives an empty one.</summary>
         public MvxBundle(IDictionary<string, string> data)
         {
@@ -26,10 +22,6 @@ namespace MvvmCross.Core.ViewModels
 
     public class MvxViewModelRequest
     {
-        public MvxViewModelRequest()
-        {
-        }
-
         public MvxViewModelRequest(Type viewModelType, IMvxBundle parameterBundle, IMvxBundle presentationBundle)
         {
             ViewModelType = viewModelType;
@@ -37,13 +29,13 @@ namespace MvvmCross.Core.ViewModels
             PresentationValues = presentationBundle?.Data;
         }
 
-        public Type ViewModelType { get; set; }
+        public Type ViewModelType { get; }
 
         /// <summary>Null when no parameter bundle was given.</summary>
-        public IDictionary<string, string> ParameterValues { get; set; }
+        public IDictionary<string, string> ParameterValues { get; }
 
         /// <summary>Null when no presentation bundle was given.</summary>
-        public IDictionary<string, string> PresentationValues { get; set; }
+        public IDictionary<string, string> PresentationValues { get; }
     }
 
     public class MvxPresentationHint

@@ -16,7 +16,7 @@ namespace MvvmCross.Core.ViewModels
         public void RaisePropertyChanged([CallerMemberName] string whichProperty = "")
         {
             var args = new PropertyChangedEventArgs(whichProperty);
-            MvxMainThread.Run(() => PropertyChanged?.Invoke(this, args), true);
+            MvxMainThread.Run(() => PropertyChanged?.Invoke(this, args));
         }
 
         public void RaisePropertyChanged<T>(Expression<Func<T>> property)

@@ -1,6 +1,4 @@
 // Stand-in for MvvmCross 5 (MvvmCross.Core.ViewModels): the view model base with navigation through the view dispatcher.
-using System;
-using MvvmCross.Core.Platform;
 using MvvmCross.Core.Views;
 using MvvmCross.Platform;
 
@@ -33,21 +31,6 @@ namespace MvvmCross.Core.ViewModels
 
         public virtual void Start()
         {
-        }
-
-        protected bool ShowViewModel<TViewModel>(object parameterValuesObject = null, IMvxBundle presentationBundle = null)
-            where TViewModel : IMvxViewModel
-        {
-            return ShowViewModel(typeof(TViewModel), parameterValuesObject, presentationBundle);
-        }
-
-        protected bool ShowViewModel(Type viewModelType, object parameterValuesObject = null, IMvxBundle presentationBundle = null)
-        {
-            var parameterBundle = parameterValuesObject as IMvxBundle
-                                  ?? new MvxBundle(parameterValuesObject.ToSimplePropertyDictionary());
-            var request = new MvxViewModelRequest(viewModelType, parameterBundle, presentationBundle);
-            var dispatcher = ViewDispatcher;
-            return dispatcher != null && dispatcher.ShowViewModel(request);
         }
 
         protected bool ChangePresentation(MvxPresentationHint hint)

@@ -9,12 +9,11 @@ namespace MvvmCross.Core.Views
     {
         void Show(MvxViewModelRequest request);
         void ChangePresentation(MvxPresentationHint hint);
-        void AddPresentationHintHandler<THint>(Func<THint, bool> action) where THint : MvxPresentationHint;
-        void Close(IMvxViewModel toClose);
     }
 
-    public interface IMvxViewDispatcher : IMvxMainThreadDispatcher
+    public interface IMvxViewDispatcher
     {
+        bool RequestMainThreadAction(Action action, bool maskExceptions = true);
         bool ShowViewModel(MvxViewModelRequest request);
         bool ChangePresentation(MvxPresentationHint hint);
     }
@@ -22,7 +21,7 @@ namespace MvvmCross.Core.Views
     /// <summary>
     /// Hands requests and hints to the presenter on the UI thread: inline when already on it,
     /// otherwise through Device.BeginInvokeOnMainThread (so the call returns before the page
-    /// changes). A platform can use it as is.
+    /// changes).
     /// </summary>
     public class MvxViewDispatcher : IMvxViewDispatcher
     {
@@ -31,20 +30,20 @@ namespace MvvmCross.Core.Views
             Presenter = presenter ?? throw new ArgumentNullException(nameof(presenter));
         }
 
-        public IMvxViewPresenter Presenter { get; }
+        private IMvxViewPresenter Presenter { get; }
 
-        public virtual bool RequestMainThreadAction(Action action, bool maskExceptions = true)
+        public bool RequestMainThreadAction(Action action, bool maskExceptions = true)
         {
             MvxMainThread.Run(action, maskExceptions);
             return true;
         }
 
-        public virtual bool ShowViewModel(MvxViewModelRequest request)
+        public bool ShowViewModel(MvxViewModelRequest request)
         {
             return RequestMainThreadAction(() => Presenter.Show(request));
         }
 
-        public virtual bool ChangePresentation(MvxPresentationHint hint)
+        public bool ChangePresentation(MvxPresentationHint hint)
         {
             return RequestMainThreadAction(() => Presenter.ChangePresentation(hint));
         }

@@ -1,4 +1,4 @@
-// Stand-in for MvvmCross 5 Messenger plugin (MvvmCross.Plugins.Messenger): messages, subscription tokens and reference kinds.
+// Stand-in for MvvmCross 5 Messenger plugin (MvvmCross.Plugins.Messenger): messages and subscription tokens.
 using System;
 
 namespace MvvmCross.Plugins.Messenger
@@ -7,22 +7,12 @@ namespace MvvmCross.Plugins.Messenger
     {
         protected MvxMessage(object sender)
         {
-            Sender = sender ?? throw new ArgumentNullException(nameof(sender));
+            if (sender == null)
+                throw new ArgumentNullException(nameof(sender));
         }
-
-        public object Sender { get; }
     }
 
-    public enum MvxReference
-    {
-        /// <summary>The hub keeps the handler only while the subscription token is alive.</summary>
-        Weak,
-
-        /// <summary>The hub keeps the handler until unsubscribed.</summary>
-        Strong
-    }
-
-    /// <summary>Holds the handler of a weak subscription alive; Dispose unsubscribes.</summary>
+    /// <summary>Holds the handler of its subscription alive; Dispose unsubscribes.</summary>
     public sealed class MvxSubscriptionToken : IDisposable
     {
         private readonly Action _unsubscribe;

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading.Tasks;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Core;
 using MvvmCross.Platform.Plugins;
@@ -12,14 +11,11 @@ namespace MvvmCross.Plugins.Messenger
     public interface IMvxMessenger
     {
         /// <summary>The handler runs on the publishing thread.</summary>
-        MvxSubscriptionToken Subscribe<TMessage>(Action<TMessage> deliveryAction, MvxReference reference = MvxReference.Weak, string tag = null)
+        MvxSubscriptionToken Subscribe<TMessage>(Action<TMessage> deliveryAction)
             where TMessage : MvxMessage;
 
         /// <summary>The handler runs on the UI thread (inline when published there).</summary>
-        MvxSubscriptionToken SubscribeOnMainThread<TMessage>(Action<TMessage> deliveryAction, MvxReference reference = MvxReference.Weak, string tag = null)
-            where TMessage : MvxMessage;
-
-        MvxSubscriptionToken SubscribeOnThreadPoolThread<TMessage>(Action<TMessage> deliveryAction, MvxReference reference = MvxReference.Weak, string tag = null)
+        MvxSubscriptionToken SubscribeOnMainThread<TMessage>(Action<TMessage> deliveryAction)
             where TMessage : MvxMessage;
 
         void Unsubscribe<TMessage>(MvxSubscriptionToken mvxSubscriptionId) where TMessage : MvxMessage;
@@ -30,54 +26,40 @@ namespace MvvmCross.Plugins.Messenger
     }
 
     /// <summary>
-    /// Subscriptions are kept per message type. A message goes to the subscriptions of its
-    /// runtime type. Weak subscriptions whose token has been collected are dropped.
+    /// Subscriptions are kept per message type, weakly: the hub keeps a handler only while its
+    /// subscription token is alive. A message goes to the subscriptions of its runtime type.
+    /// Subscriptions whose token has been collected are dropped.
     /// </summary>
     public class MvxMessengerHub : IMvxMessenger
     {
-        private enum Delivery
-        {
-            Immediate,
-            MainThread,
-            ThreadPool
-        }
-
         private sealed class Subscription
         {
-            private readonly Action<object> _strong;
             private readonly WeakReference<Action<object>> _weak;
 
-            public Subscription(Guid id, Action<object> action, MvxReference reference, Delivery delivery)
+            public Subscription(Guid id, Action<object> action, bool onMainThread)
             {
                 Id = id;
-                Delivery = delivery;
-                if (reference == MvxReference.Strong)
-                    _strong = action;
-                else
-                    _weak = new WeakReference<Action<object>>(action);
+                OnMainThread = onMainThread;
+                _weak = new WeakReference<Action<object>>(action);
             }
 
             public Guid Id { get; }
-            public Delivery Delivery { get; }
+            public bool OnMainThread { get; }
 
-            public Action<object> Action => _strong ?? (_weak.TryGetTarget(out var action) ? action : null);
+            public Action<object> Action => _weak.TryGetTarget(out var action) ? action : null;
         }
 
         private readonly object _lock = new object();
         private readonly Dictionary<Type, Dictionary<Guid, Subscription>> _subscriptions =
             new Dictionary<Type, Dictionary<Guid, Subscription>>();
 
-        public MvxSubscriptionToken Subscribe<TMessage>(Action<TMessage> deliveryAction, MvxReference reference = MvxReference.Weak, string tag = null)
+        public MvxSubscriptionToken Subscribe<TMessage>(Action<TMessage> deliveryAction)
             where TMessage : MvxMessage =>
-            Add(deliveryAction, reference, Delivery.Immediate, tag);
+            Add(deliveryAction, false);
 
-        public MvxSubscriptionToken SubscribeOnMainThread<TMessage>(Action<TMessage> deliveryAction, MvxReference reference = MvxReference.Weak, string tag = null)
+        public MvxSubscriptionToken SubscribeOnMainThread<TMessage>(Action<TMessage> deliveryAction)
             where TMessage : MvxMessage =>
-            Add(deliveryAction, reference, Delivery.MainThread, tag);
-
-        public MvxSubscriptionToken SubscribeOnThreadPoolThread<TMessage>(Action<TMessage> deliveryAction, MvxReference reference = MvxReference.Weak, string tag = null)
-            where TMessage : MvxMessage =>
-            Add(deliveryAction, reference, Delivery.ThreadPool, tag);
+            Add(deliveryAction, true);
 
         public void Unsubscribe<TMessage>(MvxSubscriptionToken mvxSubscriptionId) where TMessage : MvxMessage
         {
@@ -95,32 +77,14 @@ namespace MvvmCross.Plugins.Messenger
 
             foreach (var (subscription, action) in LiveSubscriptions(message.GetType()))
             {
-                switch (subscription.Delivery)
-                {
-                    case Delivery.MainThread:
-                        MvxMainThread.Run(() => action(message), true);
-                        break;
-                    case Delivery.ThreadPool:
-                        Task.Run(() =>
-                        {
-                            try
-                            {
-                                action(message);
-                            }
-                            catch (Exception exception)
-                            {
-                                Mvx.Error("Exception in thread pool message handler: {0}", exception);
-                            }
-                        });
-                        break;
-                    default:
-                        action(message);
-                        break;
-                }
+                if (subscription.OnMainThread)
+                    MvxMainThread.Run(() => action(message));
+                else
+                    action(message);
             }
         }
 
-        private MvxSubscriptionToken Add<TMessage>(Action<TMessage> deliveryAction, MvxReference reference, Delivery delivery, string tag)
+        private MvxSubscriptionToken Add<TMessage>(Action<TMessage> deliveryAction, bool onMainThread)
         {
             if (deliveryAction == null)
                 throw new ArgumentNullException(nameof(deliveryAction));
@@ -131,7 +95,7 @@ namespace MvvmCross.Plugins.Messenger
             {
                 if (!_subscriptions.TryGetValue(typeof(TMessage), out var byId))
                     _subscriptions[typeof(TMessage)] = byId = new Dictionary<Guid, Subscription>();
-                byId[id] = new Subscription(id, action, reference, delivery);
+                byId[id] = new Subscription(id, action, onMainThread);
             }
             return new MvxSubscriptionToken(id, () => Remove(typeof(TMessage), id), action);
         }
@@ -145,7 +109,7 @@ namespace MvvmCross.Plugins.Messenger
             }
         }
 
-        /// <summary>Snapshot of the live handlers for a type; dead weak subscriptions are purged.</summary>
+        /// <summary>Snapshot of the live handlers for a type; dead subscriptions are purged.</summary>
         private List<(Subscription, Action<object>)> LiveSubscriptions(Type messageType)
         {
             var live = new List<(Subscription, Action<object>)>();
