@@ -2,20 +2,22 @@
 // http://127.0.0.1:{port}. Paths (both "prod" and "dev" prefixes answer alike, state is shared):
 //   POST /{env}/weed-recognition, weed-information, weed-images, recognition-feedback,
 //        conditions-of-use-acceptance, device-endpoint, device-endpoint-insert
-//        JSON bodies as the app's DTOs serialize with Newtonsoft defaults; HTTP Basic "app"/"placeholder-password"
-//        (else 401). GET on recognition-feedback, conditions-of-use-acceptance and weed-recognition lists
-//        what was recorded.
-//   POST /{env}/translations  form api_token, id, langs=['de_DE'], optional keys=['K1','K2'] ->
-//        {"code":"200","strings":{"de_DE":[{"key":"K1","translation":"..."}]}} (unknown language: empty list)
+//        JSON bodies as the app's DTOs serialize with Newtonsoft defaults; HTTP Basic with one of the
+//        user/password pairs of the environment's settings (else 401). GET on recognition-feedback,
+//        conditions-of-use-acceptance and weed-recognition lists what was recorded.
+//   POST /{env}/translations  form api_token, id (the settings' LokaliseCo key and project), langs=['de_DE'],
+//        optional keys=['K1','K2'] -> {"code":"200","strings":{"de_DE":[{"key":"K1","translation":"..."}]}}
+//        (unknown language: empty list)
 //   POST /sns/  Amazon SNS query protocol (see SnsService.cs)
-//   GET  /products/{slug} (HTML page), /products/{slug}.png
 //   GET  /maps/packages.json -> [{"id":"DE-BY","names":{"en":["Europe/Germany/Bavaria"],"de":["Europa/Deutschland/Bayern"]},
 //        "version":1,"size":2600000,"bounds":[west,south,east,north],"url":"http://127.0.0.1:{port}/maps/packages/DE-BY"}, ...]
 //   GET  /maps/packages/{id} -> application/octet-stream of exactly "size" bytes: the ASCII header
 //        "MAPPACKAGE {id} {version}\n" followed by bytes derived from the id, sent in 20 parts
 //        over about two seconds (Content-Length set), so a download's progress can be seen.
-// Data files (weeds.json, translations.json, maps.json) come from dataDirectory, by default the
-// BackendData folder copied beside this assembly.
+// The credentials it checks are the placeholders of the app's own settings file
+// (003's BackendConfiguration.json: "Production" for prod, "Development" for dev). That file and
+// the data files (weeds.json, translations.json, maps.json) are read from the BackendData folder
+// copied beside this assembly.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -34,13 +36,10 @@ namespace Stubs.Backend
 {
     public static class BackendServer
     {
-        public const string User = "app", Password = "placeholder-password";
-        public const string ApiToken = "placeholder-api-token", ProjectId = "placeholder-project";
-
         /// <summary>Starts the backend on http://127.0.0.1:{port}; disposing the handle stops it.</summary>
-        public static IDisposable Start(int port, string dataDirectory = null)
+        public static IDisposable Start(int port)
         {
-            dataDirectory ??= Path.Combine(Path.GetDirectoryName(typeof(BackendServer).Assembly.Location), "BackendData");
+            var dataDirectory = Path.Combine(Path.GetDirectoryName(typeof(BackendServer).Assembly.Location), "BackendData");
             var state = new State(dataDirectory, $"http://127.0.0.1:{port}");
 
             var builder = WebApplication.CreateEmptyBuilder(new WebApplicationOptions());
@@ -76,7 +75,8 @@ namespace Stubs.Backend
             readonly WeedCatalogue _catalogue;
             readonly JObject _translations;
             readonly JArray _maps;
-            readonly SnsService _sns = new SnsService();
+            readonly Dictionary<string, JObject> _settings;
+            readonly SnsService _sns;
             readonly object _lock = new object();
             readonly Dictionary<string, List<JObject>> _records = new Dictionary<string, List<JObject>>();
             readonly Dictionary<string, JObject> _deviceEndpoints = new Dictionary<string, JObject>();
@@ -89,6 +89,9 @@ namespace Stubs.Backend
                 _translations = JObject.Parse(File.ReadAllText(Path.Combine(dataDirectory, "translations.json")));
                 _maps = JArray.Parse(File.ReadAllText(Path.Combine(dataDirectory, "maps.json")));
                 foreach (JObject map in _maps) map["url"] = baseUrl + "/maps/packages/" + (string)map["id"];
+                var settings = JObject.Parse(File.ReadAllText(Path.Combine(dataDirectory, "BackendConfiguration.json")));
+                _settings = new Dictionary<string, JObject> { ["prod"] = (JObject)settings["Production"], ["dev"] = (JObject)settings["Development"] };
+                _sns = new SnsService(_settings.Values);
             }
 
             public async Task HandleAsync(HttpContext context)
@@ -117,24 +120,19 @@ namespace Stubs.Backend
                     await context.Response.WriteAsync((string)context.Items["body"]);
                     return;
                 }
-                if (parts[0] == "products" && parts.Length == 2 && get)
-                {
-                    await Product(context, parts[1]);
-                    return;
-                }
                 if (parts[0] == "maps" && get && parts.Length >= 2)
                 {
                     await Maps(context, parts);
                     return;
                 }
-                if ((parts[0] == "prod" || parts[0] == "dev") && parts.Length == 2)
+                if (_settings.TryGetValue(parts[0], out var settings) && parts.Length == 2)
                 {
                     if (parts[1] == "translations" && post)
                     {
-                        await Translations(context);
+                        await Translations(context, settings);
                         return;
                     }
-                    if (!Authorized(request))
+                    if (!Authorized(request, settings))
                     {
                         context.Response.Headers.WWWAuthenticate = "Basic realm=\"backend\"";
                         await Json(context, 401, new JObject { ["message"] = "Unauthorized" });
@@ -161,14 +159,16 @@ namespace Stubs.Backend
                 await Json(context, 404, new JObject { ["message"] = "Not found: " + request.Path });
             }
 
-            static bool Authorized(HttpRequest request)
+            /// <summary>True for HTTP Basic with a pair of the settings' *BasicAuthUser / *BasicAuthPassword.</summary>
+            static bool Authorized(HttpRequest request, JObject settings)
             {
                 string header = request.Headers.Authorization;
                 if (header == null || !header.StartsWith("Basic ", StringComparison.OrdinalIgnoreCase)) return false;
                 try
                 {
                     var pair = Encoding.UTF8.GetString(Convert.FromBase64String(header.Substring(6).Trim()));
-                    return pair == User + ":" + Password;
+                    return settings.Properties().Where(p => p.Name.EndsWith("BasicAuthUser"))
+                        .Any(p => pair == p.Value + ":" + settings[p.Name.Substring(0, p.Name.Length - 4) + "Password"]);
                 }
                 catch (FormatException)
                 {
@@ -287,15 +287,15 @@ namespace Stubs.Backend
                 }
             }
 
-            async Task Translations(HttpContext context)
+            async Task Translations(HttpContext context, JObject settings)
             {
                 var form = await context.Request.ReadFormAsync();
-                if (form["api_token"] != ApiToken)
+                if (form["api_token"] != (string)settings["LokaliseCoApiKey"])
                 {
                     await Json(context, 401, new JObject { ["code"] = "401", ["message"] = "Invalid `api_token` parameter" });
                     return;
                 }
-                if (form["id"] != ProjectId)
+                if (form["id"] != (string)settings["LokaliseCoProjectId"])
                 {
                     await Json(context, 403, new JObject { ["code"] = "403", ["message"] = "No access to this project" });
                     return;
@@ -319,29 +319,6 @@ namespace Stubs.Backend
                 if (string.IsNullOrWhiteSpace(value)) return new List<string>();
                 return value.Trim().TrimStart('[').TrimEnd(']').Split(',')
                     .Select(s => s.Trim().Trim('\'', '"').Trim()).Where(s => s.Length > 0).ToList();
-            }
-
-            async Task Product(HttpContext context, string slug)
-            {
-                var png = slug.EndsWith(".png") ? _catalogue.ProductImage(slug.Substring(0, slug.Length - 4)) : null;
-                if (png != null)
-                {
-                    context.Response.ContentType = "image/png";
-                    await context.Response.Body.WriteAsync(png);
-                    return;
-                }
-                var names = _catalogue.ProductNames[slug] as JObject;
-                if (names == null)
-                {
-                    await Json(context, 404, new JObject { ["message"] = "No such product" });
-                    return;
-                }
-                var name = WebUtility.HtmlEncode((string)names["en"]);
-                context.Response.ContentType = "text/html; charset=utf-8";
-                await context.Response.WriteAsync(
-                    $"<!DOCTYPE html><html><head><title>{name}</title></head><body><h1>{name}</h1>" +
-                    $"<p>{WebUtility.HtmlEncode((string)names["de"])}</p><img src=\"/products/{slug}.png\" alt=\"{name}\">" +
-                    "<p>Example product page served by the local backend.</p></body></html>");
             }
 
             async Task Maps(HttpContext context, string[] parts)

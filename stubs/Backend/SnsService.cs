@@ -1,22 +1,21 @@
 // Stand-in for Amazon SNS (query protocol, API version 2010-03-31): the actions the app's
 // AmazonSNSManager calls through AWSSDK.SimpleNotificationService (CreatePlatformEndpoint,
-// GetEndpointAttributes, SetEndpointAttributes, Subscribe, Unsubscribe, ListTopics), plus
-// CreateTopic and DeleteEndpoint, with state in memory and XML answers as SNS gives them.
-// The caller's access key (from the SigV4 Authorization header) must be the configured one.
+// GetEndpointAttributes, SetEndpointAttributes, Subscribe, Unsubscribe, ListTopics), with state in
+// memory and XML answers as SNS gives them. The platform applications, topic names and the access
+// key the caller must sign with (SigV4 Authorization header) come from the app's settings.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Security;
 using System.Text;
 using Microsoft.AspNetCore.Http;
+using Newtonsoft.Json.Linq;
 
 namespace Stubs.Backend
 {
     internal sealed class SnsService
     {
         const string Ns = "http://sns.amazonaws.com/doc/2010-03-31/";
-        const string Account = "000000000000";
-        public const string AccessKey = "PLACEHOLDER_ACCESS_KEY";
 
         sealed class Endpoint
         {
@@ -25,20 +24,25 @@ namespace Stubs.Backend
         }
 
         readonly object _lock = new object();
+        readonly HashSet<string> _accessKeys = new HashSet<string>();
         readonly HashSet<string> _applications = new HashSet<string>();
         readonly List<string> _topics = new List<string>();
         readonly Dictionary<string, Endpoint> _endpoints = new Dictionary<string, Endpoint>();
         readonly Dictionary<string, (string topic, string protocol, string endpoint)> _subscriptions =
             new Dictionary<string, (string, string, string)>();
 
-        public SnsService()
+        /// <summary>Set up from each environment's section of the app's settings file.</summary>
+        public SnsService(IEnumerable<JObject> settings)
         {
-            foreach (var env in new[] { "prod", "dev" })
+            foreach (var env in settings)
             {
-                _applications.Add($"arn:aws:sns:eu-central-1:{Account}:app/GCM/weedastic-{env}");
-                _applications.Add($"arn:aws:sns:eu-central-1:{Account}:app/APNS/weedastic-{env}");
-                // The topics PushNotificationsManager asks for: general, per language, per region.
-                var prefix = $"weedastic-{env}-";
+                _accessKeys.Add((string)env["AmazonAccessKey"]);
+                _applications.Add((string)env["AppDroidARN"]);
+                _applications.Add((string)env["AppiOSARN"]);
+                // The topics PushNotificationsManager asks for: general, per language, per region,
+                // in the applications' region and account.
+                var prefix = (string)env["PushNotificationsTopicPrefix"];
+                var arnPrefix = string.Join(":", ((string)env["AppDroidARN"]).Split(':').Take(5)) + ":";
                 var names = new List<string> { "campaigns", "general-updates", "regions" };
                 foreach (var lang in new[] { "en", "de" })
                 {
@@ -51,12 +55,10 @@ namespace Stubs.Backend
                 }
                 foreach (var name in names.Distinct())
                 {
-                    _topics.Add(TopicArn("eu-central-1", prefix + name));
+                    _topics.Add(arnPrefix + prefix + name);
                 }
             }
         }
-
-        static string TopicArn(string region, string name) => $"arn:aws:sns:{region}:{Account}:{name}";
 
         public void Handle(HttpContext context, IFormCollection form, string authorization)
         {
@@ -65,7 +67,7 @@ namespace Stubs.Backend
                 : authorization.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries)
                     .FirstOrDefault(p => p.StartsWith("Credential=", StringComparison.Ordinal));
             var scope = credential?.Substring("Credential=".Length).Split('/');
-            if (scope == null || scope[0] != AccessKey)
+            if (scope == null || !_accessKeys.Contains(scope[0]))
             {
                 Error(context, 403, "InvalidClientTokenId", "The security token included in the request is invalid.");
                 return;
@@ -90,15 +92,6 @@ namespace Stubs.Backend
                             foreach (var a in Map(form, "Attributes")) ep.Attributes[a.Key] = a.Value;
                             Reply(context, action, null);
                         }
-                        break;
-                    case "DeleteEndpoint":
-                        _endpoints.Remove(form["EndpointArn"]);
-                        Reply(context, action, null);
-                        break;
-                    case "CreateTopic":
-                        var arn = TopicArn("eu-central-1", form["Name"]);
-                        if (!_topics.Contains(arn)) _topics.Add(arn);
-                        Reply(context, action, $"<TopicArn>{X(arn)}</TopicArn>");
                         break;
                     case "ListTopics": ListTopics(context, form["NextToken"]); break;
                     case "Subscribe": Subscribe(context, form); break;

@@ -33,7 +33,6 @@ namespace Stubs.Backend
         public readonly List<Weed> Weeds = new List<Weed>();
         public readonly JObject ProductNames;
         public readonly DateTime LastChangedAt;
-        readonly Dictionary<string, byte[]> _productImages = new Dictionary<string, byte[]>();
 
         public WeedCatalogue(string file)
         {
@@ -56,13 +55,7 @@ namespace Stubs.Backend
                 weed.Images[HiRes] = Square(weed.Color, 480);
                 Weeds.Add(weed);
             }
-            foreach (var p in ProductNames.Properties())
-            {
-                _productImages[p.Name] = Square(new SKColor((byte)(40 + p.Name.Length * 11 % 200), 90, 160), 64);
-            }
         }
-
-        public byte[] ProductImage(string slug) => _productImages.TryGetValue(slug, out var png) ? png : null;
 
         static byte[] Square(SKColor color, int size)
         {
@@ -103,9 +96,7 @@ namespace Stubs.Backend
             {
                 ["WeedId"] = weed.Id,
                 ["Name"] = (string)(ProductNames[slug]?[lang] ?? ProductNames[slug]?["en"] ?? slug),
-                ["Url"] = baseUrl + "/products/" + slug,
-                ["ThumbnailImageUrl"] = baseUrl + "/products/" + slug + ".png",
-                ["ThumbnailImage"] = null
+                ["Url"] = baseUrl + "/products/" + slug
             }));
             return new JObject
             {
