@@ -3,7 +3,6 @@ namespace Emgu.CV.CvEnum
 {
     public enum DepthType
     {
-        Default = -1,
         Cv8U = 0
     }
 

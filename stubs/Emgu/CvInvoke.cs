@@ -10,7 +10,7 @@ namespace Emgu.CV
         /// Converts src into dst (reallocated to the result's shape unless dst is an image, which must have it).
         /// Yuv2BgrNv21: src is one channel, height*3/2 rows (Y rows, then V/U pairs for each two rows).
         /// </summary>
-        public static void CvtColor(IInputArray src, IOutputArray dst, ColorConversion code, int dstCn = 0)
+        public static void CvtColor(IInputArray src, IOutputArray dst, ColorConversion code)
         {
             if (code != ColorConversion.Yuv2BgrNv21)
                 throw new NotSupportedException("Colour conversion " + code + " is not supported.");

@@ -1,5 +1,5 @@
-// Stand-in for Emgu CV (Emgu.CV.Image<TColor, TDepth>): an 8-bit image over a Mat it shares, built from and turned
-// into Android bitmaps.
+// Stand-in for Emgu CV (Emgu.CV.Image<TColor, TDepth>): an 8-bit image over a Mat it shares, built from an
+// Android bitmap.
 using System;
 using System.Drawing;
 using Emgu.CV.CvEnum;
@@ -43,8 +43,6 @@ namespace Emgu.CV
 
         /// <summary>The pixels as [row, column, channel], shared with the image.</summary>
         public TDepth[,,] Data => (TDepth[,,])(object)_mat.Data;
-
-        public Android.Graphics.Bitmap Bitmap => BitmapConversion.ToBitmap(_mat);
 
         Mat IInputArray.GetInputArray() => _mat;
 

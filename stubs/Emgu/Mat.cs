@@ -41,15 +41,9 @@ namespace Emgu.CV
 
         public int Cols => _data?.GetLength(1) ?? 0;
 
-        public int Width => Cols;
-
-        public int Height => Rows;
-
         public Size Size => new Size(Cols, Rows);
 
         public int NumberOfChannels => _data?.GetLength(2) ?? 0;
-
-        public DepthType Depth => _data == null ? DepthType.Default : DepthType.Cv8U;
 
         public bool IsEmpty => _data == null || _data.Length == 0;
 

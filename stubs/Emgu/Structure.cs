@@ -19,22 +19,15 @@ namespace Emgu.CV.Structure
             Red = red;
         }
 
-        public double Blue { get; set; }
-        public double Green { get; set; }
-        public double Red { get; set; }
+        public double Blue { get; }
+        public double Green { get; }
+        public double Red { get; }
 
         public int Dimension => 3;
     }
 
     public struct Gray : IColor
     {
-        public Gray(double intensity)
-        {
-            Intensity = intensity;
-        }
-
-        public double Intensity { get; set; }
-
         public int Dimension => 1;
     }
 }
