@@ -12,7 +12,6 @@ namespace Zenbeto.Core {
 
     public class MapVec : SwigObject {
         internal MapVec(IntPtr cPtr, bool cMemoryOwn) : base(cPtr, cMemoryOwn) { }
-        public MapVec(double x, double y) : this(Engine.New(new Pair("MapVec", x, y)), true) { }
     }
 
     public class ScreenPos : SwigObject {
@@ -24,7 +23,6 @@ namespace Zenbeto.Core {
 
     public class MapRange : SwigObject {
         internal MapRange(IntPtr cPtr, bool cMemoryOwn) : base(cPtr, cMemoryOwn) { }
-        public MapRange(float min, float max) : this(Engine.New(new Pair("MapRange", min, max)), true) { }
     }
 
     public class MapBounds : SwigObject {
@@ -39,7 +37,6 @@ namespace Zenbeto.Core {
 
     public class MapTile : SwigObject {
         internal MapTile(IntPtr cPtr, bool cMemoryOwn) : base(cPtr, cMemoryOwn) { }
-        public MapTile(int x, int y, int zoom, int frameNr) : this(Engine.New(new NObj("MapTile").Set("X", x).Set("Y", y).Set("Zoom", zoom).Set("FrameNr", frameNr)), true) { }
     }
 
     /// <summary>A metadata value; an empty variant reads as 0.</summary>

@@ -63,6 +63,10 @@ namespace Zenbeto {
 
         public static IntPtr New(string cls) => New(new NObj(cls));
 
+        /// <summary>For an entry point the SWIG sources need but nothing in the app reaches.</summary>
+        public static NotSupportedException Unreached(string what) =>
+            new NotSupportedException("The map engine stand-in does not " + what + ": nothing in the app reaches it.");
+
         public static NObj Obj(IntPtr h) {
             lock (Handles) {
                 if (Handles.TryGetValue(h, out var o)) return o;

@@ -1,18 +1,11 @@
-// Stand-in for the map SDK's native engine: the map view state (camera, layers, options, input),
-// local vector data sources and the tile cache, kept in managed objects.
+// Stand-in for the map SDK's native engine: the map view state (camera, layers, options, input) and
+// local vector data sources, kept in managed objects.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace Zenbeto {
     internal static partial class Engine {
-        public const double Half = 20037508.342789244;
-
-        public static List<NObj> Items(System.Runtime.InteropServices.HandleRef h) {
-            var l = Obj<ListNative>(h);
-            lock (l.Items) return l.Items.ToList();
-        }
-
         public static ListNative Vector(string cls, IEnumerable<NObj> items) => new ListNative(cls, items);
     }
 
@@ -20,31 +13,11 @@ namespace Zenbeto {
     internal sealed class SourceNative : NObj {
         private readonly List<NObj> _elements = new List<NObj>();
 
-        public SourceNative(NObj projection, int spatialIndexType) : base("LocalVectorDataSource") {
-            Set("Projection", projection).Set("SpatialIndexType", spatialIndexType);
-        }
+        public SourceNative() : base("LocalVectorDataSource") { }
 
         public NObj[] All() { lock (_elements) return _elements.ToArray(); }
 
         public void Add(NObj e) { lock (_elements) _elements.Add(e); }
-
-        public void AddAll(IEnumerable<NObj> es) { lock (_elements) _elements.AddRange(es); }
-
-        public void SetAll(IEnumerable<NObj> es) { lock (_elements) { _elements.Clear(); _elements.AddRange(es); } }
-
-        public bool Remove(IEnumerable<NObj> es) { lock (_elements) return es.Select(e => _elements.Remove(e)).ToList().All(r => r); }
-
-        /// <summary>The elements whose point lies in the cull state's envelope (all without one).</summary>
-        public NObj Load(NObj cullState) {
-            var env = cullState?.Get<Box>("Envelope");
-            var hits = All().Where(e => env == null || (e.Get<Pair>("Geometry") is Pair p && p.X >= env.X0 && p.X <= env.X1 && p.Y >= env.Y0 && p.Y <= env.Y1));
-            return new NObj("VectorData").Set("Elements", Engine.Vector("VectorElementVector", hits));
-        }
-
-        public NObj Features() => Engine.Vector("FeatureCollection", All().Select(e => e.Get<NObj>("Geometry")).Where(g => g != null));
-
-        public void AddFeatures(NObj features, NObj style) =>
-            AddAll(((ListNative)features).Items.Select(g => new NObj("VectorElement").Set("Geometry", g).Set("Style", style)));
 
         public Box Extent() {
             var ps = All().Select(e => e.Get<Pair>("Geometry")).Where(p => p != null).ToList();
@@ -53,53 +26,15 @@ namespace Zenbeto {
         }
     }
 
-    /// <summary>A PersistentCacheTileDataSource: tiles of its source, kept once loaded.</summary>
-    internal sealed class TileCacheNative : NObj {
-        public readonly Dictionary<(int, int, int), NObj> Tiles = new Dictionary<(int, int, int), NObj>();
-
-        public TileCacheNative(NObj source, string path) : base("PersistentCacheTileDataSource") {
-            Set("DataSource", source).Set("Path", path).Set("Open", true);
-        }
-
-        public NObj Load(NObj tile) {
-            var key = (tile.Get<int>("X"), tile.Get<int>("Y"), tile.Get<int>("Zoom"));
-            lock (Tiles) if (Tiles.TryGetValue(key, out var hit)) return hit;
-            if (Get<bool>("CacheOnlyMode") || !Get<bool>("Open")) return null;
-            var data = Engine.Fire(Get<NObj>("DataSource"), 0, Engine.New(tile)) is IntPtr p && p != IntPtr.Zero ? Engine.Obj(p) : null;
-            if (data != null) lock (Tiles) Tiles[key] = data;
-            return data;
-        }
-
-        /// <summary>Loads every tile of the area into the cache, in the background.</summary>
-        public void Download(NObj bounds, int minZoom, int maxZoom, NObj listener) {
-            var b = (Box)bounds;
-            Set("Stop", false);
-            System.Threading.Tasks.Task.Run(() => {
-                for (int z = minZoom; z <= maxZoom && !Get<bool>("Stop"); z++) {
-                    int n = 1 << z, x0 = T(b.X0, n), x1 = T(b.X1, n), y0 = T(-b.Y1, n), y1 = T(-b.Y0, n);
-                    for (int x = x0; x <= x1 && !Get<bool>("Stop"); x++)
-                        for (int y = y0; y <= y1 && !Get<bool>("Stop"); y++)
-                            Load(new NObj("MapTile").Set("X", x).Set("Y", y).Set("Zoom", z));
-                }
-            });
-        }
-
-        private static int T(double v, int n) => Math.Clamp((int)Math.Floor((v + Engine.Half) / (2 * Engine.Half) * n), 0, n - 1);
-    }
-
     /// <summary>A BaseMapView: camera (focus, zoom, rotation, tilt), surface size, layers, options, and
     /// taps on vector elements.</summary>
     internal sealed class MapViewNative : NObj {
-        public const string Version = "0.0.0-standin";
-        private const double World = 2 * Engine.Half;
+        /// <summary>The width of the spherical mercator world, in map units.</summary>
+        private const double World = 2 * 20037508.342789244;
 
         public readonly NObj Options = new NObj("Options")
-            .Set("BaseProjection", new NObj("EPSG3857")).Set("ZoomRange", new Pair("MapRange", 0, 24))
-            .Set("TiltRange", new Pair("MapRange", 30, 90)).Set("Rotatable", true).Set("UserInput", true)
-            .Set("KineticPan", true).Set("KineticRotation", true).Set("KineticZoom", true).Set("ZoomGestures", true)
-            .Set("FieldOfViewY", 70).Set("DPI", 160f).Set("TileDrawSize", 256).Set("DrawDistance", 4f);
+            .Set("ZoomRange", new Pair("MapRange", 0, 24)).Set("TiltRange", new Pair("MapRange", 30, 90)).Set("UserInput", true);
         public readonly ListNative Layers = new ListNative("Layers", new NObj[0]);
-        public readonly NObj Renderer = new NObj("MapRenderer");
         public double X, Y;
         public float ZoomLevel, Rotation, TiltAngle = 90;
         private int _width = 1, _height = 1;
@@ -138,43 +73,29 @@ namespace Zenbeto {
 
         public void Pan(Pair v) { X += v.X; Y += v.Y; }
 
-        public void SetZoom(float zoom, Pair target) {
+        public void SetZoom(float zoom) {
             var r = Options.Get<Pair>("ZoomRange");
-            zoom = (float)Math.Clamp(zoom, r?.X ?? 0, r?.Y ?? 24);
-            if (target != null) {
-                var k = Math.Pow(2, ZoomLevel - zoom);
-                X = target.X + (X - target.X) * k;
-                Y = target.Y + (Y - target.Y) * k;
-            }
-            ZoomLevel = zoom;
+            ZoomLevel = (float)Math.Clamp(zoom, r?.X ?? 0, r?.Y ?? 24);
         }
 
-        public void SetRotation(float angle, Pair target) {
-            angle = (float)Math.IEEERemainder(angle, 360);
-            if (target != null) {
-                double a = (angle - Rotation) * Math.PI / 180, dx = X - target.X, dy = Y - target.Y;
-                X = target.X + dx * Math.Cos(a) - dy * Math.Sin(a);
-                Y = target.Y + dx * Math.Sin(a) + dy * Math.Cos(a);
-            }
-            Rotation = angle;
-        }
+        public void SetRotation(float angle) => Rotation = (float)Math.IEEERemainder(angle, 360);
 
         public void SetTilt(float tilt) {
             var r = Options.Get<Pair>("TiltRange");
             TiltAngle = (float)Math.Clamp(tilt, r?.X ?? 30, r?.Y ?? 90);
         }
 
-        /// <summary>Zooms and centres so that the map bounds fill the screen bounds.</summary>
-        public void Fit(NObj mapBounds, NObj screenBounds, bool integerZoom, bool resetRotation, bool resetTilt) {
+        /// <summary>Zooms and centres, unrotated and untilted, so that the map bounds fill the screen bounds.</summary>
+        public void Fit(NObj mapBounds, NObj screenBounds, bool integerZoom) {
             var m = (Box)mapBounds;
             var s = (Box)screenBounds;
             if (m.IsEmpty) return;
-            if (resetRotation) Rotation = 0;
-            if (resetTilt) TiltAngle = 90;
+            Rotation = 0;
+            TiltAngle = 90;
             double sw = Math.Max(1, s.X1 - s.X0), sh = Math.Max(1, s.Y1 - s.Y0);
             double scale = Math.Min(sw / Math.Max(m.X1 - m.X0, 1e-9), sh / Math.Max(m.Y1 - m.Y0, 1e-9));
             double zoom = Math.Log(scale * World / 256, 2);
-            SetZoom((float)(integerZoom ? Math.Floor(zoom) : zoom), null);
+            SetZoom((float)(integerZoom ? Math.Floor(zoom) : zoom));
             SetFocus(new Pair("MapPos", (m.X0 + m.X1) / 2, (m.Y0 + m.Y1) / 2));
             var at = ScreenToMap(new Pair("ScreenPos", (s.X0 + s.X1) / 2, (s.Y0 + s.Y1) / 2));
             X += X - at.X;
@@ -207,7 +128,6 @@ namespace Zenbeto {
         public bool Click(float x, float y) {
             List<NObj> layers;
             lock (Layers.Items) layers = Layers.Items.ToList();
-            var clickPos = ScreenToMap(new Pair("ScreenPos", x, y));
             for (int i = layers.Count - 1; i >= 0; i--) {
                 var listener = layers[i].Get<NObj>("VectorElementEventListener");
                 if (!(layers[i].Get<NObj>("DataSource") is SourceNative source) || listener == null) continue;
@@ -215,8 +135,7 @@ namespace Zenbeto {
                     if (!(e.Get<Pair>("Geometry") is Pair p)) continue;
                     var sp = MapToScreen(p);
                     if (Math.Abs(sp.X - x) > 40 || Math.Abs(sp.Y - y) > 40) continue;
-                    var info = new NObj("VectorElementClickInfo").Set("VectorElement", e).Set("Layer", layers[i])
-                        .Set("ClickPos", clickPos).Set("ElementClickPos", p).Set("ClickType", 0);
+                    var info = new NObj("VectorElementClickInfo").Set("VectorElement", e);
                     if (Engine.Fire(listener, 0, Engine.New(info)) is true) return true;
                 }
             }

@@ -1,5 +1,7 @@
 // Stand-in for the map SDK's native entry points (the SWIG *ModulePINVOKE classes): each entry
-// point calls the managed stand-in engine instead of a native library.
+// point calls the managed stand-in engine instead of a native library. The SWIG sources need every
+// entry point; one that nothing in the app reaches (the tile cache, bulk and feature edits of a data
+// source, camera moves the app does not make) throws NotSupportedException.
 using System;
 using System.Runtime.InteropServices;
 
@@ -81,17 +83,17 @@ namespace Zenbeto.Components {
 namespace Zenbeto.DataSources {
     internal class LocalVectorDataSourceModulePINVOKE : SwigModule {
         internal static void LocalVectorDataSource_Add(HandleRef p0, HandleRef p1) => Engine.Obj<SourceNative>(p0).Add(Engine.Obj(p1));
-        internal static void LocalVectorDataSource_AddAll(HandleRef p0, HandleRef p1) => Engine.Obj<SourceNative>(p0).AddAll(Engine.Items(p1));
-        internal static void LocalVectorDataSource_AddFeatureCollection(HandleRef p0, HandleRef p1, HandleRef p2) => Engine.Obj<SourceNative>(p0).AddFeatures(Engine.Obj(p1), Engine.Obj(p2));
-        internal static void LocalVectorDataSource_Clear(HandleRef p0) => Engine.Obj<SourceNative>(p0).SetAll(new NObj[0]);
+        internal static void LocalVectorDataSource_AddAll(HandleRef p0, HandleRef p1) => throw Engine.Unreached("edit a data source's elements in bulk or as features");
+        internal static void LocalVectorDataSource_AddFeatureCollection(HandleRef p0, HandleRef p1, HandleRef p2) => throw Engine.Unreached("edit a data source's elements in bulk or as features");
+        internal static void LocalVectorDataSource_Clear(HandleRef p0) => throw Engine.Unreached("edit a data source's elements in bulk or as features");
         internal static IntPtr LocalVectorDataSource_GetAll(HandleRef p0) => Engine.New(Engine.Vector("VectorElementVector", Engine.Obj<SourceNative>(p0).All()));
-        internal static IntPtr LocalVectorDataSource_GetFeatureCollection(HandleRef p0) => Engine.New(Engine.Obj<SourceNative>(p0).Features());
-        internal static IntPtr LocalVectorDataSource_LoadElements(HandleRef p0, HandleRef p1) => Engine.New(Engine.Obj<SourceNative>(p0).Load(Engine.Opt(p1)));
-        internal static IntPtr LocalVectorDataSource_LoadElementsSwigExplicitLocalVectorDataSource(HandleRef p0, HandleRef p1) => Engine.New(Engine.Obj<SourceNative>(p0).Load(Engine.Opt(p1)));
-        internal static bool LocalVectorDataSource_Remove(HandleRef p0, HandleRef p1) => Engine.Obj<SourceNative>(p0).Remove(new[] { Engine.Obj(p1) });
-        internal static bool LocalVectorDataSource_RemoveAll(HandleRef p0, HandleRef p1) => Engine.Obj<SourceNative>(p0).Remove(Engine.Items(p1));
+        internal static IntPtr LocalVectorDataSource_GetFeatureCollection(HandleRef p0) => throw Engine.Unreached("edit a data source's elements in bulk or as features");
+        internal static IntPtr LocalVectorDataSource_LoadElements(HandleRef p0, HandleRef p1) => throw Engine.Unreached("load a data source's elements for a view");
+        internal static IntPtr LocalVectorDataSource_LoadElementsSwigExplicitLocalVectorDataSource(HandleRef p0, HandleRef p1) => throw Engine.Unreached("load a data source's elements for a view");
+        internal static bool LocalVectorDataSource_Remove(HandleRef p0, HandleRef p1) => throw Engine.Unreached("edit a data source's elements in bulk or as features");
+        internal static bool LocalVectorDataSource_RemoveAll(HandleRef p0, HandleRef p1) => throw Engine.Unreached("edit a data source's elements in bulk or as features");
         internal static IntPtr LocalVectorDataSource_SWIGSmartPtrUpcast(IntPtr p0) => Engine.Dup(p0);
-        internal static void LocalVectorDataSource_SetAll(HandleRef p0, HandleRef p1) => Engine.Obj<SourceNative>(p0).SetAll(Engine.Items(p1));
+        internal static void LocalVectorDataSource_SetAll(HandleRef p0, HandleRef p1) => throw Engine.Unreached("edit a data source's elements in bulk or as features");
         internal static string LocalVectorDataSource_SwigGetClassNameLocalVectorDataSource(HandleRef p0) => Engine.ClassName(p0);
         internal static IntPtr LocalVectorDataSource_SwigGetDirectorObjectLocalVectorDataSource(HandleRef p0) => Engine.Director(p0);
         internal static long LocalVectorDataSource_SwigGetRawPtr(HandleRef p0) => Engine.Raw(p0);
@@ -99,30 +101,30 @@ namespace Zenbeto.DataSources {
         internal static IntPtr LocalVectorDataSource_getGeometrySimplifierInternal(HandleRef p0) => Engine.Get<IntPtr>(p0, "GeometrySimplifier");
         internal static void LocalVectorDataSource_setGeometrySimplifierInternal(HandleRef p0, HandleRef p1) => Engine.Set(p0, "GeometrySimplifier", p1);
         internal static void delete_LocalVectorDataSource(HandleRef p0) => Engine.Free(p0);
-        internal static IntPtr new_LocalVectorDataSource__SWIG_0(HandleRef p0) => Engine.New(new SourceNative(Engine.Obj(p0), 0));
-        internal static IntPtr new_LocalVectorDataSource__SWIG_1(HandleRef p0, int p1) => Engine.New(new SourceNative(Engine.Obj(p0), p1));
+        internal static IntPtr new_LocalVectorDataSource__SWIG_0(HandleRef p0) => Engine.New(new SourceNative());
+        internal static IntPtr new_LocalVectorDataSource__SWIG_1(HandleRef p0, int p1) => Engine.New(new SourceNative());
     }
 }
 
 namespace Zenbeto.DataSources {
     internal class PersistentCacheTileDataSourceModulePINVOKE : SwigModule {
-        internal static bool PersistentCacheTileDataSource_CacheOnlyMode_get(HandleRef p0) => Engine.Get<bool>(p0, "CacheOnlyMode");
-        internal static void PersistentCacheTileDataSource_CacheOnlyMode_set(HandleRef p0, bool p1) => Engine.Set(p0, "CacheOnlyMode", p1);
-        internal static void PersistentCacheTileDataSource_Clear(HandleRef p0) => Engine.Obj<TileCacheNative>(p0).Tiles.Clear();
-        internal static void PersistentCacheTileDataSource_ClearSwigExplicitPersistentCacheTileDataSource(HandleRef p0) => Engine.Obj<TileCacheNative>(p0).Tiles.Clear();
-        internal static void PersistentCacheTileDataSource_Close(HandleRef p0) => Engine.Obj(p0).Set("Open", false);
-        internal static IntPtr PersistentCacheTileDataSource_LoadTile(HandleRef p0, HandleRef p1) => Engine.New(Engine.Obj<TileCacheNative>(p0).Load(Engine.Obj<Pair>(p1)));
-        internal static IntPtr PersistentCacheTileDataSource_LoadTileSwigExplicitPersistentCacheTileDataSource(HandleRef p0, HandleRef p1) => Engine.New(Engine.Obj<TileCacheNative>(p0).Load(Engine.Obj<Pair>(p1)));
-        internal static bool PersistentCacheTileDataSource_Open_get(HandleRef p0) => Engine.Get<bool>(p0, "Open");
+        internal static bool PersistentCacheTileDataSource_CacheOnlyMode_get(HandleRef p0) => throw Engine.Unreached("keep a tile cache");
+        internal static void PersistentCacheTileDataSource_CacheOnlyMode_set(HandleRef p0, bool p1) => throw Engine.Unreached("keep a tile cache");
+        internal static void PersistentCacheTileDataSource_Clear(HandleRef p0) => throw Engine.Unreached("keep a tile cache");
+        internal static void PersistentCacheTileDataSource_ClearSwigExplicitPersistentCacheTileDataSource(HandleRef p0) => throw Engine.Unreached("keep a tile cache");
+        internal static void PersistentCacheTileDataSource_Close(HandleRef p0) => throw Engine.Unreached("keep a tile cache");
+        internal static IntPtr PersistentCacheTileDataSource_LoadTile(HandleRef p0, HandleRef p1) => throw Engine.Unreached("keep a tile cache");
+        internal static IntPtr PersistentCacheTileDataSource_LoadTileSwigExplicitPersistentCacheTileDataSource(HandleRef p0, HandleRef p1) => throw Engine.Unreached("keep a tile cache");
+        internal static bool PersistentCacheTileDataSource_Open_get(HandleRef p0) => throw Engine.Unreached("keep a tile cache");
         internal static IntPtr PersistentCacheTileDataSource_SWIGSmartPtrUpcast(IntPtr p0) => Engine.Dup(p0);
-        internal static void PersistentCacheTileDataSource_StartDownloadArea(HandleRef p0, HandleRef p1, int p2, int p3, HandleRef p4) => Engine.Obj<TileCacheNative>(p0).Download(Engine.Obj(p1), p2, p3, Engine.Opt(p4));
-        internal static void PersistentCacheTileDataSource_StopAllDownloads(HandleRef p0) => Engine.Obj(p0).Set("Stop", true);
+        internal static void PersistentCacheTileDataSource_StartDownloadArea(HandleRef p0, HandleRef p1, int p2, int p3, HandleRef p4) => throw Engine.Unreached("keep a tile cache");
+        internal static void PersistentCacheTileDataSource_StopAllDownloads(HandleRef p0) => throw Engine.Unreached("keep a tile cache");
         internal static string PersistentCacheTileDataSource_SwigGetClassNamePersistentCacheTileDataSource(HandleRef p0) => Engine.ClassName(p0);
         internal static IntPtr PersistentCacheTileDataSource_SwigGetDirectorObjectPersistentCacheTileDataSource(HandleRef p0) => Engine.Director(p0);
         internal static long PersistentCacheTileDataSource_SwigGetRawPtr(HandleRef p0) => Engine.Raw(p0);
         internal static void PersistentCacheTileDataSource_director_connect(HandleRef p0, IntPtr p1, PersistentCacheTileDataSource.SwigDelegatePersistentCacheTileDataSource_0 p2, PersistentCacheTileDataSource.SwigDelegatePersistentCacheTileDataSource_1 p3, PersistentCacheTileDataSource.SwigDelegatePersistentCacheTileDataSource_2 p4) => Engine.Connect(p0, p1, p2, p3, p4);
         internal static void delete_PersistentCacheTileDataSource(HandleRef p0) => Engine.Free(p0);
-        internal static IntPtr new_PersistentCacheTileDataSource(HandleRef p0, string p1) => Engine.New(new TileCacheNative(Engine.Obj(p0), p1));
+        internal static IntPtr new_PersistentCacheTileDataSource(HandleRef p0, string p1) => throw Engine.Unreached("keep a tile cache");
     }
 }
 
@@ -351,41 +353,41 @@ namespace Zenbeto.Ui {
         internal static void BaseMapView_CancelAllTasks(HandleRef p0) { }
         internal static void BaseMapView_ClearAllCaches(HandleRef p0) { }
         internal static void BaseMapView_ClearPreloadingCaches(HandleRef p0) { }
-        internal static IntPtr BaseMapView_GetFocusPos(HandleRef p0) => Engine.New(new Pair("MapPos", V(p0).X, V(p0).Y));
+        internal static IntPtr BaseMapView_GetFocusPos(HandleRef p0) => throw Engine.Unreached("read the focus position");
         internal static IntPtr BaseMapView_GetLayers(HandleRef p0) => Engine.New(V(p0).Layers);
         internal static IntPtr BaseMapView_GetMapEventListener(HandleRef p0) => Engine.Get<IntPtr>(p0, "MapEventListener");
-        internal static IntPtr BaseMapView_GetMapRenderer(HandleRef p0) => Engine.New(V(p0).Renderer);
+        internal static IntPtr BaseMapView_GetMapRenderer(HandleRef p0) => throw Engine.Unreached("have a renderer object");
         internal static IntPtr BaseMapView_GetOptions(HandleRef p0) => Engine.New(V(p0).Options);
         internal static IntPtr BaseMapView_GetRedrawRequestListener(HandleRef p0) => Engine.Get<IntPtr>(p0, "RedrawRequestListener");
         internal static float BaseMapView_GetRotation(HandleRef p0) => V(p0).Rotation;
-        internal static string BaseMapView_GetSDKVersion() => MapViewNative.Version;
+        internal static string BaseMapView_GetSDKVersion() => throw Engine.Unreached("have a version");
         internal static float BaseMapView_GetTilt(HandleRef p0) => V(p0).TiltAngle;
         internal static float BaseMapView_GetZoom(HandleRef p0) => V(p0).ZoomLevel;
-        internal static IntPtr BaseMapView_MapToScreen(HandleRef p0, HandleRef p1) => Engine.New(V(p0).MapToScreen(Engine.Obj<Pair>(p1)));
-        internal static void BaseMapView_MoveToFitBounds__SWIG_0(HandleRef p0, HandleRef p1, HandleRef p2, bool p3, float p4) => V(p0).Fit(Engine.Obj(p1), Engine.Obj(p2), p3, true, true);
-        internal static void BaseMapView_MoveToFitBounds__SWIG_1(HandleRef p0, HandleRef p1, HandleRef p2, bool p3, bool p4, bool p5, float p6) => V(p0).Fit(Engine.Obj(p1), Engine.Obj(p2), p3, p4, p5);
-        internal static void BaseMapView_OnDrawFrame(HandleRef p0) => V(p0).Set("Frames", V(p0).Get<long>("Frames") + 1);
+        internal static IntPtr BaseMapView_MapToScreen(HandleRef p0, HandleRef p1) => throw Engine.Unreached("convert positions for the app");
+        internal static void BaseMapView_MoveToFitBounds__SWIG_0(HandleRef p0, HandleRef p1, HandleRef p2, bool p3, float p4) => V(p0).Fit(Engine.Obj(p1), Engine.Obj(p2), p3);
+        internal static void BaseMapView_MoveToFitBounds__SWIG_1(HandleRef p0, HandleRef p1, HandleRef p2, bool p3, bool p4, bool p5, float p6) => throw Engine.Unreached("fit bounds keeping rotation or tilt");
+        internal static void BaseMapView_OnDrawFrame(HandleRef p0) { }
         internal static void BaseMapView_OnInputEvent(HandleRef p0, int p1, float p2, float p3, float p4, float p5) => V(p0).Input(p1, p2, p3);
         internal static void BaseMapView_OnSurfaceChanged(HandleRef p0, int p1, int p2) => V(p0).Resize(p1, p2);
         internal static void BaseMapView_OnSurfaceCreated(HandleRef p0) { }
         internal static void BaseMapView_OnSurfaceDestroyed(HandleRef p0) { }
-        internal static void BaseMapView_OnWheelEvent(HandleRef p0, int p1, float p2, float p3) => V(p0).SetZoom(V(p0).ZoomLevel + p1, V(p0).ScreenToMap(new Pair("ScreenPos", p2, p3)));
-        internal static void BaseMapView_Pan(HandleRef p0, HandleRef p1, float p2) => V(p0).Pan(Engine.Obj<Pair>(p1));
+        internal static void BaseMapView_OnWheelEvent(HandleRef p0, int p1, float p2, float p3) => throw Engine.Unreached("zoom around a point");
+        internal static void BaseMapView_Pan(HandleRef p0, HandleRef p1, float p2) => throw Engine.Unreached("pan by a vector");
         internal static bool BaseMapView_RegisterLicense(string p0, HandleRef p1) => MapViewNative.RegisterLicense(p0);
-        internal static void BaseMapView_Rotate__SWIG_0(HandleRef p0, float p1, float p2) => V(p0).SetRotation(V(p0).Rotation + p1, null);
-        internal static void BaseMapView_Rotate__SWIG_1(HandleRef p0, float p1, HandleRef p2, float p3) => V(p0).SetRotation(V(p0).Rotation + p1, Engine.Obj<Pair>(p2));
-        internal static IntPtr BaseMapView_ScreenToMap(HandleRef p0, HandleRef p1) => Engine.New(V(p0).ScreenToMap(Engine.Obj<Pair>(p1)));
-        internal static void BaseMapView_SetFocusPos(HandleRef p0, HandleRef p1, float p2) => V(p0).SetFocus(Engine.Obj<Pair>(p1));
+        internal static void BaseMapView_Rotate__SWIG_0(HandleRef p0, float p1, float p2) => throw Engine.Unreached("rotate by an angle");
+        internal static void BaseMapView_Rotate__SWIG_1(HandleRef p0, float p1, HandleRef p2, float p3) => throw Engine.Unreached("rotate around a point");
+        internal static IntPtr BaseMapView_ScreenToMap(HandleRef p0, HandleRef p1) => throw Engine.Unreached("convert positions for the app");
+        internal static void BaseMapView_SetFocusPos(HandleRef p0, HandleRef p1, float p2) => throw Engine.Unreached("move the focus position");
         internal static void BaseMapView_SetMapEventListener(HandleRef p0, HandleRef p1) => Engine.Set(p0, "MapEventListener", p1);
         internal static void BaseMapView_SetRedrawRequestListener(HandleRef p0, HandleRef p1) => Engine.Set(p0, "RedrawRequestListener", p1);
-        internal static void BaseMapView_SetRotation__SWIG_0(HandleRef p0, float p1, float p2) => V(p0).SetRotation(p1, null);
-        internal static void BaseMapView_SetRotation__SWIG_1(HandleRef p0, float p1, HandleRef p2, float p3) => V(p0).SetRotation(p1, Engine.Obj<Pair>(p2));
+        internal static void BaseMapView_SetRotation__SWIG_0(HandleRef p0, float p1, float p2) => V(p0).SetRotation(p1);
+        internal static void BaseMapView_SetRotation__SWIG_1(HandleRef p0, float p1, HandleRef p2, float p3) => throw Engine.Unreached("rotate around a point");
         internal static void BaseMapView_SetTilt(HandleRef p0, float p1, float p2) => V(p0).SetTilt(p1);
-        internal static void BaseMapView_SetZoom__SWIG_0(HandleRef p0, float p1, float p2) => V(p0).SetZoom(p1, null);
-        internal static void BaseMapView_SetZoom__SWIG_1(HandleRef p0, float p1, HandleRef p2, float p3) => V(p0).SetZoom(p1, Engine.Obj<Pair>(p2));
-        internal static void BaseMapView_Tilt(HandleRef p0, float p1, float p2) => V(p0).SetTilt(V(p0).TiltAngle + p1);
-        internal static void BaseMapView_Zoom__SWIG_0(HandleRef p0, float p1, float p2) => V(p0).SetZoom(V(p0).ZoomLevel + p1, null);
-        internal static void BaseMapView_Zoom__SWIG_1(HandleRef p0, float p1, HandleRef p2, float p3) => V(p0).SetZoom(V(p0).ZoomLevel + p1, Engine.Obj<Pair>(p2));
+        internal static void BaseMapView_SetZoom__SWIG_0(HandleRef p0, float p1, float p2) => V(p0).SetZoom(p1);
+        internal static void BaseMapView_SetZoom__SWIG_1(HandleRef p0, float p1, HandleRef p2, float p3) => throw Engine.Unreached("zoom around a point");
+        internal static void BaseMapView_Tilt(HandleRef p0, float p1, float p2) => throw Engine.Unreached("tilt by a step");
+        internal static void BaseMapView_Zoom__SWIG_0(HandleRef p0, float p1, float p2) => throw Engine.Unreached("zoom by a step");
+        internal static void BaseMapView_Zoom__SWIG_1(HandleRef p0, float p1, HandleRef p2, float p3) => throw Engine.Unreached("zoom around a point");
         internal static void delete_BaseMapView(HandleRef p0) => Engine.Free(p0);
         internal static IntPtr new_BaseMapView() => Engine.New(new MapViewNative());
     }

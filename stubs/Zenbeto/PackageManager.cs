@@ -21,7 +21,7 @@ using Zenbeto.Projections;
 
 namespace Zenbeto.PackageManager {
     public enum PackageAction { PackageActionReady, PackageActionWaiting, PackageActionDownloading, PackageActionCopying, PackageActionRemoving }
-    public enum PackageErrorType { PackageErrorTypeNone, PackageErrorTypeSystem, PackageErrorTypeConnection, PackageErrorTypeNoOfflinePlan, PackageErrorTypePackageTooBig }
+    public enum PackageErrorType { PackageErrorTypeSystem, PackageErrorTypeConnection, PackageErrorTypeNoOfflinePlan }
 
     public class PackageStatus : SwigObject {
         internal PackageStatus(IntPtr cPtr, bool cMemoryOwn) : base(cPtr, cMemoryOwn) { }
@@ -50,8 +50,9 @@ namespace Zenbeto.PackageManager {
     public class ZenbetoPackageManager : SwigObject {
         internal ZenbetoPackageManager(IntPtr cPtr, bool cMemoryOwn) : base(cPtr, cMemoryOwn) { }
 
-        /// <summary>A package manager for <paramref name="source"/> keeping its packages in <paramref name="dataFolder"/>.</summary>
-        public ZenbetoPackageManager(string source, string dataFolder) : this(Engine.New(new PackageManagerNative(source, dataFolder)), true) { }
+        /// <summary>A package manager keeping its packages in <paramref name="dataFolder"/>; the stand-in has one
+        /// package source, the server named by ZENBETO_PACKAGE_SERVER.</summary>
+        public ZenbetoPackageManager(string source, string dataFolder) : this(Engine.New(new PackageManagerNative(dataFolder)), true) { }
 
         private PackageManagerNative M => (PackageManagerNative)N;
 
@@ -119,8 +120,7 @@ namespace Zenbeto.PackageManager {
 
         private bool Licensed => MapViewNative.LicenseRegistered || TestLicensed;
 
-        public PackageManagerNative(string source, string folder) : base("ZenbetoPackageManager") {
-            Set("Source", source);
+        public PackageManagerNative(string folder) : base("ZenbetoPackageManager") {
             _folder = folder;
             Directory.CreateDirectory(folder);
             _server = Load("serverpackages.json");
@@ -148,7 +148,7 @@ namespace Zenbeto.PackageManager {
 
         public IEnumerable<NObj> Local() { lock (_jobs) return _local.Select(Info).ToList(); }
 
-        public NObj Status(string id) { lock (_jobs) return _status.TryGetValue(id, out var s) ? s : null; }
+        private NObj Status(string id) { lock (_jobs) return _status.TryGetValue(id, out var s) ? s : null; }
 
         /// <summary>Seconds since the package list was downloaded; int.MaxValue before the first list.</summary>
         public int ListAge {
@@ -200,7 +200,7 @@ namespace Zenbeto.PackageManager {
                 _jobs.Add(new Job { Id = id, Kind = kind, Priority = kind == JobKind.List ? int.MaxValue : 0 });
                 Monitor.PulseAll(_jobs);
             }
-            if (kind != JobKind.List) Report(id, PackageAction.PackageActionWaiting, 0, false);
+            if (kind != JobKind.List) Report(id, PackageAction.PackageActionWaiting, 0);
             return true;
         }
 
@@ -209,13 +209,13 @@ namespace Zenbeto.PackageManager {
                 foreach (var j in _jobs.Where(j => j.Id == id)) j.Priority = priority;
                 Monitor.PulseAll(_jobs);
             }
-            if (priority < 0 && Status(id) is NObj s) Report(id, (PackageAction)s.Get<int>("CurrentAction"), s.Get<float>("Progress"), true);
+            if (priority < 0 && Status(id) is NObj s) Report(id, (PackageAction)s.Get<int>("CurrentAction"), s.Get<float>("Progress"));
         }
 
         private int VersionOf(string id) { lock (_jobs) return (_server.Concat(_local).FirstOrDefault(p => p.Id == id)?.Version) ?? 0; }
 
-        private void Report(string id, PackageAction action, float progress, bool paused) {
-            var s = new NObj("PackageStatus").Set("CurrentAction", (int)action).Set("Progress", progress).Set("Paused", paused);
+        private void Report(string id, PackageAction action, float progress) {
+            var s = new NObj("PackageStatus").Set("CurrentAction", (int)action).Set("Progress", progress);
             lock (_jobs) _status[id] = s;
             Engine.Fire(Listener, 2, id, VersionOf(id), Engine.New(s));
         }
@@ -262,7 +262,7 @@ namespace Zenbeto.PackageManager {
             lock (_jobs) rec = _server.First(p => p.Id == job.Id);
             var temp = DataPath(job.Id) + ".part";
             try {
-                Report(job.Id, PackageAction.PackageActionDownloading, 0, false);
+                Report(job.Id, PackageAction.PackageActionDownloading, 0);
                 using (var resp = Http.GetAsync(BaseUrl + "packages/" + Uri.EscapeDataString(job.Id), HttpCompletionOption.ResponseHeadersRead).GetAwaiter().GetResult()) {
                     resp.EnsureSuccessStatusCode();
                     double total = resp.Content.Headers.ContentLength ?? (long)rec.Size;
@@ -276,11 +276,11 @@ namespace Zenbeto.PackageManager {
                             output.Write(buffer, 0, n);
                             read += n;
                             int pct = total > 0 ? (int)Math.Min(100, read * 100 / total) : 0;
-                            if (pct > last) Report(job.Id, PackageAction.PackageActionDownloading, last = pct, false);
+                            if (pct > last) Report(job.Id, PackageAction.PackageActionDownloading, last = pct);
                         }
                     }
                 }
-                Report(job.Id, PackageAction.PackageActionCopying, 100, false);
+                Report(job.Id, PackageAction.PackageActionCopying, 100);
                 File.Move(temp, DataPath(job.Id), true);
                 lock (_jobs) {
                     _local.RemoveAll(p => p.Id == job.Id);
@@ -301,7 +301,7 @@ namespace Zenbeto.PackageManager {
 
         private bool Remove(string id) {
             var version = VersionOf(id);
-            Report(id, PackageAction.PackageActionRemoving, 0, false);
+            Report(id, PackageAction.PackageActionRemoving, 0);
             try {
                 File.Delete(DataPath(id));
                 lock (_jobs) {

@@ -63,27 +63,25 @@ namespace Zenbeto.DataSources {
 
     public enum LocalSpatialIndexType { LocalSpatialIndexTypeNull, LocalSpatialIndexTypeKDTree }
 
-    public class VectorDataSource : SwigObject {
+    public abstract class VectorDataSource : SwigObject {
         internal VectorDataSource(IntPtr cPtr, bool cMemoryOwn) : base(cPtr, cMemoryOwn) { }
 
-        public MapBounds DataExtent => (N as SourceNative)?.Extent() is Box b ? new MapBounds(Engine.New(b), true) : null;
+        public MapBounds DataExtent => new MapBounds(Engine.New(((SourceNative)N).Extent()), true);
 
-        public virtual VectorData LoadElements(Zenbeto.Renderers.Components.CullState cullState) =>
-            N is SourceNative s ? new VectorData(Engine.New(s.Load(Engine.Opt(getCPtr(cullState)))), true) : null;
+        public abstract VectorData LoadElements(Zenbeto.Renderers.Components.CullState cullState);
     }
 
-    public class TileDataSource : SwigObject {
+    public abstract class TileDataSource : SwigObject {
         internal TileDataSource(IntPtr cPtr, bool cMemoryOwn) : base(cPtr, cMemoryOwn) { }
 
-        public virtual TileData LoadTile(MapTile mapTile) =>
-            N is TileCacheNative c && c.Load(mapTile.N) is NObj t ? new TileData(Engine.New(t), true) : null;
+        public abstract TileData LoadTile(MapTile mapTile);
 
-        public virtual void Clear() { if (N is TileCacheNative c) lock (c.Tiles) c.Tiles.Clear(); }
+        public abstract void Clear();
 
         public virtual void NotifyTilesChanged(bool removeTiles) { if (removeTiles) Clear(); }
     }
 
-    public class CacheTileDataSource : TileDataSource {
+    public abstract class CacheTileDataSource : TileDataSource {
         internal CacheTileDataSource(IntPtr cPtr, bool cMemoryOwn) : base(cPtr, cMemoryOwn) { }
     }
 
@@ -148,10 +146,6 @@ namespace Zenbeto.Styles {
         internal BalloonPopupMargins(IntPtr cPtr, bool cMemoryOwn) : base(cPtr, cMemoryOwn) { }
         public BalloonPopupMargins(int left, int top, int right, int bottom)
             : this(Engine.New(new NObj("BalloonPopupMargins").Set("Left", left).Set("Top", top).Set("Right", right).Set("Bottom", bottom)), true) { }
-        public int Left => N.Get<int>("Left");
-        public int Top => N.Get<int>("Top");
-        public int Right => N.Get<int>("Right");
-        public int Bottom => N.Get<int>("Bottom");
     }
 }
 
@@ -226,7 +220,7 @@ namespace Zenbeto.Layers {
     using Zenbeto.DataSources;
     using Zenbeto.Ui;
 
-    public enum ZenbetoBaseMapStyle { ZenbetoBasemapStyleVoyager, ZenbetoBasemapStylePositron, ZenbetoBasemapStyleDarkmatter }
+    public enum ZenbetoBaseMapStyle { ZenbetoBasemapStyleVoyager }
 
     public class Layer : SwigObject {
         internal Layer(IntPtr cPtr, bool cMemoryOwn) : base(cPtr, cMemoryOwn) { }
