@@ -16,13 +16,13 @@ namespace BRIRIBEX.WEEDastic.ImageAcquisition.Shared
     public class WeedDetector : IWeedDetector, IMockWeedDetector
     {
         /// <summary>Below this share of the frame the green is taken as noise, not a plant.</summary>
-        public const double MinimumPlantFraction = 0.005;
+        private const double MinimumPlantFraction = 0.005;
 
         /// <summary>Below this share of the frame the plant is too small to be recognised.</summary>
-        public const double MinimumWeedFraction = 0.03;
+        private const double MinimumWeedFraction = 0.03;
 
         /// <summary>Below this edge sharpness the plant is out of focus.</summary>
-        public const double MinimumSharpness = 0.12;
+        private const double MinimumSharpness = 0.12;
 
         private const int MinimumPlantCells = 12;
         private const double CropMargin = 0.1;

@@ -9,9 +9,9 @@ namespace BRIRIBEX.WEEDastic.ImageAcquisition.Droid.Helpers
     /// a cell is green when its excess-green index 2G - R - B is above ExcessGreenThreshold, and the plant is the
     /// largest 8-connected green region together with the green regions of at least a tenth of its size.
     /// </summary>
-    public sealed class PlantSegmentation
+    internal sealed class PlantSegmentation
     {
-        public const int ExcessGreenThreshold = 24;
+        private const int ExcessGreenThreshold = 24;
         private const int GridSide = 480;
 
         private readonly int _step, _gridWidth, _gridHeight;
@@ -41,8 +41,6 @@ namespace BRIRIBEX.WEEDastic.ImageAcquisition.Droid.Helpers
         /// over the plant/background contrast. About 0.5 for a crisp edge, 1/w for an edge blurred over w cells.
         /// </summary>
         public double Sharpness { get; private set; }
-
-        public static bool IsPlantPixel(int blue, int green, int red) => 2 * green - red - blue > ExcessGreenThreshold;
 
         /// <param name="bgr">Pixels as [row, column, channel], channels blue, green, red.</param>
         public static PlantSegmentation Analyse(byte[,,] bgr)

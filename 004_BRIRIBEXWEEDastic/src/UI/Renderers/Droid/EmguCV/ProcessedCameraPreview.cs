@@ -13,30 +13,26 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid.EmguCV
     /// <summary>
     /// The view over the camera image. It takes the camera's callbacks and turns them into events: every
     /// FrameInterval a preview frame (NV21) is handed to ImagePreview on a worker thread, together with a BGR
-    /// image of the frame's size for the handlers to fill, which the view then shows; a frame arriving while the
-    /// last one is still processed is dropped. The shutter raises HardwareCapturingDone, the JPEG of the picture
-    /// PictureTaken (with the decoded bitmap), a failed focus FocusFailed.
+    /// image of the frame's size for the handlers to fill; a frame arriving while the last one is still
+    /// processed is dropped. The view itself draws nothing. The shutter raises HardwareCapturingDone, the JPEG
+    /// of the picture PictureTaken (with the decoded bitmap), a failed focus FocusFailed.
     /// </summary>
     public class ProcessedCameraPreview : View, Camera.IPreviewCallback, Camera.IPictureCallback, Camera.IShutterCallback,
         ICameraHardwareCallback, IFocusFailedCallback
     {
         private static readonly TimeSpan FrameInterval = TimeSpan.FromMilliseconds(250);
 
-        private readonly bool _showProcessedFrame;
-        private readonly object _frameLock = new object();
         private readonly ManualResetEventSlim _idle = new ManualResetEventSlim(true);
         private readonly ImageBufferFactory<Image<Gray, byte>> _yuvBuffers =
             new ImageBufferFactory<Image<Gray, byte>>(size => new Image<Gray, byte>(size));
         private readonly ImageBufferFactory<Image<Bgr, byte>> _resultBuffers =
             new ImageBufferFactory<Image<Bgr, byte>>(size => new Image<Bgr, byte>(size));
         private DateTime _lastFrameAt = DateTime.MinValue;
-        private Mat _shownFrame;
         private bool _disposed;
 
-        /// <param name="showProcessedFrame">Whether the view shows the processed frames (else it only raises events).</param>
+        /// <param name="showProcessedFrame">Not used: the view draws no frames.</param>
         public ProcessedCameraPreview(Context context, bool showProcessedFrame) : base(context)
         {
-            _showProcessedFrame = showProcessedFrame;
         }
 
         public event EventHandler<ImagePreviewEventArgs> ImagePreview;
@@ -46,21 +42,6 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid.EmguCV
         public event EventHandler FocusFailed;
 
         public event EventHandler HardwareCapturingDone;
-
-        /// <summary>Degrees the camera image is turned for the display.</summary>
-        public int Rotation { get; private set; }
-
-        /// <summary>The last processed frame as a new bitmap; null before the first.</summary>
-        public Bitmap ProcessedFrame
-        {
-            get
-            {
-                lock (_frameLock)
-                {
-                    return _shownFrame?.Bitmap;
-                }
-            }
-        }
 
         public void OnPreviewFrame(byte[] data, Camera camera)
         {
@@ -91,17 +72,6 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid.EmguCV
                 yuv.Mat.SetTo(nv21);
                 var result = _resultBuffers.GetBuffer(new System.Drawing.Size(width, height));
                 ImagePreview?.Invoke(this, new ImagePreviewEventArgs(yuv, result));
-
-                if (_showProcessedFrame && !_disposed)
-                {
-                    lock (_frameLock)
-                    {
-                        _shownFrame = _shownFrame ?? new Mat();
-                        result.Mat.CopyTo(_shownFrame);
-                    }
-
-                    this.PostInvalidate();
-                }
             }
             catch (Exception ex)
             {
@@ -138,9 +108,9 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid.EmguCV
             PictureTaken?.Invoke(this, new PictureTakenEventArgs(bitmap, camera));
         }
 
+        /// <summary>The view draws nothing, so the display rotation is not kept.</summary>
         public void SetRotation(int degree)
         {
-            Rotation = degree;
         }
 
         public void OnFocusFailed()
@@ -157,11 +127,6 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid.EmguCV
                 _idle.Wait(TimeSpan.FromSeconds(2));
                 _yuvBuffers.Dispose();
                 _resultBuffers.Dispose();
-                lock (_frameLock)
-                {
-                    _shownFrame?.Dispose();
-                    _shownFrame = null;
-                }
             }
 
             base.Dispose(disposing);
