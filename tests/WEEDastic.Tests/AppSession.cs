@@ -142,10 +142,13 @@ namespace WEEDastic.Tests
         /// <summary>What the backend stand-in recorded at <paramref name="endpoint"/>, e.g. "conditions-of-use-acceptance".</summary>
         public Newtonsoft.Json.Linq.JArray Recorded(string endpoint)
         {
+            // The app's own credentials for its recognition endpoint.
+            var settings = Resolve<BRIRIBEX.WEEDastic.ConfigurationMgmt.IBackendConfigurationManager>();
+            var credentials = settings.WeedRecognitionEndpointBasicAuthUser + ":" + settings.WeedRecognitionEndpointBasicAuthPassword;
             using (var client = new System.Net.Http.HttpClient())
             {
                 client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue(
-                    "Basic", Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes("app:placeholder-password")));
+                    "Basic", Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(credentials)));
                 return Newtonsoft.Json.Linq.JArray.Parse(client.GetStringAsync(BackendUrl + "/prod/" + endpoint).Result);
             }
         }
