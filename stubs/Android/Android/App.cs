@@ -13,9 +13,7 @@ namespace Android.App
 {
     public enum Result
     {
-        Canceled = 0,
-        Ok = -1,
-        FirstUser = 1
+        Ok = -1
     }
 
     public class Application : Context
@@ -39,8 +37,6 @@ namespace Android.App
 
         public void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) => _callbacks.Add(callback);
 
-        public void UnregisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) => _callbacks.Remove(callback);
-
         internal void Dispatch(Action<IActivityLifecycleCallbacks> call)
         {
             foreach (var callback in _callbacks.ToList())
@@ -53,7 +49,6 @@ namespace Android.App
             void OnActivityDestroyed(Activity activity);
             void OnActivityPaused(Activity activity);
             void OnActivityResumed(Activity activity);
-            void OnActivitySaveInstanceState(Activity activity, Bundle outState);
             void OnActivityStarted(Activity activity);
             void OnActivityStopped(Activity activity);
         }
@@ -73,8 +68,6 @@ namespace Android.App
         public LayoutInflater LayoutInflater => LayoutInflater.From(this);
 
         public Application Application => ActivityManager.Application;
-
-        public View ContentView => _contentView;
 
         public override Context ApplicationContext => ActivityManager.Application;
 
@@ -162,10 +155,7 @@ namespace Android.App
     {
         public Dialog(Context context)
         {
-            Context = context;
         }
-
-        public Context Context { get; }
 
         public bool IsShowing { get; protected set; }
 
@@ -193,16 +183,11 @@ namespace Android.App
 
         public string Title { get; private set; }
         public string Message { get; private set; }
-        public bool IsCancelable { get; private set; } = true;
+        public bool IsCancelable { get; } = true;
         private string[] _items;
         private int _checkedItem = -1;
         private EventHandler<DialogClickEventArgs> _itemHandler;
         private EventHandler _cancelHandler;
-        private IDialogInterfaceOnDismissListener _dismissListener;
-
-        public void SetTitle(string title) => Title = title;
-
-        public void SetMessage(string message) => Message = message;
 
         public override void Show()
         {
@@ -214,7 +199,7 @@ namespace Android.App
                 Message = Message,
                 Items = _items,
                 CheckedItem = _checkedItem,
-                ButtonTexts = new[] { DialogButtonType.Positive, DialogButtonType.Negative, DialogButtonType.Neutral }
+                ButtonTexts = new[] { DialogButtonType.Positive, DialogButtonType.Negative }
                     .Where(_buttons.ContainsKey).Select(b => _buttons[b].Text).ToList()
             };
             DialogManager.Add(_shown);
@@ -231,10 +216,7 @@ namespace Android.App
         {
             Hide();
             base.Dismiss();
-            if (_dismissed)
-                return;
             _dismissed = true;
-            _dismissListener?.OnDismiss(this);
         }
 
         public override void Cancel()
@@ -261,7 +243,7 @@ namespace Android.App
                     return k;
                 var buttons = _shown.ButtonTexts.Count;
                 if (_items == null && k >= 0 && k < buttons)
-                    return (int)new[] { DialogButtonType.Positive, DialogButtonType.Negative, DialogButtonType.Neutral }
+                    return (int)new[] { DialogButtonType.Positive, DialogButtonType.Negative }
                         .Where(_buttons.ContainsKey).ElementAt(k);
             }
 
@@ -310,23 +292,9 @@ namespace Android.App
                 return this;
             }
 
-            public Builder SetCancelable(bool cancelable)
-            {
-                _dialog.IsCancelable = cancelable;
-                return this;
-            }
-
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Positive, text, handler);
 
             public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Negative, text, handler);
-
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Neutral, text, handler);
-
-            public Builder SetPositiveButton(string text, IDialogInterfaceOnClickListener listener) =>
-                Button(DialogButtonType.Positive, text, (s, e) => listener?.OnClick((IDialogInterface)s, e.Which));
-
-            public Builder SetNegativeButton(string text, IDialogInterfaceOnClickListener listener) =>
-                Button(DialogButtonType.Negative, text, (s, e) => listener?.OnClick((IDialogInterface)s, e.Which));
 
             public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler)
             {
@@ -341,14 +309,6 @@ namespace Android.App
                 _dialog._cancelHandler = handler;
                 return this;
             }
-
-            public Builder SetOnDismissListener(IDialogInterfaceOnDismissListener listener)
-            {
-                _dialog._dismissListener = listener;
-                return this;
-            }
-
-            public AlertDialog Create() => _dialog;
 
             public AlertDialog Show()
             {
@@ -372,31 +332,19 @@ namespace Android.App
         public string Icon { get; set; }
         public string Theme { get; set; }
         public bool NoHistory { get; set; }
-        public bool Exported { get; set; }
         public ConfigChanges ConfigurationChanges { get; set; }
         public ScreenOrientation ScreenOrientation { get; set; }
         public LaunchMode LaunchMode { get; set; }
-        public string Name { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ApplicationAttribute : Attribute
     {
-        public string Label { get; set; }
-        public string Icon { get; set; }
-        public string Theme { get; set; }
-        public bool Debuggable { get; set; }
-        public bool AllowBackup { get; set; }
-        public string Name { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ServiceAttribute : Attribute
     {
-        public bool Exported { get; set; }
-        public bool Enabled { get; set; } = true;
-        public string Name { get; set; }
-        public string Permission { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -408,9 +356,5 @@ namespace Android.App
         }
 
         public string[] Actions { get; }
-        public string[] Categories { get; set; }
-        public string DataScheme { get; set; }
-        public string DataHost { get; set; }
-        public int Priority { get; set; }
     }
 }

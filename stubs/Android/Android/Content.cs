@@ -34,17 +34,13 @@ namespace Android.Content
 
         public virtual Resources Resources => Resources.Instance;
 
-        /// <summary>An intent naming an activity launches it (posted to the MainLooper); ACTION_VIEW with data opens the URI.</summary>
+        /// <summary>An intent naming an activity launches it (posted to the MainLooper).</summary>
         public virtual void StartActivity(Intent intent)
         {
             if (intent.ActivityType != null)
             {
                 var type = intent.ActivityType;
                 MainLooper.Instance.Post(() => ActivityManager.Launch(type, intent));
-            }
-            else if (intent.Action == Intent.ActionView && intent.Data != null)
-            {
-                DeviceEvents.OpenUri(new System.Uri(intent.Data.ToString()));
             }
             else if (intent.Action != null && intent.Action.StartsWith("android.settings.", StringComparison.Ordinal))
             {
@@ -55,8 +51,6 @@ namespace Android.Content
                 throw new ActivityNotFoundException("No Activity found to handle " + intent.Action);
             }
         }
-
-        public virtual void StartActivity(Type type) => StartActivity(new Intent(this, type));
     }
 
     public class ContentResolver : Java.Lang.Object
@@ -66,9 +60,7 @@ namespace Android.Content
     [Flags]
     public enum ActivityFlags
     {
-        ClearTop = 0x4000000,
-        NewTask = 0x10000000,
-        SingleTop = 0x20000000
+        NewTask = 0x10000000
     }
 
     public class ActivityNotFoundException : Java.Lang.RuntimeException
@@ -80,8 +72,6 @@ namespace Android.Content
 
     public class Intent : Java.Lang.Object
     {
-        public const string ActionView = "android.intent.action.VIEW";
-        public const string ActionMain = "android.intent.action.MAIN";
         public const string ActionBootCompleted = "android.intent.action.BOOT_COMPLETED";
 
         private readonly Dictionary<string, string> _extras = new Dictionary<string, string>();
@@ -95,12 +85,6 @@ namespace Android.Content
             Action = action;
         }
 
-        public Intent(string action, Android.Net.Uri uri)
-        {
-            Action = action;
-            Data = uri;
-        }
-
         public Intent(Context packageContext, Type type)
         {
             ActivityType = type;
@@ -108,15 +92,10 @@ namespace Android.Content
 
         public string Action { get; set; }
 
-        public Android.Net.Uri Data { get; set; }
+        /// <summary>No intent here carries data.</summary>
+        public Android.Net.Uri Data => null;
 
-        public ActivityFlags Flags { get; set; }
-
-        public Intent AddFlags(ActivityFlags flags)
-        {
-            Flags |= flags;
-            return this;
-        }
+        public Intent AddFlags(ActivityFlags flags) => this;
 
         /// <summary>The component class the intent names.</summary>
         public Type ActivityType { get; }
@@ -132,24 +111,17 @@ namespace Android.Content
 
     public abstract class BroadcastReceiver : Java.Lang.Object
     {
-        public Android.App.Result ResultCode { get; private set; }
-        public string ResultData { get; private set; }
-
         public abstract void OnReceive(Context context, Intent intent);
 
+        /// <summary>No broadcast here is ordered, so no one reads the result.</summary>
         public void SetResult(Android.App.Result code, string data, Bundle extras)
         {
-            ResultCode = code;
-            ResultData = data;
         }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class BroadcastReceiverAttribute : Attribute
     {
-        public bool Enabled { get; set; } = true;
-        public bool Exported { get; set; }
-        public string Name { get; set; }
         public string Permission { get; set; }
     }
 
@@ -169,16 +141,10 @@ namespace Android.Content
         void OnDismiss(IDialogInterface dialog);
     }
 
-    public interface IDialogInterfaceOnCancelListener
-    {
-        void OnCancel(IDialogInterface dialog);
-    }
-
     public enum DialogButtonType
     {
         Positive = -1,
-        Negative = -2,
-        Neutral = -3
+        Negative = -2
     }
 
     public class DialogClickEventArgs : EventArgs
@@ -197,37 +163,23 @@ namespace Android.Content.PM
     [Flags]
     public enum ConfigChanges
     {
-        Mcc = 1,
-        Mnc = 2,
-        Locale = 4,
-        Keyboard = 16,
-        KeyboardHidden = 32,
         Orientation = 128,
-        ScreenLayout = 256,
-        UiMode = 512,
-        ScreenSize = 1024,
-        SmallestScreenSize = 2048
+        ScreenSize = 1024
     }
 
     public enum ScreenOrientation
     {
-        Unspecified = -1,
-        Landscape = 0,
         Portrait = 1
     }
 
     public enum LaunchMode
     {
-        Multiple = 0,
-        SingleTop = 1,
-        SingleTask = 2,
-        SingleInstance = 3
+        SingleTop = 1
     }
 
+    /// <summary>The type of the grant results the app is handed; no results are handed here.</summary>
     public enum Permission
     {
-        Denied = -1,
-        Granted = 0
     }
 }
 
@@ -242,11 +194,7 @@ namespace Android.Content.Res
 
         public float GetDimension(int id) => AppResources.GetDimension(id);
 
-        public int GetDimensionPixelSize(int id) => (int)Math.Round(GetDimension(id));
-
         public Android.Graphics.Color GetColor(int id) => AppResources.GetColor(id);
-
-        public string GetString(int id) => AppResources.GetString(id);
 
         public class NotFoundException : Java.Lang.RuntimeException
         {

@@ -11,13 +11,11 @@ namespace Android.OS
 {
     public static class Build
     {
-        public static string Manufacturer => "Stand-in";
         public static string Model => "Phone stand-in";
 
         public static class VERSION
         {
             public static string Release => "12";
-            public static int SdkInt => 31;
         }
     }
 }
@@ -67,7 +65,6 @@ namespace Java.Util
     {
         private Locale(CultureInfo culture)
         {
-            Language = culture.TwoLetterISOLanguageName;
             try
             {
                 Country = culture.IsNeutralCulture || culture.Name.Length == 0 ? "" : new RegionInfo(culture.Name).TwoLetterISORegionName;
@@ -79,8 +76,6 @@ namespace Java.Util
         }
 
         public static Locale Default => new Locale(CultureInfo.CurrentCulture);
-
-        public string Language { get; }
 
         public string Country { get; }
     }
@@ -104,7 +99,5 @@ namespace Java.Lang
         public long TotalMemory() => System.Math.Max(GC.GetGCMemoryInfo().HeapSizeBytes, GC.GetTotalMemory(false));
 
         public long FreeMemory() => System.Math.Max(0L, TotalMemory() - GC.GetTotalMemory(false));
-
-        public int AvailableProcessors() => Environment.ProcessorCount;
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for Android.Graphics and Android.Graphics.Drawables: bitmaps with real pixels (SkiaSharp), Matrix, Color,
-// Rect, Typeface, Paint and the drawables the app builds.
+// Rect, Typeface, Paint and the drawables the app builds (only a bitmap's and a scale drawable's content is read back).
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
 using Android.Views;
@@ -22,10 +21,6 @@ namespace Android.Graphics
         public int Width => Pixels?.Width ?? 0;
 
         public int Height => Pixels?.Height ?? 0;
-
-        public bool IsRecycled => Pixels == null;
-
-        public Config GetConfig() => Pixels.ColorType == SKColorType.Rgb565 ? Config.Rgb565 : Config.Argb8888;
 
         public static Bitmap CreateBitmap(int width, int height, Config config) =>
             new Bitmap(new SKBitmap(new SKImageInfo(width, height, config.ColorType, config == Config.Rgb565 ? SKAlphaType.Opaque : SKAlphaType.Premul)));
@@ -119,7 +114,6 @@ namespace Android.Graphics
         {
             public static readonly CompressFormat Jpeg = new CompressFormat(SKEncodedImageFormat.Jpeg);
             public static readonly CompressFormat Png = new CompressFormat(SKEncodedImageFormat.Png);
-            public static readonly CompressFormat Webp = new CompressFormat(SKEncodedImageFormat.Webp);
 
             private CompressFormat(SKEncodedImageFormat format)
             {
@@ -169,18 +163,6 @@ namespace Android.Graphics
             Value = Value.PostConcat(SKMatrix.CreateScale(sx, sy));
             return true;
         }
-
-        public bool PostRotate(float degrees)
-        {
-            Value = Value.PostConcat(SKMatrix.CreateRotationDegrees(degrees));
-            return true;
-        }
-
-        public bool PostTranslate(float dx, float dy)
-        {
-            Value = Value.PostConcat(SKMatrix.CreateTranslation(dx, dy));
-            return true;
-        }
     }
 
     public struct Color
@@ -201,85 +183,47 @@ namespace Android.Graphics
             _argb = (a & 0xFF) << 24 | (r & 0xFF) << 16 | (g & 0xFF) << 8 | (b & 0xFF);
         }
 
-        public byte A => (byte)(_argb >> 24);
-        public byte R => (byte)(_argb >> 16);
-        public byte G => (byte)(_argb >> 8);
-        public byte B => (byte)_argb;
-
-        public int ToArgb() => _argb;
-
         public static Color Black => new Color(0, 0, 0);
-        public static Color White => new Color(255, 255, 255);
         public static Color Transparent => new Color(0);
-
-        public static implicit operator int(Color color) => color._argb;
 
         public override string ToString() => "#" + ((uint)_argb).ToString("X8");
     }
 
+    /// <summary>Only its width is read back.</summary>
     public class Rect : Java.Lang.Object
     {
-        public int Left, Top, Right, Bottom;
-
-        public Rect()
-        {
-        }
-
-        public Rect(int left, int top, int right, int bottom)
-        {
-            Set(left, top, right, bottom);
-        }
+        public int Left, Right;
 
         public void Set(int left, int top, int right, int bottom)
         {
             Left = left;
-            Top = top;
             Right = right;
-            Bottom = bottom;
         }
 
         public int Width() => Right - Left;
-
-        public int Height() => Bottom - Top;
     }
 
     public enum TypefaceStyle
     {
         Normal = 0,
         Bold = 1,
-        Italic = 2,
-        BoldItalic = 3
+        Italic = 2
     }
 
+    /// <summary>The phone has no fonts here, and no one reads a typeface back.</summary>
     public class Typeface : Java.Lang.Object
     {
-        private Typeface(string familyName, TypefaceStyle style)
+        private Typeface()
         {
-            FamilyName = familyName;
-            Style = style;
         }
 
-        public string FamilyName { get; }
-        public TypefaceStyle Style { get; }
-        public bool IsBold => (Style & TypefaceStyle.Bold) != 0;
-        public bool IsItalic => (Style & TypefaceStyle.Italic) != 0;
-
-        public static readonly Typeface Default = new Typeface("sans-serif", TypefaceStyle.Normal);
-        public static readonly Typeface DefaultBold = new Typeface("sans-serif", TypefaceStyle.Bold);
-
-        public static Typeface Create(string familyName, TypefaceStyle style) => new Typeface(familyName ?? "sans-serif", style);
-
-        public static Typeface Create(Typeface family, TypefaceStyle style) => new Typeface(family?.FamilyName ?? "sans-serif", style);
-
-        public override string ToString() => FamilyName + (Style == TypefaceStyle.Normal ? "" : " " + Style);
+        public static Typeface Create(string familyName, TypefaceStyle style) => new Typeface();
     }
 
     /// <summary>The phone has no fonts here, so text is measured with average glyph metrics of the text size.</summary>
     public class Paint : Java.Lang.Object
     {
         public float TextSize { get; set; } = 14 * Stubs.Android.DeviceSettings.Density;
-
-        public Typeface Typeface { get; set; } = Typeface.Default;
 
         public float MeasureText(string text) => (text?.Length ?? 0) * TextSize * 0.5f;
 
@@ -290,15 +234,12 @@ namespace Android.Graphics
 
 namespace Android.Graphics.Drawables
 {
+    /// <summary>Nothing is drawn here, so bounds and states are not kept.</summary>
     public abstract class Drawable : Java.Lang.Object
     {
-        public Rect Bounds { get; } = new Rect();
-
-        public virtual int IntrinsicWidth => -1;
-
-        public virtual int IntrinsicHeight => -1;
-
-        public void SetBounds(int left, int top, int right, int bottom) => Bounds.Set(left, top, right, bottom);
+        public void SetBounds(int left, int top, int right, int bottom)
+        {
+        }
     }
 
     public class BitmapDrawable : Drawable
@@ -308,25 +249,14 @@ namespace Android.Graphics.Drawables
             Bitmap = bitmap;
         }
 
-        public BitmapDrawable(Android.Content.Res.Resources resources, Bitmap bitmap) : this(bitmap)
-        {
-        }
-
         public Bitmap Bitmap { get; }
-
-        public override int IntrinsicWidth => Bitmap?.Width ?? -1;
-
-        public override int IntrinsicHeight => Bitmap?.Height ?? -1;
     }
 
     public class ColorDrawable : Drawable
     {
         public ColorDrawable(Color color)
         {
-            Color = color;
         }
-
-        public Color Color { get; set; }
     }
 
     public class ScaleDrawable : Drawable
@@ -334,35 +264,15 @@ namespace Android.Graphics.Drawables
         public ScaleDrawable(Drawable drawable, GravityFlags gravity, float scaleWidth, float scaleHeight)
         {
             Drawable = drawable;
-            Gravity = gravity;
-            ScaleWidth = scaleWidth;
-            ScaleHeight = scaleHeight;
         }
 
         public Drawable Drawable { get; }
-        public GravityFlags Gravity { get; }
-        public float ScaleWidth { get; }
-        public float ScaleHeight { get; }
     }
 
     public class StateListDrawable : Drawable
     {
-        private readonly List<(int[] States, Drawable Drawable)> _states = new List<(int[], Drawable)>();
-
-        public void AddState(int[] stateSet, Drawable drawable) => _states.Add((stateSet, drawable));
-
-        public IReadOnlyList<(int[] States, Drawable Drawable)> States => _states;
-
-        /// <summary>The first entry all of whose states are in the given set, as Android picks it.</summary>
-        public Drawable Pick(params int[] currentStates)
+        public void AddState(int[] stateSet, Drawable drawable)
         {
-            foreach (var entry in _states)
-            {
-                if (Array.TrueForAll(entry.States, s => Array.IndexOf(currentStates, s) >= 0))
-                    return entry.Drawable;
-            }
-
-            return null;
         }
     }
 }

@@ -36,13 +36,10 @@ namespace Android.Hardware
                 var scale = Math.Min(1.0, (double)MaxPreviewSide / Math.Max(bitmap.Width, bitmap.Height));
                 _parameters = new Parameters
                 {
-                    PictureSize = new Size(bitmap.Width, bitmap.Height),
                     PreviewSize = new Size((int)(bitmap.Width * scale) & ~1, (int)(bitmap.Height * scale) & ~1)
                 };
             }
         }
-
-        public static int NumberOfCameras => DeviceSettings.CameraImagePath != null ? 1 : 0;
 
         public static Camera Open() => Open(0);
 
@@ -193,11 +190,7 @@ namespace Android.Hardware
         public class Parameters : Java.Lang.Object
         {
             public Size PreviewSize { get; set; }
-            public Size PictureSize { get; set; }
             public string FlashMode { get; set; } = "off";
-            public string FocusMode { get; set; } = "auto";
-
-            public void SetPreviewSize(int width, int height) => PreviewSize = new Size(width, height);
         }
 
         public interface IPreviewCallback

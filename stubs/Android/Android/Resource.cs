@@ -18,14 +18,8 @@ namespace Android
 
 namespace Android.Media
 {
-    /// <summary>Audio streams (imported by the camera renderer; no sound is made).</summary>
+    /// <summary>Audio streams: the camera renderer imports the namespace and uses none of them (no sound is made).</summary>
     public enum Stream
     {
-        VoiceCall = 0,
-        System = 1,
-        Ring = 2,
-        Music = 3,
-        Alarm = 4,
-        Notification = 5
     }
 }

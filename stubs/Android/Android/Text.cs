@@ -8,17 +8,12 @@ namespace Android.Text
 {
     public enum SpanTypes
     {
-        InclusiveExclusive = 17,
-        InclusiveInclusive = 18,
-        ExclusiveExclusive = 33,
-        ExclusiveInclusive = 34
+        ExclusiveExclusive = 33
     }
 
     public interface ISpanned : ICharSequence
     {
         IEnumerable<Java.Lang.Object> GetSpans(int start, int end);
-        int GetSpanStart(Java.Lang.Object span);
-        int GetSpanEnd(Java.Lang.Object span);
     }
 
     public class SpannableString : Java.Lang.Object, ISpanned
@@ -41,14 +36,6 @@ namespace Android.Text
         public IEnumerable<Java.Lang.Object> GetSpans(int start, int end) =>
             _spans.Where(s => s.Start < end && s.End > start || s.Start == start).Select(s => s.What);
 
-        public int GetSpanStart(Java.Lang.Object span) => _spans.FirstOrDefault(s => s.What == span).Start;
-
-        public int GetSpanEnd(Java.Lang.Object span) => _spans.FirstOrDefault(s => s.What == span).End;
-
-        public int Length() => _text.Length;
-
-        public char CharAt(int index) => _text[index];
-
         public override string ToString() => _text;
     }
 
@@ -68,14 +55,12 @@ namespace Android.Text.Style
         public abstract void OnClick(Android.Views.View widget);
     }
 
+    /// <summary>The host shows no colors, so the color is not kept.</summary>
     public class ForegroundColorSpan : CharacterStyle
     {
         public ForegroundColorSpan(Color color)
         {
-            ForegroundColor = color;
         }
-
-        public int ForegroundColor { get; }
     }
 }
 
@@ -88,6 +73,5 @@ namespace Android.Text.Method
     /// <summary>Makes a TextView pass taps to its ClickableSpans.</summary>
     public class LinkMovementMethod : Java.Lang.Object, IMovementMethod
     {
-        public static LinkMovementMethod Instance { get; } = new LinkMovementMethod();
     }
 }

@@ -21,51 +21,26 @@ namespace Android.Views
     public enum GravityFlags
     {
         NoGravity = 0,
-        CenterHorizontal = 1,
-        Left = 3,
-        Right = 5,
-        CenterVertical = 16,
-        Center = 17,
-        Top = 48,
-        Bottom = 80
+        Center = 17
     }
 
     public enum Keycode
     {
-        Unknown = 0,
-        Home = 3,
         Back = 4,
         VolumeUp = 24,
-        VolumeDown = 25,
-        Camera = 27,
-        Enter = 66,
-        Menu = 82
+        VolumeDown = 25
     }
 
-    public enum KeyEventActions
-    {
-        Down = 0,
-        Up = 1
-    }
-
+    /// <summary>A key press handed to OnKeyDown beside its key code; the app reads nothing else of it.</summary>
     public class KeyEvent : Java.Lang.Object
     {
-        public KeyEvent(KeyEventActions action, Keycode code)
-        {
-            Action = action;
-            KeyCode = code;
-        }
-
-        public KeyEventActions Action { get; }
-        public Keycode KeyCode { get; }
     }
 
     public enum MotionEventActions
     {
         Down = 0,
         Up = 1,
-        Move = 2,
-        Cancel = 3
+        Move = 2
     }
 
     public class MotionEvent : Java.Lang.Object
@@ -166,8 +141,6 @@ namespace Android.Views
 
         public bool VerticalScrollBarEnabled { get; set; } = true;
 
-        public Drawable Background { get; private set; }
-
         public int Left { get; private set; }
         public int Top { get; private set; }
         public int Right { get; private set; }
@@ -208,9 +181,14 @@ namespace Android.Views
             PaddingBottom = bottom;
         }
 
-        public void SetBackground(Drawable background) => Background = background;
+        /// <summary>Nothing is drawn here, so the background is not kept.</summary>
+        public void SetBackground(Drawable background)
+        {
+        }
 
-        public void SetBackgroundColor(Color color) => Background = new ColorDrawable(color);
+        public void SetBackgroundColor(Color color)
+        {
+        }
 
         /// <summary>A tap: raises Click when enabled; true when a handler ran.</summary>
         public virtual bool PerformClick()
@@ -277,17 +255,7 @@ namespace Android.Views
                 _children.Insert(index, child);
         }
 
-        public void AddView(View child, int width, int height)
-        {
-            child.LayoutParameters = new LayoutParams(width, height);
-            AddView(child);
-        }
-
-        public void AddView(View child, LayoutParams layoutParams)
-        {
-            child.LayoutParameters = layoutParams;
-            AddView(child);
-        }
+        public void AddView(View child, int width, int height) => AddView(child);
 
         public void RemoveView(View child)
         {
@@ -307,20 +275,15 @@ namespace Android.Views
 
         public virtual bool OnInterceptTouchEvent(MotionEvent ev) => false;
 
+        /// <summary>Views are laid out by their renderers here, so the sizes asked for are not kept.</summary>
         public class LayoutParams : Java.Lang.Object
         {
             public const int MatchParent = -1;
-            public const int FillParent = -1;
             public const int WrapContent = -2;
 
             public LayoutParams(int width, int height)
             {
-                Width = width;
-                Height = height;
             }
-
-            public int Width { get; set; }
-            public int Height { get; set; }
         }
 
         public class MarginLayoutParams : LayoutParams
@@ -328,8 +291,6 @@ namespace Android.Views
             public MarginLayoutParams(int width, int height) : base(width, height)
             {
             }
-
-            public int LeftMargin, TopMargin, RightMargin, BottomMargin;
         }
     }
 
@@ -354,24 +315,15 @@ namespace Android.Views
 
 namespace Android.Views.Animations
 {
+    /// <summary>No animation is played here, so no interpolation is asked for.</summary>
     public interface IInterpolator
     {
-        float GetInterpolation(float input);
     }
 
     public class OvershootInterpolator : Java.Lang.Object, IInterpolator
     {
-        private readonly float _tension;
-
         public OvershootInterpolator(float tension)
         {
-            _tension = tension;
-        }
-
-        public float GetInterpolation(float t)
-        {
-            t -= 1.0f;
-            return t * t * ((_tension + 1) * t + _tension) + 1.0f;
         }
     }
 }

@@ -12,12 +12,6 @@ using Java.Lang;
 
 namespace Android.Widget
 {
-    public enum Orientation
-    {
-        Horizontal = 0,
-        Vertical = 1
-    }
-
     public class TextView : View
     {
         private ICharSequence _formatted;
@@ -56,21 +50,11 @@ namespace Android.Widget
             set => Paint.TextSize = value;
         }
 
-        public Typeface Typeface
-        {
-            get => Paint.Typeface;
-            set => Paint.Typeface = value;
-        }
-
-        public int CurrentTextColor { get; private set; } = Color.Black;
+        public Typeface Typeface { get; set; }
 
         public GravityFlags Gravity { get; set; }
 
         public int MaxLines { get; private set; } = int.MaxValue;
-
-        public int Lines { get; private set; } = -1;
-
-        public bool SingleLine { get; private set; }
 
         public IMovementMethod MovementMethod { get; set; }
 
@@ -79,19 +63,17 @@ namespace Android.Widget
         /// <summary>Left, top, right, bottom.</summary>
         public Drawable[] CompoundDrawables { get; private set; } = new Drawable[4];
 
-        public void SetTextColor(Color color) => CurrentTextColor = color;
-
-        public void SetLines(int lines)
+        /// <summary>The host shows no colors, so the color is not kept.</summary>
+        public void SetTextColor(Color color)
         {
-            Lines = lines;
-            MaxLines = lines;
         }
+
+        public void SetLines(int lines) => MaxLines = lines;
 
         public void SetMaxLines(int maxLines) => MaxLines = maxLines;
 
         public void SetSingleLine(bool singleLine)
         {
-            SingleLine = singleLine;
             if (singleLine)
                 MaxLines = 1;
         }
@@ -123,13 +105,6 @@ namespace Android.Widget
         }
     }
 
-    public class EditText : TextView
-    {
-        public EditText(Context context) : base(context)
-        {
-        }
-    }
-
     public class ImageView : View
     {
         public ImageView(Context context) : base(context)
@@ -154,12 +129,6 @@ namespace Android.Widget
         {
             ImageResource = 0;
             Drawable = bitmap == null ? null : new BitmapDrawable(bitmap);
-        }
-
-        public void SetImageDrawable(Drawable drawable)
-        {
-            ImageResource = 0;
-            Drawable = drawable;
         }
     }
 
@@ -189,15 +158,11 @@ namespace Android.Widget
         public LinearLayout(Context context) : base(context)
         {
         }
-
-        public Orientation Orientation { get; set; }
     }
 
     public interface IListAdapter
     {
         int Count { get; }
-        Java.Lang.Object GetItem(int position);
-        long GetItemId(int position);
         View GetView(int position, View convertView, ViewGroup parent);
     }
 
@@ -206,8 +171,6 @@ namespace Android.Widget
         internal event Action DataSetChanged;
 
         public abstract int Count { get; }
-
-        public abstract Java.Lang.Object GetItem(int position);
 
         public abstract long GetItemId(int position);
 
@@ -219,8 +182,6 @@ namespace Android.Widget
     public abstract class BaseAdapter<T> : BaseAdapter
     {
         public abstract T this[int position] { get; }
-
-        public override Java.Lang.Object GetItem(int position) => null;
     }
 
     /// <summary>Its children are the adapter's row views, made again whenever the data set changes.</summary>
@@ -231,8 +192,6 @@ namespace Android.Widget
         public ListView(Context context) : base(context)
         {
         }
-
-        public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick;
 
         public IListAdapter Adapter
         {
@@ -248,14 +207,8 @@ namespace Android.Widget
             }
         }
 
-        /// <summary>A tap on row position.</summary>
-        public virtual bool PerformItemClick(View view, int position, long id)
-        {
-            if (ItemClick == null)
-                return false;
-            ItemClick(this, new AdapterView.ItemClickEventArgs(this, view, position, id));
-            return true;
-        }
+        /// <summary>A tap on row position; the app sets no item click listener, so none runs.</summary>
+        public virtual bool PerformItemClick(View view, int position, long id) => false;
 
         private void Refresh()
         {
@@ -271,25 +224,6 @@ namespace Android.Widget
                     AddView(row);
                 }
             }
-        }
-    }
-
-    public static class AdapterView
-    {
-        public class ItemClickEventArgs : EventArgs
-        {
-            public ItemClickEventArgs(ViewGroup parent, View view, int position, long id)
-            {
-                Parent = parent;
-                View = view;
-                Position = position;
-                Id = id;
-            }
-
-            public ViewGroup Parent { get; }
-            public View View { get; }
-            public int Position { get; }
-            public long Id { get; }
         }
     }
 }

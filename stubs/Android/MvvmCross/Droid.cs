@@ -22,12 +22,9 @@ namespace MvvmCross.Droid.Platform
 
         protected MvxAndroidSetup(Context applicationContext)
         {
-            ApplicationContext = applicationContext;
         }
 
-        public Context ApplicationContext { get; }
-
-        /// <summary>Namespace of the app's executable code (views are looked for there).</summary>
+        /// <summary>Namespace of the app's executable code (the app's setup overrides it; nothing here reads it).</summary>
         public virtual string ExecutableNamespace => GetType().Namespace;
 
         public static MvxAndroidSetup Instance { get; internal set; }
@@ -114,9 +111,8 @@ namespace MvvmCross.Droid.Views
 
 namespace MobiliTips.MvxPlugins.MvxForms.Platform.Droid
 {
-    /// <summary>The platform name the MvxForms plug-in uses on Android.</summary>
+    /// <summary>The app imports this namespace and uses nothing in it.</summary>
     public static class MvxFormsDroidPlatform
     {
-        public const string Name = "Droid";
     }
 }

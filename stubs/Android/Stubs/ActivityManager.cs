@@ -30,9 +30,6 @@ namespace Stubs.Android
 
         public static event Action<Activity> ActivityChanged;
 
-        /// <summary>Raised by Android.OS.Process.KillProcess of the app's own process; without a handler the process exits.</summary>
-        public static event Action ProcessKilled;
-
         /// <summary>
         /// Forgets the app's process: its application, activities, setup, Forms app, dialogs and camera, as
         /// when the process ends; the next start begins afresh.
@@ -57,11 +54,6 @@ namespace Stubs.Android
                 : Activator.CreateInstance(applicationType, true));
             _application.OnCreate();
         }
-
-        /// <summary>The activity with [Activity(MainLauncher = true)] in the assembly.</summary>
-        public static Type FindMainLauncher(Assembly assembly) =>
-            assembly.GetTypes().FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t)
-                                                    && t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
 
         public static void Launch(Type activityType, Intent intent = null)
         {
@@ -115,7 +107,7 @@ namespace Stubs.Android
                 return true;
             }
 
-            return Current?.OnKeyDown(keyCode, new KeyEvent(KeyEventActions.Down, keyCode)) ?? false;
+            return Current?.OnKeyDown(keyCode, new KeyEvent()) ?? false;
         }
 
         public static void Pause() => Current?.PerformPause();
@@ -144,15 +136,12 @@ namespace Stubs.Android
             }
         }
 
+        /// <summary>Android.OS.Process.KillProcess of the app's own process: the process exits.</summary>
         internal static void KillProcess()
         {
             Stack.Clear();
             MainLooper.Instance.Reset();
-            var handler = ProcessKilled;
-            if (handler != null)
-                handler();
-            else
-                Environment.Exit(0);
+            Environment.Exit(0);
         }
 
         private static void Destroy(Activity activity)

@@ -31,9 +31,7 @@ namespace Stubs.Android
         private static readonly Dictionary<string, Type> ViewTags = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase)
         {
             ["android.support.v7.widget.Toolbar"] = typeof(global::Android.Support.V7.Widget.Toolbar),
-            ["android.support.v7.widget.RecyclerView"] = typeof(global::Android.Support.V7.Widget.RecyclerView),
             ["com.fortysevendeg.swipelistview.SwipeListView"] = typeof(global::FortySevenDeg.SwipeListView.SwipeListView),
-            ["View"] = typeof(View),
         };
 
         public static string NameOf(int id) => Lookup(id)?.Name;
@@ -67,8 +65,6 @@ namespace Stubs.Android
         }
 
         public static global::Android.Graphics.Color GetColor(int id) => ParseColor(Value("color", id));
-
-        public static string GetString(int id) => Value("string", id);
 
         /// <summary>Bytes of a drawable's file (e.g. drawable/icon.png), or null.</summary>
         public static byte[] ReadDrawable(string name)
@@ -262,7 +258,6 @@ namespace Stubs.Android
             var id = Attr("id");
             if (id != null)
                 view.Id = IdOf("id", id.Substring(id.IndexOf('/') + 1));
-            view.LayoutParameters = new ViewGroup.LayoutParams(Size(Attr("layout_width")), Size(Attr("layout_height")));
             if (Attr("visibility") is string visibility)
                 view.Visibility = visibility == "gone" ? ViewStates.Gone : visibility == "invisible" ? ViewStates.Invisible : ViewStates.Visible;
             if (Attr("background") is string background)
@@ -271,8 +266,6 @@ namespace Stubs.Android
                 textView.Text = text.StartsWith("@string/") ? ResolveValue("string", text.Substring(8)) : text;
             if (view is ImageView imageView && Attr("src") is string src && src.StartsWith("@drawable/"))
                 imageView.SetImageResource(IdOf("drawable", src.Substring(10)));
-            if (view is LinearLayout linear)
-                linear.Orientation = Attr("orientation") == "vertical" ? Orientation.Vertical : Orientation.Horizontal;
 
             if (view is ViewGroup group)
             {
@@ -281,17 +274,6 @@ namespace Stubs.Android
             }
 
             return view;
-        }
-
-        private static int Size(string text)
-        {
-            if (text == null || text == "wrap_content")
-                return ViewGroup.LayoutParams.WrapContent;
-            if (text == "match_parent" || text == "fill_parent")
-                return ViewGroup.LayoutParams.MatchParent;
-            var number = new string(text.TakeWhile(c => char.IsDigit(c) || c == '.').ToArray());
-            var amount = float.Parse(number, CultureInfo.InvariantCulture);
-            return (int)(text.EndsWith("px") ? amount : amount * DeviceSettings.Density);
         }
     }
 }

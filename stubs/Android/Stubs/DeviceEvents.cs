@@ -5,7 +5,7 @@ namespace Stubs.Android
 {
     public static class DeviceEvents
     {
-        /// <summary>Device.OpenUri or an ACTION_VIEW intent.</summary>
+        /// <summary>Device.OpenUri.</summary>
         public static event Action<Uri> UriOpened;
 
         /// <summary>Notifications posted by the app.</summary>

@@ -66,7 +66,7 @@ namespace Stubs.Android
 
         public int CheckedItem;
 
-        /// <summary>Positive, negative, neutral (those that are set), in that order.</summary>
+        /// <summary>Positive, negative (those that are set), in that order.</summary>
         public IReadOnlyList<string> ButtonTexts;
 
         /// <summary>

@@ -6,8 +6,8 @@ using System.Threading;
 namespace Stubs.Android
 {
     /// <summary>
-    /// Work is run by whichever thread calls <see cref="Run"/> or <see cref="RunPending"/>; that thread is the
-    /// UI thread from then on and gets a SynchronizationContext, so awaits on it come back to the looper.
+    /// Work is run by whichever thread calls <see cref="Run"/>; that thread is the UI thread from then on and
+    /// gets a SynchronizationContext, so awaits on it come back to the looper.
     /// </summary>
     public sealed class MainLooper
     {
@@ -60,22 +60,6 @@ namespace Stubs.Android
                     if (action != null)
                         Execute(action);
                 }
-            }
-        }
-
-        /// <summary>Runs what is due and what becomes due within maxWait; true when anything ran.</summary>
-        public bool RunPending(TimeSpan maxWait)
-        {
-            Bind();
-            var deadline = DateTime.UtcNow + maxWait;
-            var ran = false;
-            while (true)
-            {
-                var action = Take(deadline, CancellationToken.None);
-                if (action == null)
-                    return ran;
-                Execute(action);
-                ran = true;
             }
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for the Android Support libraries: v7 RecyclerView, LinearLayoutManager, Toolbar, AppCompatActivity;
-// v4 ContextCompat and Pair.
+// v4 ContextCompat and Pair (the app imports their namespaces and calls nothing of them).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,7 +15,6 @@ namespace Android.Support.V7.Widget
         private readonly List<OnScrollListener> _scrollListeners = new List<OnScrollListener>();
         private readonly List<ViewHolder> _holders = new List<ViewHolder>();
         private Adapter _adapter;
-        private LayoutManager _layoutManager;
         private ItemAnimator _itemAnimator;
 
         public RecyclerView(Context context) : base(context)
@@ -24,13 +23,10 @@ namespace Android.Support.V7.Widget
 
         public bool HasFixedSize { get; set; }
 
-        /// <summary>Sum of the scrolls so far (dx, dy).</summary>
-        public int ScrollX { get; private set; }
-        public int ScrollY { get; private set; }
-
-        public void SetLayoutManager(LayoutManager layout) => _layoutManager = layout;
-
-        public LayoutManager GetLayoutManager() => _layoutManager;
+        /// <summary>The items are laid out by the host, so the layout manager is not kept.</summary>
+        public void SetLayoutManager(LayoutManager layout)
+        {
+        }
 
         public void SetItemAnimator(ItemAnimator animator) => _itemAnimator = animator;
 
@@ -46,17 +42,11 @@ namespace Android.Support.V7.Widget
             Rebuild();
         }
 
-        public Adapter GetAdapter() => _adapter;
-
         public void AddOnScrollListener(OnScrollListener listener) => _scrollListeners.Add(listener);
-
-        public void RemoveOnScrollListener(OnScrollListener listener) => _scrollListeners.Remove(listener);
 
         /// <summary>Scrolls at once; the listeners hear of it on the MainLooper, as after a frame.</summary>
         public void SmoothScrollBy(int dx, int dy)
         {
-            ScrollX += dx;
-            ScrollY += dy;
             MainLooper.Instance.Post(() =>
             {
                 foreach (var listener in _scrollListeners.ToList())
@@ -103,13 +93,9 @@ namespace Android.Support.V7.Widget
 
             public abstract void OnBindViewHolder(ViewHolder holder, int position);
 
-            public void NotifyDataSetChanged() => Owner?.Rebuild();
-
             public void NotifyItemChanged(int position) => Owner?.Rebind(position);
 
             public void NotifyItemRemoved(int position) => Owner?.Rebuild();
-
-            public void NotifyItemInserted(int position) => Owner?.Rebuild();
         }
 
         public abstract class ViewHolder : Java.Lang.Object
@@ -123,8 +109,6 @@ namespace Android.Support.V7.Widget
 
             /// <summary>-1 (NO_POSITION) until bound.</summary>
             public int AdapterPosition { get; internal set; } = -1;
-
-            public int LayoutPosition => AdapterPosition;
         }
 
         public abstract class OnScrollListener : Java.Lang.Object
@@ -144,31 +128,20 @@ namespace Android.Support.V7.Widget
 
         public abstract class ItemAnimator : Java.Lang.Object
         {
-            public long AddDuration { get; set; } = 120;
             public long RemoveDuration { get; set; } = 120;
-            public long MoveDuration { get; set; } = 250;
-            public long ChangeDuration { get; set; } = 250;
         }
     }
 
     public class LinearLayoutManager : RecyclerView.LayoutManager
     {
         public const int Horizontal = 0;
-        public const int Vertical = 1;
-
-        public LinearLayoutManager(Context context) : this(context, Vertical, false)
-        {
-        }
 
         public LinearLayoutManager(Context context, int orientation, bool reverseLayout)
         {
             Orientation = orientation;
-            ReverseLayout = reverseLayout;
         }
 
         public int Orientation { get; set; }
-
-        public bool ReverseLayout { get; set; }
     }
 
     public class Toolbar : ViewGroup
@@ -176,8 +149,6 @@ namespace Android.Support.V7.Widget
         public Toolbar(Context context) : base(context)
         {
         }
-
-        public string Title { get; set; }
     }
 }
 
@@ -185,10 +156,10 @@ namespace Android.Support.V7.App
 {
     public class AppCompatActivity : Android.App.Activity
     {
-        /// <summary>The toolbar acting as the action bar, if set.</summary>
-        public Android.Support.V7.Widget.Toolbar SupportActionBar { get; private set; }
-
-        public void SetSupportActionBar(Android.Support.V7.Widget.Toolbar toolbar) => SupportActionBar = toolbar;
+        /// <summary>The host shows no action bar, so the toolbar is not kept.</summary>
+        public void SetSupportActionBar(Android.Support.V7.Widget.Toolbar toolbar)
+        {
+        }
     }
 }
 
@@ -196,7 +167,6 @@ namespace Android.Support.V4.Content
 {
     public static class ContextCompat
     {
-        public static int GetColor(Context context, int id) => context.Resources.GetColor(id);
     }
 }
 
@@ -204,13 +174,5 @@ namespace Android.Support.V4.Util
 {
     public class Pair : Java.Lang.Object
     {
-        public Pair(Java.Lang.Object first, Java.Lang.Object second)
-        {
-            First = first;
-            Second = second;
-        }
-
-        public Java.Lang.Object First { get; }
-        public Java.Lang.Object Second { get; }
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for RecyclerViewAnimators (Xamarin binding): the slide-in-down item animator (timing only; no frames are drawn).
+// Stand-in for RecyclerViewAnimators (Xamarin binding): the slide-in-down item animator (no frames are drawn, so its
+// interpolator is not kept).
 using Android.Support.V7.Widget;
 using Android.Views.Animations;
 
@@ -6,15 +7,8 @@ namespace RecyclerViewAnimators.Animators
 {
     public class SlideInDownAnimator : RecyclerView.ItemAnimator
     {
-        public SlideInDownAnimator()
-        {
-        }
-
         public SlideInDownAnimator(IInterpolator interpolator)
         {
-            Interpolator = interpolator;
         }
-
-        public IInterpolator Interpolator { get; }
     }
 }

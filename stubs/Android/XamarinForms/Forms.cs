@@ -1,4 +1,5 @@
-// Stand-in for Xamarin.Forms.Platform.Android's Forms class (namespace Xamarin.Forms): Init, Context, ViewInitialized.
+// Stand-in for Xamarin.Forms.Platform.Android's Forms class (namespace Xamarin.Forms): Init, Context, ViewInitialized;
+// and the ExportRenderer attribute.
 using System;
 using Android.OS;
 using AContext = Android.Content.Context;
@@ -18,8 +19,6 @@ namespace Xamarin.Forms
         /// <summary>The context last passed to Init (the activity).</summary>
         public static AContext Context { get; private set; }
 
-        public static bool IsInitialized { get; private set; }
-
         /// <summary>Raised when a renderer has been made for a view.</summary>
         public static event EventHandler<ViewInitializedEventArgs> ViewInitialized;
 
@@ -27,7 +26,6 @@ namespace Xamarin.Forms
         {
             Context = activity;
             Stubs.Android.FormsPlatform.Init(activity);
-            IsInitialized = true;
         }
 
         internal static void SendViewInitialized(VisualElement element, AView nativeView) =>

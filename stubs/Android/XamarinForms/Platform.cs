@@ -28,8 +28,6 @@ namespace Xamarin.Forms.Platform.Android
 
         public int ToolbarResource { get; set; }
 
-        public int TabLayoutResource { get; set; }
-
         protected void LoadApplication(Application application)
         {
             _application = application ?? throw new ArgumentNullException(nameof(application));

@@ -62,9 +62,6 @@ namespace Xamarin.Forms.Platform.Android
 
         public static void SetRenderer(VisualElement element, IVisualElementRenderer renderer) => element.SetValue(RendererProperty, renderer);
 
-        public static IVisualElementRenderer CreateRendererWithContext(VisualElement element, AContext context) =>
-            Stubs.Android.FormsPlatform.GetOrCreateRenderer(element);
-
         /// <summary>Size a native view asks for, in pixels (text measured with the paint's estimate).</summary>
         internal static SizeRequest Measure(AView view, int widthConstraint, int heightConstraint)
         {
@@ -221,18 +218,6 @@ namespace Xamarin.Forms.Platform.Android
             }
 
             base.Dispose(disposing);
-        }
-    }
-
-    public class ViewRenderer : ViewRenderer<View, AView>
-    {
-        public ViewRenderer(AContext context) : base(context)
-        {
-        }
-
-        [Obsolete("This constructor is obsolete as of version 2.5. Please use ViewRenderer(Context) instead.")]
-        public ViewRenderer()
-        {
         }
     }
 

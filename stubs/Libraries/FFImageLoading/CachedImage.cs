@@ -1,8 +1,7 @@
 // Stand-in for FFImageLoading.Forms (FFImageLoading.Forms.CachedImage): an Xamarin.Forms Image with
 // the loading options the app sets. There is no platform image pipeline here, so the view loads
-// its own source once it is in a visual tree (reads a stream source to the end, checks that a
-// file or URI source names something), keeps IsLoading up meanwhile and then runs FinishCommand,
-// as FFImageLoading does after a load succeeds or fails.
+// its own source once it is in a visual tree (reads a stream source to the end), keeps IsLoading
+// up meanwhile and then runs FinishCommand, as FFImageLoading does after a load succeeds or fails.
 using System;
 using System.IO;
 using System.Threading;
@@ -62,9 +61,6 @@ namespace FFImageLoading.Forms
             set => SetValue(FinishCommandProperty, value);
         }
 
-        /// <summary>Whether the last load of Source failed (ErrorPlaceholder would be shown).</summary>
-        public bool HasLoadError { get; private set; }
-
         protected override void OnParentSet()
         {
             base.OnParentSet();
@@ -90,10 +86,9 @@ namespace FFImageLoading.Forms
                 ((IImageController)this).SetIsLoading(true);
                 // Loading is asynchronous, as on a device: the caller finishes building the view first.
                 await Task.Yield();
-                var loaded = await LoadAsync(source).ConfigureAwait(true);
+                await LoadAsync(source).ConfigureAwait(true);
                 if (version != Volatile.Read(ref _loadVersion))
                     return;
-                HasLoadError = !loaded;
                 ((IImageController)this).SetIsLoading(false);
                 var command = FinishCommand;
                 if (command != null && command.CanExecute(null))
@@ -105,34 +100,22 @@ namespace FFImageLoading.Forms
             }
         }
 
-        private static async Task<bool> LoadAsync(ImageSource source)
+        /// <summary>A stream source is read to the end; other sources need no reading here. A failed read ends the load too.</summary>
+        private static async Task LoadAsync(ImageSource source)
         {
             try
             {
-                switch (source)
+                if (source is StreamImageSource streamSource && streamSource.Stream != null)
                 {
-                    case StreamImageSource streamSource:
-                        if (streamSource.Stream == null)
-                            return false;
-                        using (var stream = await streamSource.Stream(CancellationToken.None).ConfigureAwait(false))
-                        {
-                            if (stream == null)
-                                return false;
-                            var buffer = new MemoryStream();
-                            await stream.CopyToAsync(buffer).ConfigureAwait(false);
-                            return buffer.Length > 0;
-                        }
-                    case FileImageSource fileSource:
-                        return !string.IsNullOrEmpty(fileSource.File);
-                    case UriImageSource uriSource:
-                        return uriSource.Uri != null;
-                    default:
-                        return true;
+                    using (var stream = await streamSource.Stream(CancellationToken.None).ConfigureAwait(false))
+                    {
+                        if (stream != null)
+                            await stream.CopyToAsync(Stream.Null).ConfigureAwait(false);
+                    }
                 }
             }
             catch (Exception)
             {
-                return false;
             }
         }
     }
