@@ -37,7 +37,7 @@ namespace BRIRIBEX.App.Common.Entities
              {Regions.Estonia, "EST"},
              {Regions.France, "FRA"},
              {Regions.Finland, "FIN"},
-             {Regions.Germany, "GER"},
+             {Regions.Germany, "DEU"},
              {Regions.Greece, "GRC"},
              {Regions.Greenhouse, "GREENHOUSE"},
              {Regions.Guatemala, "GTM"},
