@@ -1,7 +1,13 @@
+using System.Linq;
 using BRIRIBEX.WEEDastic.ImageAcquisition;
 using BRIRIBEX.WEEDastic.ImageAcquisition.Shared;
+using BRIRIBEX.WEEDastic.UI.Controls;
 using Emgu.CV;
 using Emgu.CV.Structure;
+using Stubs.Android;
+using Stubs.Phone;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 using Xunit;
 
 namespace WEEDastic.Tests
@@ -59,6 +65,20 @@ namespace WEEDastic.Tests
 
             var soil = new WeedDetector().ProcessFrame(Frame(0), out quality, true);
             Assert.Equal(new System.Drawing.Size(200, 200), soil.Size);
+        }
+
+        [Fact]
+        public void The_camera_views_renderer_releases_the_camera_when_the_framework_disposes_it()
+        {
+            using (var app = new AppSession(camera: CaptureTests.Photo("#7BC043")))
+            {
+                CaptureTests.OpenCamera(app);
+                Assert.Throws<Java.Lang.RuntimeException>(() => Android.Hardware.Camera.Open());
+
+                app.OnUi(() => Platform.GetRenderer(((IElementController)PageText.ShownPage(FormsPlatform.LoadedApplication))
+                    .Descendants().OfType<CameraView>().First()).Dispose());
+                Android.Hardware.Camera.Open().Release();
+            }
         }
     }
 }

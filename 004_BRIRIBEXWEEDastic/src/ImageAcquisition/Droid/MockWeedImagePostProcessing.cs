@@ -51,11 +51,12 @@ public class MockWeedImagePostProcessing : IMockWeedImagePostProcessing
                     cvImage =  new Image<Bgr, byte>(cameraBitmap);
                 }
 
-               var outPut = _weedDetector.ProcessFrameForMock(cvImage);
-
+                using (cvImage)
+                using (var outPut = _weedDetector.ProcessFrameForMock(cvImage))
+                using (var outPutBitmap = outPut.Bitmap)
                 using (var stream = new MemoryStream())
                 {
-                    outPut.Bitmap.Compress(Android.Graphics.Bitmap.CompressFormat.Jpeg, 100, stream);
+                    outPutBitmap.Compress(Android.Graphics.Bitmap.CompressFormat.Jpeg, 100, stream);
                     return stream.ToArray();
                 }
             }

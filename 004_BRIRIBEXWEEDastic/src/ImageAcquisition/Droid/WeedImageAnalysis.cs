@@ -57,8 +57,11 @@ namespace BRIRIBEX.WEEDastic.ImageAcquisition.Droid
             }
 
             // The false flag requests no cropping, and only the integer evaluation is used; the
-            // returned Mat is discarded.
-            detector.ProcessFrame(cvImage, out returnValue, false);
+            // returned Mat is disposed.
+            using (cvImage)
+            {
+                detector.ProcessFrame(cvImage, out returnValue, false).Dispose();
+            }
 
             return new WeedImageAnalyseResult(((int)returnValue).ToQualityLevel(), null);
         }

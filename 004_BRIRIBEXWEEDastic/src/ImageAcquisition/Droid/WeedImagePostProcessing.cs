@@ -53,11 +53,12 @@ namespace BRIRIBEX.WEEDastic.ImageAcquisition.Droid
                 int evaluation;
 
                 // The true flag asks the detector to crop; the evaluation value is ignored here.
-                var outPut = _weedDetector.ProcessFrame(cvImage, out evaluation, true);
-
+                using (cvImage)
+                using (var outPut = _weedDetector.ProcessFrame(cvImage, out evaluation, true))
+                using (var outPutBitmap = outPut.Bitmap)
                 using (var stream = new MemoryStream())
                 {
-                    outPut.Bitmap.Compress(Android.Graphics.Bitmap.CompressFormat.Jpeg, 100, stream);
+                    outPutBitmap.Compress(Android.Graphics.Bitmap.CompressFormat.Jpeg, 100, stream);
                     return stream.ToArray();
                 }
             }

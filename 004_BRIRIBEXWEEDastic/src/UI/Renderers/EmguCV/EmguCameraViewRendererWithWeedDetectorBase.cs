@@ -114,7 +114,7 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.EmguCV
         /// Idempotent through _isDisposed. The disposing flag is ignored, so native cleanup runs on
         /// every path.
         /// </summary>
-        public void Dispose(bool disposing)
+        protected override void Dispose(bool disposing)
         {
             if (this._isDisposed)
             {
@@ -143,6 +143,8 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.EmguCV
             }
 
             this._isDisposed = true;
+
+            base.Dispose(disposing);
 
             Trace.TraceInformation("OK. Camera view renderer base disposed.");
         }

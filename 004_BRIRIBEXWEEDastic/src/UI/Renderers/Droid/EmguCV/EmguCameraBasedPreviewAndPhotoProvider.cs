@@ -85,6 +85,7 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid.EmguCV
                 // The overlay is passed in several roles, so it receives the frames, picture and
                 // focus callbacks raised through the events wired above.
                 _preview = new EmguCameraPreview(ContextProvider.Context, _overlay, true, _overlay, _overlay);
+                InvalidateFlash();
 
                 var result = new RelativeLayout(ContextProvider.Context);
                 result.AddView(_preview, ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
@@ -209,10 +210,11 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid.EmguCV
 
         public void Stop()
         {
-            // IsStopped makes Stop take effect only once per instance.
+            // IsStopped makes Stop take effect only once per instance. The renderer is cut when it
+            // is disposed, after it has stopped the preview itself.
             if(IsStopped)
                 return;
-            _renderer.StopPreview();
+            _renderer?.StopPreview();
             IsStopped = true;
         }
         protected bool IsStopped { get; set; }
