@@ -63,6 +63,9 @@ namespace Zenbeto.DataSources
     global::System.Runtime.InteropServices.HandleRef thisRef = new global::System.Runtime.InteropServices.HandleRef(null, cPtr);
     global::System.IntPtr objCPtrPtr = PersistentCacheTileDataSourceModulePINVOKE.PersistentCacheTileDataSource_SwigGetDirectorObjectPersistentCacheTileDataSource(thisRef);
     if (objCPtrPtr != global::System.IntPtr.Zero) {
+      if (cMemoryOwn) {
+        PersistentCacheTileDataSourceModulePINVOKE.delete_PersistentCacheTileDataSource(thisRef);
+      }
       return (PersistentCacheTileDataSource) global::System.Runtime.InteropServices.GCHandle.FromIntPtr(objCPtrPtr).Target;
     }
     string className = PersistentCacheTileDataSourceModulePINVOKE.PersistentCacheTileDataSource_SwigGetClassNamePersistentCacheTileDataSource(thisRef);
@@ -170,8 +173,8 @@ namespace Zenbeto.DataSources
       if (SwigDerivedClassHasMethod("Clear", swigMethodTypes2))
         swigDelegate2 = new SwigDelegatePersistentCacheTileDataSource_2(SwigDirectorClear);
       // Native code gets this handle back as selfPtr in every director callback and resolves it to
-      // this instance.
-      global::System.Runtime.InteropServices.GCHandle thisHandle = global::System.Runtime.InteropServices.GCHandle.Alloc(this);
+      // this instance. The handle is weak, so native code does not keep this instance alive.
+      global::System.Runtime.InteropServices.GCHandle thisHandle = global::System.Runtime.InteropServices.GCHandle.Alloc(this, global::System.Runtime.InteropServices.GCHandleType.Weak);
       PersistentCacheTileDataSourceModulePINVOKE.PersistentCacheTileDataSource_director_connect(swigCPtr, global::System.Runtime.InteropServices.GCHandle.ToIntPtr(thisHandle), swigDelegate0, swigDelegate1, swigDelegate2);
     }
 

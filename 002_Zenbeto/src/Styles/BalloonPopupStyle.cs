@@ -85,6 +85,9 @@ namespace Zenbeto.Styles {
       // so that object is returned instead of a second wrapper.
       IntPtr swigGetDirectorObjectC = BalloonPopupStyleModulePINVOKE.BalloonPopupStyle_SwigGetDirectorObjectBalloonPopupStyle(intPtr);
       if (swigGetDirectorObjectC != IntPtr.Zero) {
+        if (cMemoryOwn) {
+          BalloonPopupStyleModulePINVOKE.delete_BalloonPopupStyle(intPtr);
+        }
         return (BalloonPopupStyle) GCHandle.FromIntPtr(swigGetDirectorObjectC).Target;
       }
 
