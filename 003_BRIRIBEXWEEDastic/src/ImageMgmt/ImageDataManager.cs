@@ -107,7 +107,7 @@ namespace BRIRIBEX.WEEDastic.ImageMgmt
                 requestRepository.Add(new RecognitionRequestData(capturedImageId,
                                                                  recognitionRequest.AppVersion,
                                                                  recognitionRequest.Device,
-                                                                 recognitionRequest.CaptureDateTimeUtc ?? DateTime.Now,
+                                                                 recognitionRequest.CaptureDateTimeUtc ?? DateTime.UtcNow,
                                                                  recognitionRequest.UserId,
                                                                  recognitionRequest.CurrentRegion));
             }

@@ -174,8 +174,8 @@ namespace BRIRIBEX.WEEDastic.RequestSubmission
 			}
 			else
 			{
-				// Uses the provider's local time, while the request timestamp is converted to UTC.
-				capturedImage.UploadedAtUtc = _dateTimeProvider.Now;
+				// Converted to UTC, as the request timestamp is.
+				capturedImage.UploadedAtUtc = _dateTimeProvider.Now.ToUniversalTime();
 				capturedImage.State = CapturedImageStates.Transmitted;
 			}
 
