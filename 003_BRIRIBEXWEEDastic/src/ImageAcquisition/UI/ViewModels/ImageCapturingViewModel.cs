@@ -392,9 +392,12 @@ namespace BRIRIBEX.WEEDastic.ImageAcquisition.UI.ViewModels
                             ? (Action)(() =>
                             {
                                 // GPS may have been switched on while the alert was open; in that
-                                // case the screen stays and nothing is opened.
+                                // case the screen stays, location watching starts and nothing is opened.
                                 if (_deviceService.GpsAvailability == GpsAvailabilityStates.Enabled)
                                 {
+                                    if (!_locationService.IsWatchingLocation)
+                                        _locationService.StartWatchingLocation();
+                                    StartAcquireLocation();
                                     return;
                                 }
 
