@@ -494,10 +494,10 @@ namespace BRIRIBEX.WEEDastic.ImageMetadata.UI.ViewModels
             catch (Exception e)
             {
                 Trace.TraceError(e.ToString());
+                IsBusy = false;
             }
             finally
             {
-                IsBusy = false;
                 // The flag is cleared even after a failure so further capture events are not
                 // blocked.
                 App.IsImageCapturedEventBusy = false;
