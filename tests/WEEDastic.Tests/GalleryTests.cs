@@ -30,7 +30,7 @@ namespace WEEDastic.Tests
                 AcceptTerms(app);
                 Store(app, "Fat hen", CapturedImageStates.Recognized, new DateTime(2024, 5, 2));
                 var cleavers = Store(app, "Cleavers", CapturedImageStates.Transmitted, new DateTime(2024, 5, 3));
-                Store(app, null, CapturedImageStates.Pending, new DateTime(2024, 5, 1));
+                var pending = Store(app, null, CapturedImageStates.Pending, new DateTime(2024, 5, 1));
 
                 var screen = OpenGallery(app, 3);
                 // Name ascending by default: "Cleavers", "Fat hen", then "n/a".
@@ -49,6 +49,12 @@ namespace WEEDastic.Tests
                 app.Resolve<IImageDataManager>().UpdateCapturedImageInDatabase(cleavers);
                 app.Resolve<IMvxMessenger>().Publish(new CapturedImageStateChangedMessage(this, cleavers.Id));
                 Assert.Matches("TextView \"Cleavers\"\\s+TextView \"Not recognized\"\\s+ImageView ic_gallery_item_error_round", app.WaitFor("Not recognized"));
+
+                // Once no photo is left to send, the reloaded list turns recognize-all off.
+                pending.State = CapturedImageStates.Unrecognized;
+                app.Resolve<IImageDataManager>().UpdateCapturedImageInDatabase(pending);
+                app.Resolve<IMvxMessenger>().Publish(new CapturedImageStateChangedMessage(this, pending.Id));
+                app.WaitFor("Toolbar \"Recognize all\" (disabled)");
             }
         }
 

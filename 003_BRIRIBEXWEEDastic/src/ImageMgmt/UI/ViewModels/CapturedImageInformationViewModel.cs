@@ -482,10 +482,9 @@ namespace BRIRIBEX.WEEDastic.ImageMgmt.UI.ViewModels
             // Recognition is offered only when the stored result has a probability of exactly
             // zero, so an image that already holds a recognition result cannot be sent again.
             IsRecognizeAvailable = parameter.WeedRecognitionResult.Probability.Equals(0);
-            // Only the first weed of the response is shown. The next line throws a
-            // NullReferenceException when Weeds is an empty array, because FirstOrDefault then
-            // returns null.
-            var weed = parameter.WeedInformationResponse.Weeds.FirstOrDefault();
+            // Only the first weed of the response is shown. An empty Weeds array gives an empty
+            // weed, so the page still shows the photo's date and location.
+            var weed = parameter.WeedInformationResponse.Weeds.FirstOrDefault() ?? new global::BRIRIBEX.WEEDastic.WeedInformation.Dtos.WeedInformation();
             // _weedId is also the key used to load the CapturedImage from the database and the id
             // sent in DeletePhotoMessage, so it has to be set before any command can run.
             _weedId = weed.Id;
@@ -619,8 +618,8 @@ namespace BRIRIBEX.WEEDastic.ImageMgmt.UI.ViewModels
         /// </summary>
         public void GetCapturedImageAndSendToRecognize()
         {
-	        // The returned task is not awaited, so any exception it throws is not seen here. The
-	        // async method keeps its own busy state.
+	        // The returned task is not awaited; the async method catches its own failures and
+	        // keeps its own busy state.
 	        GetCapturedImageAndSendToRecognizeAsync();
         }
 
@@ -635,28 +634,42 @@ namespace BRIRIBEX.WEEDastic.ImageMgmt.UI.ViewModels
 
 		    if (TryGetCapturedImageFromDatabase(out var capturedImage))
 			{
-				// Localized strings are reloaded before the terms check, so the terms or
-				// submission page opens with current texts.
-				await _localizationManager.GetLocalizedStringsAsync(true);
-
-				// The user must have accepted both the data privacy terms and the conditions of
-				// use. Otherwise the terms page opens instead of submission, and the image is not
-				// sent in this call.
-				if (!_termsAndConditionsVersionChecker.HasUserAcceptedDataPrivacy() ||
-					!_termsAndConditionsVersionChecker.HasUserAcceptedConditionsOfUse())
+				try
 				{
-					// NavigateToRoot is false, so after accepting, the user comes back here and
-					// has to tap recognize again.
-					await Task.Run(
-						() => this.AsParameterizedViewModel()
-												.ShowViewModel<TermsToAcceptViewModel, TermsToAcceptParameter>(new TermsToAcceptParameter { NavigateToRoot = false }));
-				}
-				else
+					// Localized strings are reloaded before the terms check, so the terms or
+					// submission page opens with current texts.
+					await _localizationManager.GetLocalizedStringsAsync(true);
 
-					await Task.Run(
-						() => this.AsParameterizedViewModel()
-							.ShowViewModel<RequestSubmissionViewModel, RequestSubmissionParameter>(
-								new RequestSubmissionParameter { CapturedImage = new[] { capturedImage } }));
+					// The user must have accepted both the data privacy terms and the conditions of
+					// use. Otherwise the terms page opens instead of submission, and the image is not
+					// sent in this call.
+					if (!_termsAndConditionsVersionChecker.HasUserAcceptedDataPrivacy() ||
+						!_termsAndConditionsVersionChecker.HasUserAcceptedConditionsOfUse())
+					{
+						// NavigateToRoot is false, so after accepting, the user comes back here and
+						// has to tap recognize again.
+						await Task.Run(
+							() => this.AsParameterizedViewModel()
+													.ShowViewModel<TermsToAcceptViewModel, TermsToAcceptParameter>(new TermsToAcceptParameter { NavigateToRoot = false }));
+					}
+					else
+
+						await Task.Run(
+							() => this.AsParameterizedViewModel()
+								.ShowViewModel<RequestSubmissionViewModel, RequestSubmissionParameter>(
+									new RequestSubmissionParameter { CapturedImage = new[] { capturedImage } }));
+				}
+				catch (Exception ex)
+				{
+					// A failure to load the texts or to navigate is shown as a failed send, and the
+					// page is no longer left busy.
+					Trace.TraceError("Could not send photos. Reason: " + ex);
+					_userInteraction.Alert(
+						_localizationManager.GetLocalizedString("CouldNotSendPhotos"),
+						() => { Close(this); }, _localizationManager.GetLocalizedString("SendFailed"), "OK");
+					IsBusy = false;
+					return false;
+				}
 
 			}
 		    else

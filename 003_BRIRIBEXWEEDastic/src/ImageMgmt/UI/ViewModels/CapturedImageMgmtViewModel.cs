@@ -314,11 +314,11 @@ namespace BRIRIBEX.WEEDastic.ImageMgmt.UI.ViewModels
                                 break;
                         }
 
-                        // On Windows the sorted result is replaced by a
-                        // SortableObservableCollection built from the unsorted input list.
+                        // On Windows the sorted result is copied, in its order, into a
+                        // SortableObservableCollection.
                         if (this._deviceService.OS == OsPlatforms.Windows)
                         {
-                            this.CapturedImages = new SortableObservableCollection<CapturedImageViewModel>(collection);
+                            this.CapturedImages = new SortableObservableCollection<CapturedImageViewModel>(this.CapturedImages);
                         }
                     });
         }
@@ -657,6 +657,9 @@ namespace BRIRIBEX.WEEDastic.ImageMgmt.UI.ViewModels
                         try
                         {
                             this.SortItems(allCapturedImages);
+                            // Runs after the sorted list has replaced CapturedImages, so the
+                            // button state is computed from the new list.
+                            this.UpdateRecognizeAllButtonState();
                         }
                         finally
                         {
@@ -664,9 +667,6 @@ namespace BRIRIBEX.WEEDastic.ImageMgmt.UI.ViewModels
                         }
                     },
                 true);
-            // This runs right after the main-thread action has been requested, so it sees
-            // CapturedImages as it was before the new list replaces it.
-            this.UpdateRecognizeAllButtonState();
         }
 
         /// <summary>
