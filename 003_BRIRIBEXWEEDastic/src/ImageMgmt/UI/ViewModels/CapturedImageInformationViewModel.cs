@@ -661,12 +661,9 @@ namespace BRIRIBEX.WEEDastic.ImageMgmt.UI.ViewModels
 				}
 				catch (Exception ex)
 				{
-					// A failure to load the texts or to navigate is shown as a failed send, and the
-					// page is no longer left busy.
+					// A failure to load the texts or to navigate is traced, and the page is no
+					// longer left busy.
 					Trace.TraceError("Could not send photos. Reason: " + ex);
-					_userInteraction.Alert(
-						_localizationManager.GetLocalizedString("CouldNotSendPhotos"),
-						() => { Close(this); }, _localizationManager.GetLocalizedString("SendFailed"), "OK");
 					IsBusy = false;
 					return false;
 				}
