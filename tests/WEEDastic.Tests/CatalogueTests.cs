@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Threading;
 using BRIRIBEX.WEEDastic.Persistence.Repositories;
 using BRIRIBEX.WEEDastic.RecognitionFeedback.Dtos;
@@ -38,6 +41,39 @@ namespace WEEDastic.Tests
             return app;
         }
 
+        /// <summary>The api-version header of each request the app sends to its weed information endpoint (null: none).</summary>
+        private sealed class SentApiVersions : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>, IDisposable
+        {
+            private readonly List<IDisposable> _subscriptions = new List<IDisposable>();
+
+            public SentApiVersions() => _subscriptions.Add(DiagnosticListener.AllListeners.Subscribe(this));
+
+            public List<string> Versions { get; } = new List<string>();
+
+            public void OnNext(DiagnosticListener listener)
+            {
+                if (listener.Name == "HttpHandlerDiagnosticListener") lock (_subscriptions) _subscriptions.Add(listener.Subscribe(this));
+            }
+
+            public void OnNext(KeyValuePair<string, object> e)
+            {
+                if (e.Key == "System.Net.Http.Request" && e.Value.GetType().GetProperty("Request").GetValue(e.Value) is HttpRequestMessage request
+                    && request.RequestUri.AbsolutePath.EndsWith("/weed-information"))
+                {
+                    lock (Versions) Versions.Add(request.Headers.TryGetValues("api-version", out var values) ? string.Join(",", values) : null);
+                }
+            }
+
+            public void OnError(Exception error) { }
+
+            public void OnCompleted() { }
+
+            public void Dispose()
+            {
+                lock (_subscriptions) _subscriptions.ForEach(s => s.Dispose());
+            }
+        }
+
         private static int Width(Xamarin.Forms.ImageSource source)
         {
             var stream = ((Xamarin.Forms.StreamImageSource)source).Stream(CancellationToken.None).Result;
@@ -48,10 +84,13 @@ namespace WEEDastic.Tests
         public void The_catalogue_is_fetched_at_each_start_cached_per_weed_and_not_fetched_again_within_the_week()
         {
             string data;
+            using (var sent = new SentApiVersions())
             using (var app = new AppSession().PastFirstRun())
             {
                 data = app.DataDirectory;
                 WaitForCatalogue(app);
+                Assert.NotEmpty(sent.Versions);
+                Assert.All(sent.Versions, v => Assert.Equal("2", v));
                 var weeds = app.Resolve<IJsonFileCache<WeedInfo>>().InMemoryWeeds;
                 Assert.Equal(6, weeds.Length);
                 Assert.Contains(weeds, w => w.Name == "Fat hen");
@@ -129,8 +168,20 @@ namespace WEEDastic.Tests
         [Fact]
         public void A_weeds_details_show_its_texts_pictures_products_and_this_is_my_weed_takes_it()
         {
+            using (var sent = new SentApiVersions())
             using (var app = ResultsOfAPhoto())
             {
+                // The recognition's weeds are asked for with the version 2 API, as the catalogue is.
+                Assert.True(sent.Versions.Count >= 2);
+                Assert.All(sent.Versions, v => Assert.Equal("2", v));
+
+                // Without the network the larger picture cannot come; the details are shown all the same.
+                app.Do("network off");
+                app.Tap("Label \"Barnyard grass\"");
+                app.WaitFor("Label \"Warmth-loving annual grass of maize and row crops; fast-growing in summer.\"");
+                app.Do("back");
+                app.Do("network on");
+
                 app.Tap("Label \"Cleavers\"");
                 var screen = app.WaitFor("Button \"Beta Duo (example product)\"");
                 Assert.Contains("Label \"Galium aparine\"", screen);

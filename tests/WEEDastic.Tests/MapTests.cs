@@ -218,6 +218,15 @@ namespace WEEDastic.Tests
                 report(DownloadPackageStatus.Removing, "AT", 0);
                 report(DownloadPackageStatus.Ready, "AT", 1);
                 Assert.Equal((MapDownloadState.Download, "available (3 MB)", false), (node.DownloadState, node.Info, node.IsDownloaded));
+
+                // A download that finishes while another map is being removed stays downloaded; the removed map does not.
+                var other = viewModel.MapNodes.Single(n => n.Id == "DE-NW");
+                report(DownloadPackageStatus.Ready, "AT", 1);
+                report(DownloadPackageStatus.Removing, "AT", 0);
+                report(DownloadPackageStatus.Ready, "DE-NW", 1);
+                report(DownloadPackageStatus.Ready, "AT", 1);
+                Assert.Equal((MapDownloadState.Downloaded, true), (other.DownloadState, other.IsDownloaded));
+                Assert.Equal((MapDownloadState.Download, false), (node.DownloadState, node.IsDownloaded));
             }
         }
 

@@ -63,10 +63,15 @@ namespace BRIRIBEX.WEEDastic.WeedInformation
         {
             
             // A second call while an update runs returns immediately instead of waiting for that
-            // update.
-            if (IsCacheUpdateInProgress)
+            // update. The check and the set share one lock, so two callers cannot both start.
+            lock (_cacheUpdateLock)
             {
-                return;
+                if (_isCacheUpdateInProgress)
+                {
+                    return;
+                }
+
+                _isCacheUpdateInProgress = true;
             }
 
             try

@@ -28,7 +28,7 @@ namespace BRIRIBEX.WEEDastic.Map.UI.ViewModels
         private readonly IMvxMessenger _messenger;
 
         private ObservableCollection<MapNode> _mapNodes;
-        private bool _isRemoving;
+        private readonly HashSet<MapNode> _removingMaps = new HashSet<MapNode>();
 	    private MapNode _lastServicedMap;
         private TaskCompletionSource<bool> _tcs;
         private bool _useOfflineMaps;
@@ -113,8 +113,17 @@ namespace BRIRIBEX.WEEDastic.Map.UI.ViewModels
         /// </summary>
         private async void LoadData()
         {
-            var regions = await PrepareListOfRegions();
-            await UpdateStatusOfDownloadedRegions(regions);
+            try
+            {
+                var regions = await PrepareListOfRegions();
+                await UpdateStatusOfDownloadedRegions(regions);
+            }
+            catch (Exception ex)
+            {
+                // A failed or missing catalogue leaves the list unfilled; initialization still
+                // completes, so waiters and the offline maps switch are not held back.
+                Diagnostics.Trace.TraceError("Could not load offline maps. Reason: " + ex);
+            }
             // Completes the task returned by WaitForInitialization; a second SetResult would
             // throw, so this runs once per instance.
             _tcs.SetResult(true);
@@ -147,7 +156,7 @@ namespace BRIRIBEX.WEEDastic.Map.UI.ViewModels
         private async Task<List<MapNode>> PrepareListOfRegions()
         {
             var maps = await _packageManager.GetAllOfflineMaps(_settingsManager.CurrentLanguage?.Name);
-            // A null catalogue aborts loading, and the initialization task then never completes.
+            // A null catalogue aborts loading; LoadData then completes initialization without a list.
             if (maps == null)
                 throw new ArgumentNullException("maps", "Maps must not be NULL.");
 
@@ -310,7 +319,7 @@ namespace BRIRIBEX.WEEDastic.Map.UI.ViewModels
 		private void AddCountryWithOneMap(List<MapNode> regions, List<MapRegion> maps, string newCountryCode, string countryTranslationKey)
 	    {
 		    // A duplicate Id in the catalogue would produce two rows.
-		    var countryNode = maps.Where(x => x.Id.ToUpper() == newCountryCode).Select(
+		    var countryNode = maps.Where(x => x.Id.ToUpperInvariant() == newCountryCode).Select(
 				x => new MapNode
 				{
 					Id = x.Id,
@@ -364,14 +373,13 @@ namespace BRIRIBEX.WEEDastic.Map.UI.ViewModels
                             singleMap.DownloadState = MapDownloadState.Pause;
                         break;
                     case DownloadPackageStatus.Ready:
-                        // Ready follows both a finished download and a finished removal; the flag
-                        // set by Removing tells them apart.
-                        if (_isRemoving)
+                        // Ready follows both a finished download and a finished removal; the maps
+                        // recorded by Removing tell them apart.
+                        if (_removingMaps.Remove(singleMap))
                         {
                             singleMap.DownloadState = MapDownloadState.Download;
 	                        singleMap.Info = "available".TranslateUsing(_localizationManager) + string.Format(" ({0:N0} MB)", singleMap.Size);
 							singleMap.IsDownloaded = false;
-                            _isRemoving = false;
                         }
                         else
                         {
@@ -389,7 +397,7 @@ namespace BRIRIBEX.WEEDastic.Map.UI.ViewModels
                         singleMap.IsDownloaded = false;
                         singleMap.DownloadState = MapDownloadState.Download;
                         singleMap.IsError = false;
-                        _isRemoving = true;
+                        _removingMaps.Add(singleMap);
                         break;
                     case DownloadPackageStatus.Waiting:
                         singleMap.Info = "waiting".TranslateUsing(_localizationManager);

@@ -37,14 +37,9 @@ namespace BRIRIBEX.WEEDastic.WeedInformation.Services.ServiceClient
 			if (request == null)
 				throw new System.ArgumentNullException(nameof(request), $"{nameof(request)} must not be NULL.");
 
-			// The request is built directly, not through ToRestRequest. The version 2 header from
-			// WeedInformationRequestV2 is therefore not sent.
-			var restRequest = new RestRequest()
-			{
-				Method = Method.POST
-			};
-
-			restRequest.AddJsonBody(request);
+			// Built through ToRestRequest, so the version 2 header of WeedInformationRequestV2 is
+			// sent with the JSON body.
+			var restRequest = request.ToRestRequest();
 			restRequest.AddHeader("Accept", "application/json");
 
 			var res = await Execute<WeedInformationResponse>(restRequest);
@@ -57,12 +52,7 @@ namespace BRIRIBEX.WEEDastic.WeedInformation.Services.ServiceClient
 			if (request == null)
 				throw new System.ArgumentNullException(nameof(request), $"{nameof(request)} must not be NULL.");
 
-			var restRequest = new RestRequest()
-			{
-				Method = Method.POST
-			};
-
-			restRequest.AddJsonBody(request);
+			var restRequest = request.ToRestRequest();
 			restRequest.AddHeader("Accept", "application/json");
 
 			var res = await Execute<WeedInformationResponse>(restRequest, token);

@@ -440,10 +440,11 @@ namespace BRIRIBEX.WEEDastic.WeedInformation.UI.ViewModels
             var weed = parameter.WeedInformationResponse.Weeds.FirstOrDefault(x => x.Id == parameter.WeedRecognitionResult.WeedId);
 
             // When the recognized weed is not in the response, an alert closes the screen. The
-            // completion source is never set on this path, so anyone awaiting IsRealInitReady
-            // waits without end.
+            // completion source is set to false on this path, so anyone awaiting IsRealInitReady
+            // is released.
             if (weed == null)
             {
+                _tcsRealInit.SetResult(false);
                 _userInteraction.Alert(_localizationManager.GetLocalizedString("WeedDownloadError"), () => Close(this),
                  _localizationManager.GetLocalizedString("Error"), "OK");
                 return;
@@ -455,8 +456,16 @@ namespace BRIRIBEX.WEEDastic.WeedInformation.UI.ViewModels
 
             // Loading the images can include a network call for the high-resolution image. The
             // text properties below are filled only after it finishes, so a slow download delays
-            // the whole screen.
-            await InitImageSources(weed.Thumbnails, weed.Id);
+            // the whole screen. A failed download or image load is only traced; the screen is
+            // filled with the images loaded so far.
+            try
+            {
+                await InitImageSources(weed.Thumbnails, weed.Id);
+            }
+            catch (Exception ex)
+            {
+                Diagnostics.Trace.TraceError("Could not load the weed images. Reason: " + ex);
+            }
             // Chooses between the database image and the web image using the current
             // IsDatabaseImageLoaded flag. It starts as false, so the web image is preferred at
             // first.
