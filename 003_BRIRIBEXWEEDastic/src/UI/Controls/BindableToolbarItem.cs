@@ -11,7 +11,7 @@ namespace BRIRIBEX.WEEDastic.UI.Controls {
 
 		public bool IsVisible
 		{
-			get { return (bool)GetValue(IsVisibleProperty); }
+			get { return (bool?)GetValue(IsVisibleProperty) ?? true; }
 			set { SetValue(IsVisibleProperty, value); }
 		}
 

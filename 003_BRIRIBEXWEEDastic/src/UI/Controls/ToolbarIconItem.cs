@@ -41,7 +41,7 @@ namespace BRIRIBEX.WEEDastic.UI.Controls
         {
             get
             {
-                return (bool)GetValue(IsOnProperty);
+                return (bool?)GetValue(IsOnProperty) ?? false;
             }
             set
             {
