@@ -88,7 +88,8 @@ namespace BRIRIBEX.WEEDastic.UI.Controls
 
         void InitializeControls()
         {
-            // The starting background is kept so the Android tap feedback can restore it.
+            // The starting background is kept so the Android tap feedback can restore it; a tap
+            // keeps the background set by then.
             _backgroundColor = BackgroundColor;
             _image = new Image {
                 HeightRequest = RowSize,
@@ -117,12 +118,14 @@ namespace BRIRIBEX.WEEDastic.UI.Controls
             // On Android the text is stored upper-cased. The second change this raises upper-cases
             // text that is already upper-case, so it stops there.
             if (Device.OS == TargetPlatform.Android)
-                Text = Text.ToUpper();
+                Text = Text?.ToUpper();
             _label.Text = Text;
         }
 
         void InvalidateCommand()
         {
+            // One recognizer serves every command, as a tap runs the command set at that time.
+            GestureRecognizers.Clear();
             GestureRecognizers.Add(new TapGestureRecognizer {
                 Command = new Command(CommandExecute),
                 NumberOfTapsRequired = 1
@@ -137,7 +140,12 @@ namespace BRIRIBEX.WEEDastic.UI.Controls
         public async void CommandExecute(object anything)
         {
             if (Device.OS == TargetPlatform.Android)
+            {
+                // The background set by then is kept, unless a tap's gray is still showing.
+                if (BackgroundColor != Color.Gray)
+                    _backgroundColor = BackgroundColor;
                 BackgroundColor = Color.Gray;
+            }
             else
                 await this.FadeTo(.5, 250);
 
