@@ -61,9 +61,8 @@ namespace BRIRIBEX.WEEDastic.UI.Controls
             };
             Children.Add(stack);
 
-            // The flash always restores the color captured here, at construction. A
-            // BackgroundColor assigned after the constructor is replaced by this value after the
-            // first tap.
+            // The flash restores the color captured here, at construction, or the BackgroundColor
+            // assigned since then, which a tap captures.
             _initialBackgroundColor = BackgroundColor;
         }
 
@@ -233,6 +232,11 @@ namespace BRIRIBEX.WEEDastic.UI.Controls
         {
             // toggle background to show command has been executed
 
+            // Keeps the color assigned by then, unless an earlier tap's gray is still showing.
+            if (BackgroundColor != Color.Gray)
+            {
+                _initialBackgroundColor = BackgroundColor;
+            }
             BackgroundColor = Color.Gray;
 
             // Restores the color after 250 ms even when no command runs.
