@@ -94,6 +94,11 @@ namespace BRIRIBEX.WEEDastic.UI.Controls
                 // back to the same position in that list.
                 picker.Items.Add(value.ToString().TranslateUsing(_localizationManager));
             }
+
+            // A SelectedItem set before the items existed is selected now.
+            var selectedIndex = enumValues.IndexOf(picker.SelectedItem);
+            if (selectedIndex >= 0)
+                picker.SelectedIndex = selectedIndex;
         }
 
         private static void OnSelectedItemChanged(BindableObject bindable, object oldvalue, object newvalue)
@@ -106,6 +111,13 @@ namespace BRIRIBEX.WEEDastic.UI.Controls
 
             if (picker == null)
                 return;
+
+            // Null selects nothing.
+            if (newvalue == null)
+            {
+                picker.SelectedIndex = -1;
+                return;
+            }
 
             // IndexOf uses Equals, so boxed enum values match by value. A value hidden by
             // Browsable(false) gives -1 and leaves the selection unchanged.
