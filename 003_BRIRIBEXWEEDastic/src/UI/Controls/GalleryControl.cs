@@ -374,10 +374,28 @@ namespace BRIRIBEX.WEEDastic.UI.Controls
 
         private void GalleryItemCollectionCollectionChanged(object sender, NotifyCollectionChangedEventArgs arguments)
         {
-            // Only removals are applied to the layout here; the removed item's child sits one past
-            // its data index.
+            // Items that leave the collection no longer drive this control.
+            foreach (GalleryItem item in arguments.OldItems ?? new GalleryItem[0])
+            {
+                item.PropertyChanged -= GalleryItemPropertyChanged;
+            }
+            // Removals are applied to the layout one child at a time; the removed item's child sits
+            // one past its data index. Any other change subscribes the new items and rebuilds.
             if (arguments.Action != NotifyCollectionChangedAction.Remove)
             {
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    // Nothing to do for a collection that was unbound meanwhile.
+                    if (sender != GalleryItemCollection)
+                    {
+                        return;
+                    }
+                    foreach (GalleryItem item in arguments.NewItems ?? new GalleryItem[0])
+                    {
+                        item.PropertyChanged += GalleryItemPropertyChanged;
+                    }
+                    InvalidateCollection();
+                });
                 return;
             }
             // Layout changes are posted to the main thread, where Xamarin.Forms views must be
@@ -404,7 +422,7 @@ namespace BRIRIBEX.WEEDastic.UI.Controls
         {
             // Rebuilds every child from the current collection.
             _stackLayout.Children.Clear();
-            var itemCount = GalleryItemCollection.Count;
+            var itemCount = GalleryItemCollection?.Count ?? 0;
             switch (itemCount)
             {
                 case 0:
@@ -419,7 +437,7 @@ namespace BRIRIBEX.WEEDastic.UI.Controls
             }
             _stackLayout.Children.Add(AddEmptyLayout());
 
-            foreach (var galleryItem in GalleryItemCollection)
+            foreach (var galleryItem in GalleryItemCollection ?? new System.Collections.ObjectModel.ObservableCollection<GalleryItem>())
             {
                 _stackLayout.Children.Add(PrepareLayoutItem(galleryItem));
             }
@@ -481,7 +499,10 @@ namespace BRIRIBEX.WEEDastic.UI.Controls
             _stackLayout.Children.RemoveAt(indexOfItem);
             await Task.Delay(400);
             await _scrollView.FadeTo(1, 250);
-            Device.BeginInvokeOnMainThread(ScrollToCenterItem);
+            if (SetupBusy())
+            {
+                Device.BeginInvokeOnMainThread(ScrollToCenterItem);
+            }
             return true;
         }
 
@@ -583,9 +604,12 @@ namespace BRIRIBEX.WEEDastic.UI.Controls
 
         private void InvalidateGalleryItemState(GalleryItem galleryItem)
         {
-            // The item must still be in the collection: otherwise IndexOf gives -1, which maps to
-            // the leading spacer.
+            // An item no longer in the collection gives -1, which would map to the leading spacer.
             var dataIndex = GalleryItemCollection.IndexOf(galleryItem);
+            if (dataIndex < 0)
+            {
+                return;
+            }
             var itemImage = FindImageInLayout(dataIndex + LayoutInvisibleItemPerSide);
             if (itemImage == null)
             {
