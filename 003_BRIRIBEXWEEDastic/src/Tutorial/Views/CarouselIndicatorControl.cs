@@ -184,9 +184,9 @@ namespace BRIRIBEX.WEEDastic.Tutorial.Views
             if (itemsCount == 0 || itemsCount > MaximumIndicatorItemsNumber)
                 return;
 
-            for (var i = 0; i < itemsCount; i++)
+            for (var i = 0; i < Children.Count; i++)
             {
-                Children[i].IsVisible = true;
+                Children[i].IsVisible = i < itemsCount;
             }
         }
     }
