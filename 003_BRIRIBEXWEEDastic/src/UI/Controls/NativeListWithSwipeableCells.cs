@@ -20,7 +20,7 @@ namespace BRIRIBEX.WEEDastic.UI.Controls
           BindableProperty.Create(
             propertyName: "Items",
             returnType: typeof(ObservableCollection<CapturedImageViewModel>),
-            declaringType: typeof(NativeListWithSwipeableCells), defaultValue: new ObservableCollection<CapturedImageViewModel>(),
+            declaringType: typeof(NativeListWithSwipeableCells), defaultValueCreator: bindable => new ObservableCollection<CapturedImageViewModel>(),
             defaultBindingMode: BindingMode.TwoWay);
 
         public event EventHandler<ItemTappedEventArgs> ItemSelected;
