@@ -59,8 +59,10 @@ namespace WEEDastic.Tests
             {
                 app.WaitFor("Before you start");
                 var checker = app.Resolve<ITermsAndConditionsVersionChecker>();
+                checker.AcceptDataPrivacy();
                 Assert.True(app.OnUi(() => checker.AcceptConditionsOfUse()).Result);
                 Assert.True(checker.HasUserAcceptedConditionsOfUse());
+                Assert.True(checker.HasUserAcceptedDataPrivacy());
 
                 // A new version of the text comes from the translation service.
                 var localizationManager = app.Resolve<ILocalizationManager>();

@@ -72,8 +72,8 @@ namespace BRIRIBEX.WEEDastic.ConditionsOfUse
         public async Task<bool> AcceptConditionsOfUse()
         {
             var versionInfo = GetVersionInfoFromTranslationResources("TermsOfUse_Text2", "TermsOfUse_Text1");
-            // This result reflects only whether storing threw, not whether the cloud call
-            // succeeded. Storage errors are swallowed, so the method always returns true.
+            // This result reflects whether storing and the cloud call succeeded. Storage errors
+            // are swallowed, so the method always returns true.
             var result = await StoreVersionInfoInSettings(versionInfo);
            
         
@@ -168,7 +168,6 @@ namespace BRIRIBEX.WEEDastic.ConditionsOfUse
             try
             {
                 var serializedVersionInfo = JsonConvert.SerializeObject(versionInfo);
-                _settingsManager.LastPolicyVersionAccepted = serializedVersionInfo;
                 Trace.TraceInformation($"We store last version info in settings.{versionInfo.HashCode}");
 
                 var exception = new ConditionsOfUseAcceptedException(versionInfo);
@@ -176,9 +175,11 @@ namespace BRIRIBEX.WEEDastic.ConditionsOfUse
 
                 _settingsManager.LastConditionsOfUseVersionAccepted = serializedVersionInfo;
 
-                // The cloud result is not checked; only an exception makes this method return
-                // false.
-                await StoreConditionsAcceptance(_settingsManager, _conditionsOfUseClient, versionInfo, _raygunClient);
+                // A refused cloud call or an exception makes this method return false.
+                if (!await StoreConditionsAcceptance(_settingsManager, _conditionsOfUseClient, versionInfo, _raygunClient))
+                {
+                    return false;
+                }
 
                 Trace.TraceInformation($"We store last version info in settings.{versionInfo.HashCode}");
             }
