@@ -78,7 +78,7 @@ namespace BRIRIBEX.WEEDastic.Diagnostics.Aspects.PostSharp
             if (string.IsNullOrEmpty(Category))
                 Trace.TraceInformation(builder.ToString());
             else
-                Trace.TraceInformation(builder.ToString(), Category);
+                Trace.TraceInformation(Category + ": " + builder.ToString());
         }
 
 
@@ -115,7 +115,7 @@ namespace BRIRIBEX.WEEDastic.Diagnostics.Aspects.PostSharp
             if (string.IsNullOrEmpty(Category))
                 Trace.TraceInformation(builder.ToString());
             else
-                Trace.TraceInformation(builder.ToString(), Category);
+                Trace.TraceInformation(Category + ": " + builder.ToString());
         }
 
 
@@ -155,7 +155,7 @@ namespace BRIRIBEX.WEEDastic.Diagnostics.Aspects.PostSharp
             if (string.IsNullOrEmpty(Category))
                 Trace.TraceError(builder.ToString());
             else
-                Trace.TraceError(builder.ToString(), Category);
+                Trace.TraceError(Category + ": " + builder.ToString());
         }
 
         /// <summary>
