@@ -113,7 +113,7 @@ namespace BRIRIBEX.WEEDastic.UI.Navigation
             if (formsNav != null)
             {
                 controllerInPresentation =
-                    formsNav.NavigationStack.Union(formsNav.ModalStack).Select(c => c.BindingContext).Cast<INavigationController>().ToList();
+                    formsNav.NavigationStack.Union(formsNav.ModalStack).Select(c => c.BindingContext).OfType<INavigationController>().ToList();
             }
             return controllerInPresentation;
         }

@@ -28,7 +28,7 @@ namespace BRIRIBEX.WEEDastic.TermsToAccept.UI.Views	{
 
 		protected override bool OnBackButtonPressed()
 		{
-			return false;
+			return true;
 		}
 	}
 }

@@ -41,11 +41,16 @@ namespace BRIRIBEX.WEEDastic.UI.Presenters.MvvmCross
             _viewSuffix = viewSuffix;
         }
 
+        async void IMvxViewPresenter.ChangePresentation(MvxPresentationHint hint)
+        {
+            await ChangePresentation(hint);
+        }
+
         /// <summary>
         /// Works on the Close hint first, then the root hint, then the modal hint. After any of
         /// them it resets the busy flags on the remaining pages.
         /// </summary>
-        public virtual async void ChangePresentation(MvxPresentationHint hint)
+        public virtual async Task ChangePresentation(MvxPresentationHint hint)
         {
             var navigationPage = MvxFormsApp.MainPage as NavigationPage;
             if (navigationPage == null)
@@ -147,11 +152,11 @@ namespace BRIRIBEX.WEEDastic.UI.Presenters.MvvmCross
                 }
                 if (request.PresentationValues.ContainsKey(WellknownNavigationModes.ClearStack.ToString()))
                 {
-                    ChangePresentation(new MvxShowRootViewModelPresentationHint());
+                    await ChangePresentation(new MvxShowRootViewModelPresentationHint());
                 }
                 if (request.PresentationValues.ContainsKey(WellknownNavigationModes.ClearModalStack.ToString()))
                 {
-                    ChangePresentation(new MvxCloseModalAndShowViewModelPresentationHint());
+                    await ChangePresentation(new MvxCloseModalAndShowViewModelPresentationHint());
                 }
             }
 
@@ -212,7 +217,7 @@ namespace BRIRIBEX.WEEDastic.UI.Presenters.MvvmCross
             // Select is lazy, so each check below reads the stack as it is after the previous pop.
             var stackViewModels = navigationPage.Navigation.NavigationStack.Select(p => p.BindingContext as BaseViewModel);
 
-            if (stackViewModels.All(vm => vm.GetType() != request.ViewModelType))
+            if (stackViewModels.All(vm => vm?.GetType() != request.ViewModelType))
             {
                 Trace.TraceInformation("MvxFormsViewPresenter:TryPopToPage()", "requested viewModel not found in navigationStack!");
                 await TryShowPage(request);
@@ -221,7 +226,7 @@ namespace BRIRIBEX.WEEDastic.UI.Presenters.MvvmCross
 
             // Pops until the top page's view model has exactly the requested type; subclasses do
             // not match.
-            while (stackViewModels.Any() && stackViewModels.Last().GetType() != request.ViewModelType)
+            while (stackViewModels.Any() && stackViewModels.Last()?.GetType() != request.ViewModelType)
             {
                 await navigationPage.PopAsync();
             }
