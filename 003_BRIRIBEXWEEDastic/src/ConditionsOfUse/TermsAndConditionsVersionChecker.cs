@@ -168,6 +168,7 @@ namespace BRIRIBEX.WEEDastic.ConditionsOfUse
             try
             {
                 var serializedVersionInfo = JsonConvert.SerializeObject(versionInfo);
+                _settingsManager.LastConditionsOfUseVersionAccepted = serializedVersionInfo;
                 Trace.TraceInformation($"We store last version info in settings.{versionInfo.HashCode}");
 
                 var exception = new ConditionsOfUseAcceptedException(versionInfo);
