@@ -40,9 +40,14 @@ namespace WEEDastic.Tests
                 Assert.StartsWith("arn:aws:sns:eu-central-1:000000000000:endpoint/GCM/weedastic-prod/", record.Endpoint);
                 Assert.Contains(record.EndpointSubscriptions, s => s.SubscriptionId.Contains(":weedastic-prod-general-updates-en:"));
 
+                // The local settings are cleared (as by a reinstall); the unchanged endpoint registers the device again.
+                var settings = app.Resolve<ISettingsManager>();
+                app.OnUi(() => { settings.RegisteredForPushNotifications = false; settings.PushNotificationRegistrationID = null; });
                 var pushNotificationsManager = app.Resolve<IPushNotificationsManager>();
                 var again = app.OnUi(() => pushNotificationsManager.OnRegistrationsSucceed(record.DeviceId)).Result;
                 Assert.Equal(record.Endpoint, again.Endpoint);
+                Assert.True(settings.RegisteredForPushNotifications);
+                Assert.Equal(record.DeviceId, settings.PushNotificationRegistrationID);
                 Assert.Equal(record.EndpointSubscriptions.Count, WaitForDeviceRecord(app, r => true).EndpointSubscriptions.Count);
             }
         }

@@ -141,11 +141,14 @@ namespace BRIRIBEX.WEEDastic.PushNotifications
                     else
                     {
                         hasUpdatedDeviceEndpoint = true;
+                        _settingsManager.RegisteredForPushNotifications = true;
+                        _settingsManager.PushNotificationRegistrationID = token;
+                        await _settingsManager.SaveAsync();
                     }
                 }
 
                 // Only the unchanged case skips the backend write; every other path persists the
-                // request and marks the device as registered.
+                // request. Both mark the device as registered.
                 return hasUpdatedDeviceEndpoint
                     ? deviceEndpointResponse
                     : await UpdateDeviceEndpoint(deviceEndpointRequest);
@@ -169,6 +172,11 @@ namespace BRIRIBEX.WEEDastic.PushNotifications
         /// </summary>
         private async Task<DeviceEndpoint> UpdateDeviceEndpoint(DeviceEndpoint deviceEndpoint)
         {
+            if (deviceEndpoint == null)
+            {
+                throw new ArgumentNullException("deviceEndpoint");
+            }
+
             var deviceEndpointResult = await _deviceEndpointInsertClient.InsertDeviceEndPoint(deviceEndpoint);
 
             _settingsManager.RegisteredForPushNotifications = true;

@@ -74,13 +74,14 @@ namespace BRIRIBEX.WEEDastic.Persistence.ContextMgmt.SQLite
             // Create database connection.
             try
             {
-                // If this throws, the exception is only traced and Connection stays null, so
-                // repositories built from this context receive no connection.
+                // If this throws, the exception is traced and rethrown, so no context is handed
+                // out without a connection.
                 Connection = CreateNewConnection();
             }
             catch (Exception exc)
             {
                 Trace.TraceInformation(exc.StackTrace);
+                throw;
             }
         }
         #endregion

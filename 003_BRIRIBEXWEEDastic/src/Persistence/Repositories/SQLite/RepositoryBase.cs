@@ -115,9 +115,9 @@ namespace BRIRIBEX.WEEDastic.Persistence.Repositories.SQLite
         {
             lock (LockRepository.LockObject)
             {
-                // Where builds a deferred TableQuery. The SQL runs when the caller enumerates the
-                // result, after this lock has been released.
-                return Connection.Table<T>().Where(predicate);
+                // Where builds a deferred TableQuery. ToList runs the SQL while this lock is held,
+                // so the caller enumerates rows already read.
+                return Connection.Table<T>().Where(predicate).ToList();
             }
         }
         #endregion
