@@ -24,8 +24,8 @@ namespace BRIRIBEX.WEEDastic.WeedInformation.Services
         }
 
         /// <summary>
-        /// The result is returned from inside the using block. If Load is lazy, enumerating it
-        /// after the context is disposed may fail.
+        /// The result is returned from inside the using block. Load reads its rows at once, so
+        /// enumerating it after the context is disposed is safe.
         /// </summary>
         public IEnumerable<RecognitionResultsData> LoadRecognitionResultDataFromDatabase(Guid capturedImageId)
 		{

@@ -116,7 +116,7 @@ namespace BRIRIBEX.WEEDastic.ImageMgmt.UI.ViewModels
 
             // Only the first weed in the response is used. Its Id identifies the photo, both for
             // the delete message and for the emailed report.
-            var weed = parameter.WeedInformationResponse.Weeds.FirstOrDefault();
+            var weed = parameter.WeedInformationResponse.Weeds.FirstOrDefault() ?? new global::BRIRIBEX.WEEDastic.WeedInformation.Dtos.WeedInformation();
             System.Diagnostics.Debug.Assert(weed != null, "weedInformation != null");
             _weedId = weed.Id;
 
