@@ -1,15 +1,18 @@
 using System;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using Android.Graphics;
 using BRIRIBEX.WEEDastic.AppAnalytics;
+using BRIRIBEX.WEEDastic.Entities;
 using BRIRIBEX.WEEDastic.ImageAcquisition.Messages;
 using BRIRIBEX.WEEDastic.LifeCycleMgmt;
 using BRIRIBEX.WEEDastic.Security.PermissionMgmt;
 using BRIRIBEX.WEEDastic.SettingsMgmt;
 using BRIRIBEX.WEEDastic.UI.Controls;
 using BRIRIBEX.WEEDastic.UI.Renderers.Droid;
+using BRIRIBEX.WEEDastic.UI.Views.Droid;
 using Com.Adjust.Sdk;
 using Mindscape.Raygun4Net;
 using MvvmCross.Plugins.Messenger;
@@ -60,6 +63,22 @@ namespace WEEDastic.Tests
                 app.Tap("ImageStateButton \"Flash\"");
                 app.WaitFor("ImageStateButton \"Flash\" ic_flash_on.png [Button \"FLASH\" with image]");
                 Assert.True(app.Resolve<ISettingsManager>().IsFlashEnabled);
+
+                // An image that cannot be loaded is traced, not a crash.
+                var errors = Console.Error;
+                var reports = new StringWriter();
+                Console.SetError(reports);
+                try
+                {
+                    var flash = (ImageStateButton)Renderer<ImageStateButton>().Element;
+                    app.OnUi(() => flash.Source = ImageSource.FromFile("missing.png"));
+                    Thread.Sleep(300);
+                }
+                finally
+                {
+                    Console.SetError(errors);
+                }
+                Assert.DoesNotContain("[Raygun] System.NullReferenceException", reports.ToString());
                 app.Tap("Button \"Home\"");
                 app.WaitFor("Button \"Camera\"");
             }
@@ -126,22 +145,88 @@ namespace WEEDastic.Tests
                 Assert.Equal(new[] { "OnPause", "OnResume" }, Adjust.Recorded.Skip(adjustCalls));
 
                 var crash = new InvalidOperationException("crash on the main thread");
-                var errors = Console.Error;
-                var reports = new System.IO.StringWriter();
-                Console.SetError(reports);
-                try
+                int Reports()
                 {
-                    MainLooper.Instance.Post(() => throw crash);
-                    Thread.Sleep(300);
+                    var errors = Console.Error;
+                    var reports = new System.IO.StringWriter();
+                    Console.SetError(reports);
+                    try
+                    {
+                        MainLooper.Instance.Post(() => throw crash);
+                        Thread.Sleep(300);
+                    }
+                    finally
+                    {
+                        Console.SetError(errors);
+                    }
+
+                    return reports.ToString().Split('\n').Count(l => l.Contains("[Raygun] System.InvalidOperationException: crash on the main thread"));
                 }
-                finally
-                {
-                    Console.SetError(errors);
-                }
-                Assert.Contains("[Raygun] System.InvalidOperationException: crash on the main thread", reports.ToString());
+
+                var once = Reports();
+                Assert.True(once >= 1);
+
+                // Backed out of and launched again in the same process, the app still reports a crash once.
+                app.PastFirstRun().Do("back");
+                app.OnUi(() => ActivityManager.Launch(typeof(SplashScreen)));
+                app.WaitFor("Button \"Camera\"");
+                Assert.Equal(once, Reports());
                 GC.KeepAlive(photoToken);
                 GC.KeepAlive(lifeToken);
             }
+        }
+
+        [Fact]
+        public void The_session_gallery_scrolls_a_selected_photo_into_place_and_draws_when_bound_before_its_renderer()
+        {
+            using (var app = new AppSession(camera: CaptureTests.Photo("#7BC043")))
+            {
+                CaptureTests.OpenCamera(app);
+                CaptureTests.TakePhoto(app);
+                app.Tap("Button \"Take another photo\"");
+                CaptureTests.TakePhoto(app);
+                app.WaitFor("[3] ImageView ic_gallery_item_photo_vector");
+                var gallery = app.OnUi(() => ((IElementController)PageText.ShownPage(FormsPlatform.LoadedApplication)).Descendants().OfType<GalleryView>().First());
+                var photos = app.OnUi(() => gallery.ItemsSource);
+
+                // A gallery whose items and delete command were bound before its renderer was made
+                // draws its items, and its delete icon deletes.
+                var bound = app.OnUi(() => (GalleryViewRenderer)FormsPlatform.GetOrCreateRenderer(
+                    new GalleryView { ItemsSource = photos, ActionCommand = gallery.ActionCommand }));
+                Assert.Equal(4, app.OnUi(() => bound.Control?.ChildCount ?? 0));
+                app.OnUi(() => bound.Control.GetChildAt(2).FindViewById(BRIRIBEX.WEEDastic.Resource.Id.icon_state).PerformClick());
+                app.OnUi(() => { });
+                Assert.Equal(3, photos.Count);
+
+                // Each time the items are set anew, selecting the first photo scrolls it to where the
+                // new, unscrolled gallery shows it: in all, by nothing.
+                int ScrollToFirstPhotoAfterReset(bool stateChangeScroll)
+                {
+                    var scrolled = 0;
+                    var items = app.OnUi(() =>
+                    {
+                        gallery.StateChangeScroll = stateChangeScroll;
+                        gallery.ItemsSource = new ObservableCollection<GalleryItem>(gallery.ItemsSource);
+                        ((GalleryViewRenderer)Platform.GetRenderer(gallery)).Control.AddOnScrollListener(new ScrollRecorder(dx => scrolled += dx));
+                        return gallery.ItemsSource;
+                    });
+                    app.OnUi(() => items[1].State = GalleryItem.GalleryItemState.Process);
+                    app.OnUi(() => { });
+                    return scrolled;
+                }
+
+                Assert.Equal(0, ScrollToFirstPhotoAfterReset(true));
+                Assert.Equal(0, ScrollToFirstPhotoAfterReset(false));
+            }
+        }
+
+        private sealed class ScrollRecorder : Android.Support.V7.Widget.RecyclerView.OnScrollListener
+        {
+            private readonly Action<int> _scrolled;
+
+            public ScrollRecorder(Action<int> scrolled) => _scrolled = scrolled;
+
+            public override void OnScrolled(Android.Support.V7.Widget.RecyclerView recyclerView, int dx, int dy) => _scrolled(dx);
         }
 
         [Fact]

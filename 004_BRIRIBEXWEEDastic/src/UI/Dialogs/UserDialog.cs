@@ -23,17 +23,17 @@ namespace BRIRIBEX.WEEDastic.UI.Dialogs
             if (!string.IsNullOrEmpty(choiceCancelText))
             {
                 builder.SetNegativeButton(choiceCancelText, (senderAlert, args) => {
-                    (senderAlert as AlertDialog).Hide();
+                    (senderAlert as AlertDialog).Dismiss();
                 });
             }
 	        builder.SetTitle(captionText);
 
-            // The handler runs before the dialog hides; an exception thrown by it leaves the
-            // dialog open.
+            // The handler runs before the dialog is dismissed; an exception thrown by it leaves
+            // the dialog open.
             builder.SetSingleChoiceItems(choiceOptionsList.ToArray(), selectedIndex, (senderAlert, args) =>
                 {
                     selectedHandler(this, args.Which);
-                    (senderAlert as AlertDialog).Hide();
+                    (senderAlert as AlertDialog).Dismiss();
                 });
             builder.Show();
 

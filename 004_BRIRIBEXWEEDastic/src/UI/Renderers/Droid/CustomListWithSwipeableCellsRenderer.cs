@@ -145,6 +145,15 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
             // The flag is set before base disposal so no handler running during teardown can reach
             // the native list.
             _wasDisposed = true;
+            if (disposing)
+            {
+                // The element and the native list may outlive this renderer, so their handlers
+                // are unhooked.
+                if (Element != null)
+                    Element.PropertyChanged -= NewElement_PropertyChanged;
+                if (_swipeListView != null)
+                    _swipeListView.FrontViewClicked -= SwipeListView_FrontViewClicked;
+            }
             base.Dispose(disposing);
         }
     }

@@ -17,11 +17,11 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
         {
             base.OnElementChanged(e);
 
-            if (Element == null || e.NewElement == null)
-                return;
-
             if (e.OldElement != null)
                 e.OldElement.PropertyChanged -= OnElementPropertyChanged;
+
+            if (Element == null || e.NewElement == null)
+                return;
 
             e.NewElement.PropertyChanged += OnElementPropertyChanged;
         }

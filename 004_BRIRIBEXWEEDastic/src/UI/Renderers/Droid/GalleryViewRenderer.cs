@@ -38,6 +38,11 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
         {
             base.OnElementChanged(e);
 
+            if (e.OldElement != null)
+            {
+                e.OldElement.PropertyChanged -= this.ElementPropertyChanged;
+            }
+
             if (Element == null || e.NewElement == null)
             {
                 return;
@@ -54,6 +59,14 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
             // current by the scroll listener adding each dx. For example, 200 px items with 270 px
             // padding start it at 470.
             this._allPixels = this._itemWidth + this._paddingItemWidth;
+
+            // ItemsSource and ActionCommand may have been bound before the renderer was attached,
+            // so their changes were never seen here.
+            this.ActionCommand = e.NewElement.ActionCommand;
+            if (e.NewElement.ItemsSource != null)
+            {
+                this.ElementPropertyChanged(e.NewElement, new PropertyChangedEventArgs("ItemsSource"));
+            }
         }
 
         private bool IsBusy { get; set; }
@@ -164,8 +177,16 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
             {
                 try
                 {
-                    // Handlers are added on every ItemsSource change and never removed, so items
-                    // that stay in the list across changes get notified more than once.
+                    // The previous list's items are unhooked first, so items that stay in the list
+                    // across changes are notified once and removed items release the renderer.
+                    if (this._dataCollection != null)
+                    {
+                        foreach (var item in this._dataCollection.GalleryItems)
+                        {
+                            item.PropertyChanged -= this.GalleryViewPropertyChanged;
+                        }
+                    }
+
                     foreach (var item in this.Element.ItemsSource)
                     {
                         item.PropertyChanged += this.GalleryViewPropertyChanged;
@@ -174,6 +195,9 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
                     // A fresh RecyclerView and adapter are built on every ItemsSource change,
                     // replacing the native control.
                     this._gallery = new RecyclerView(Android.App.Application.Context);
+                    // The new view starts unscrolled, so _allPixels restarts at the first real
+                    // item's offset, as in OnElementChanged.
+                    this._allPixels = this._itemWidth + this._paddingItemWidth;
 
                     var linearLayoutManager =
                         new LinearLayoutManager(this.Context, LinearLayoutManager.Horizontal, false)
@@ -200,9 +224,6 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
                         var itemAnimator = new SlideInDownAnimator(new OvershootInterpolator(1f));
                         this._gallery.SetItemAnimator(itemAnimator);
                         this._gallery.GetItemAnimator().RemoveDuration = 1500;
-                        // With the animator on, _allPixels restarts at 0 because the new view
-                        // starts unscrolled; the scroll below then moves to the last item.
-                        this._allPixels = 0;
                     }
 
                     this._dataCollection = new DataTemplate(this.Element.ItemsSource, this._paddingItemWidth);
@@ -232,6 +253,16 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
                     Trace.TraceError($"App close metadata screen during updating page, {ex.Message}");
                 }
             }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && this.Element != null)
+            {
+                this.Element.PropertyChanged -= this.ElementPropertyChanged;
+            }
+
+            base.Dispose(disposing);
         }
 
         public class GalleryViewScrollListener : RecyclerView.OnScrollListener
@@ -346,9 +377,9 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
 
                 else
                 {
-                    // With no thumbnail the state icon is overwritten by the photo placeholder and
-                    // the picture view keeps whatever a recycled holder showed before.
-                    itemHolder.StateImage.SetImageResource(Resource.Drawable.ic_gallery_item_photo_vector);
+                    // With no thumbnail the picture view shows the photo placeholder instead of
+                    // whatever a recycled holder showed before.
+                    itemHolder.PictureImage.SetImageResource(Resource.Drawable.ic_gallery_item_photo_vector);
                 }
             }
         }

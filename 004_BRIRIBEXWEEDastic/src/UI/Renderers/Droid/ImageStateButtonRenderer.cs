@@ -36,15 +36,24 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
         Bitmap _pressedSourceBitmap;
         Bitmap _disabledSourceBitmap;
 
+        /// <summary>
+        /// The layout listener of the current element, removed when the element changes.
+        /// </summary>
+        OnGlobalLayoutListener _globalLayoutListener;
+
         ImageStateButton ImageStateButton => (ImageStateButton)Element;
 
         protected override async void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.Button> e)
         {
             base.OnElementChanged(e);
+            // The listener added for an earlier element is removed, so listeners do not pile up.
+            if (_globalLayoutListener != null)
+                Control?.ViewTreeObserver.RemoveOnGlobalLayoutListener(_globalLayoutListener);
             // Width and Height are zero before the first layout pass, so the images are applied
             // again once layout has happened; the listener removes itself after its first
             // successful run.
             var glayout = new OnGlobalLayoutListener();
+            _globalLayoutListener = glayout;
             glayout.OnGlobalLayoutEvent += async () =>
             {                
                 var nElement = e.NewElement as ImageStateButton;
@@ -131,6 +140,10 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
                     _pressedSourceBitmap = await GetBitmapAsync(sourcePressed);// Load Resources from PressedImageSource
                 if(disabledSource != null)
                     _disabledSourceBitmap = await GetBitmapAsync(disabledSource);// Load Resources from DisabledImageSource
+                // An unsupported source type or a failed load gives no bitmap; that is traced below
+                // like a missing source.
+                if (_sourceBitmap == null)
+                    throw new Java.Lang.Exception("ImageSource could not be loaded");
 
 
                 // The pressed and disabled images are scaled to the normal image's target size, so

@@ -187,6 +187,16 @@ namespace BRIRIBEX.WEEDastic.UI.Views.Droid
             }
         }
 
+        protected override void OnDestroy()
+        {
+            // The crash handlers hooked up in OnCreate are static events; a later activity hooks
+            // up its own.
+            AppDomain.CurrentDomain.UnhandledException -= AppDomainOnUnhandledException;
+            AndroidEnvironment.UnhandledExceptionRaiser -= AndroidEnvironmentOnUnhandledExceptionRaiser;
+
+            base.OnDestroy();
+        }
+
 		/// <summary>
 		/// Both volume keys are consumed to trigger a photo, so they never change the volume while
 		/// this activity has focus.
