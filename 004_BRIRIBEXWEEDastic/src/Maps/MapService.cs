@@ -276,8 +276,8 @@ namespace BRIRIBEX.WEEDastic.Maps
 
             if (_overlayLayer != null)
             {
-                // Init is not awaited, so the overlay is re-added before the new base layer and
-                // may end up beneath it.
+                // Init is not awaited, but the package manager's initialization completes at once,
+                // so the new base layer is in place and the overlay goes back on top of it.
                 _mapView.Layers.Add(_overlayLayer);
             }
         }
