@@ -65,20 +65,9 @@ namespace WEEDastic.Tests
                 Assert.True(app.Resolve<ISettingsManager>().IsFlashEnabled);
 
                 // An image that cannot be loaded is traced, not a crash.
-                var errors = Console.Error;
-                var reports = new StringWriter();
-                Console.SetError(reports);
-                try
-                {
-                    var flash = (ImageStateButton)Renderer<ImageStateButton>().Element;
-                    app.OnUi(() => flash.Source = ImageSource.FromFile("missing.png"));
-                    Thread.Sleep(300);
-                }
-                finally
-                {
-                    Console.SetError(errors);
-                }
-                Assert.DoesNotContain("[Raygun] System.NullReferenceException", reports.ToString());
+                var flash = (ImageStateButton)Renderer<ImageStateButton>().Element;
+                Assert.DoesNotContain("[Raygun] System.NullReferenceException",
+                    ErrorsWhile(() => app.OnUi(() => flash.Source = ImageSource.FromFile("missing.png"))));
                 app.Tap("Button \"Home\"");
                 app.WaitFor("Button \"Camera\"");
             }
@@ -145,23 +134,8 @@ namespace WEEDastic.Tests
                 Assert.Equal(new[] { "OnPause", "OnResume" }, Adjust.Recorded.Skip(adjustCalls));
 
                 var crash = new InvalidOperationException("crash on the main thread");
-                int Reports()
-                {
-                    var errors = Console.Error;
-                    var reports = new System.IO.StringWriter();
-                    Console.SetError(reports);
-                    try
-                    {
-                        MainLooper.Instance.Post(() => throw crash);
-                        Thread.Sleep(300);
-                    }
-                    finally
-                    {
-                        Console.SetError(errors);
-                    }
-
-                    return reports.ToString().Split('\n').Count(l => l.Contains("[Raygun] System.InvalidOperationException: crash on the main thread"));
-                }
+                int Reports() => ErrorsWhile(() => MainLooper.Instance.Post(() => throw crash)).Split('\n')
+                    .Count(l => l.Contains("[Raygun] System.InvalidOperationException: crash on the main thread"));
 
                 var once = Reports();
                 Assert.True(once >= 1);
@@ -218,6 +192,25 @@ namespace WEEDastic.Tests
                 Assert.Equal(0, ScrollToFirstPhotoAfterReset(true));
                 Assert.Equal(0, ScrollToFirstPhotoAfterReset(false));
             }
+        }
+
+        /// <summary>What is written to standard error (the crash reports) while <paramref name="action"/> runs and shortly after.</summary>
+        private static string ErrorsWhile(Action action)
+        {
+            var errors = Console.Error;
+            var reports = new StringWriter();
+            Console.SetError(reports);
+            try
+            {
+                action();
+                Thread.Sleep(300);
+            }
+            finally
+            {
+                Console.SetError(errors);
+            }
+
+            return reports.ToString();
         }
 
         private sealed class ScrollRecorder : Android.Support.V7.Widget.RecyclerView.OnScrollListener
