@@ -68,7 +68,7 @@ public class LocalVectorDataSource : VectorDataSource {
     }
     // A failed lookup or constructor is logged, and null is returned instead of throwing.
     if (instance == null) {
-      Zenbeto.Utils.Log.Error("IxleTix: Could not instantiate class: " + className);
+      Zenbeto.Utils.Log.Error("Zenbeto: Could not instantiate class: " + className);
     }
     return instance;
   }

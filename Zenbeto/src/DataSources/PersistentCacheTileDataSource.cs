@@ -60,15 +60,15 @@ namespace Zenbeto.DataSources
     if (cPtr == global::System.IntPtr.Zero) {
       return null;
     }
-    global::System.Runtime.InteropServices.HandleRef thisRef = new global::System.Runtime.InteropServices.HandleRef(null, cPtr);
-    global::System.IntPtr objCPtrPtr = PersistentCacheTileDataSourceModulePINVOKE.PersistentCacheTileDataSource_SwigGetDirectorObjectPersistentCacheTileDataSource(thisRef);
-    if (objCPtrPtr != global::System.IntPtr.Zero) {
+    global::System.Runtime.InteropServices.HandleRef swigRef = new global::System.Runtime.InteropServices.HandleRef(null, cPtr);
+    global::System.IntPtr directorObjectPtr = PersistentCacheTileDataSourceModulePINVOKE.PersistentCacheTileDataSource_SwigGetDirectorObjectPersistentCacheTileDataSource(swigRef);
+    if (directorObjectPtr != global::System.IntPtr.Zero) {
       if (cMemoryOwn) {
-        PersistentCacheTileDataSourceModulePINVOKE.delete_PersistentCacheTileDataSource(thisRef);
+        PersistentCacheTileDataSourceModulePINVOKE.delete_PersistentCacheTileDataSource(swigRef);
       }
-      return (PersistentCacheTileDataSource) global::System.Runtime.InteropServices.GCHandle.FromIntPtr(objCPtrPtr).Target;
+      return (PersistentCacheTileDataSource) global::System.Runtime.InteropServices.GCHandle.FromIntPtr(directorObjectPtr).Target;
     }
-    string className = PersistentCacheTileDataSourceModulePINVOKE.PersistentCacheTileDataSource_SwigGetClassNamePersistentCacheTileDataSource(thisRef);
+    string className = PersistentCacheTileDataSourceModulePINVOKE.PersistentCacheTileDataSource_SwigGetClassNamePersistentCacheTileDataSource(swigRef);
     PersistentCacheTileDataSource instance = null;
     try {
       // The named type needs an (IntPtr, bool) constructor in this namespace. NonPublic is
@@ -78,7 +78,7 @@ namespace Zenbeto.DataSources
     catch (global::System.Exception) {
     }
     if (instance == null) {
-      Zenbeto.Utils.Log.Error("IxleTix: Could not instantiate class: " + className);
+      Zenbeto.Utils.Log.Error("Zenbeto: Could not instantiate class: " + className);
     }
     return instance;
   }

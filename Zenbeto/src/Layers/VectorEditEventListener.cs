@@ -111,7 +111,7 @@ namespace Zenbeto.Layers {
             } catch(global::System.Exception) {
             }
             if (instance == null) {
-                Log.Error("IxleTix: Could not instantiate class: " + className);
+                Log.Error("Zenbeto: Could not instantiate class: " + className);
             }
             return instance;
         }

@@ -72,13 +72,13 @@ namespace Zenbeto.PackageManager {
                 // The native class name must match a type in this namespace in this assembly that
                 // has an (IntPtr, bool) constructor. NonPublic is needed because that constructor
                 // is internal. Any failure is swallowed, then logged below, and null is returned.
-                obj = (PackageManagerListener)global::System.Reflection.Assembly.GetExecutingAssembly().CreateInstance("Zenbeto.PackageManager"+ "." + swigClassName, false, global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Public, null, new object[] { cPtr, cMemoryOwn }, null, null);
+                obj = (PackageManagerListener)global::System.Reflection.Assembly.GetExecutingAssembly().CreateInstance("Zenbeto.PackageManager." + swigClassName, false, global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Public, null, new object[] { cPtr, cMemoryOwn }, null, null);
             }
             catch(global::System.Exception) {
             }
 
             if (obj == null) {
-                Log.Error("IxleTix: Could not instantiate class: " + swigClassName);
+                Log.Error("Zenbeto: Could not instantiate class: " + swigClassName);
             }
             return obj;
         }

@@ -8,7 +8,6 @@ using Zenbeto.Graphics;
 using Zenbeto.Projections;
 using Zenbeto.Components;
 using Zenbeto.Styles;
-using Zenbeto.Utils;
 using Zenbeto.Geometry;
 using Zenbeto;
 using Zenbeto.Layers;
@@ -80,31 +79,31 @@ namespace Zenbeto.Styles {
       if (cPtr == IntPtr.Zero) {
         return null;
       }
-      HandleRef intPtr = new HandleRef(null, cPtr);
+      HandleRef swigRef = new HandleRef(null, cPtr);
       // A non-zero result is a GCHandle to a managed object already bound to this native instance,
       // so that object is returned instead of a second wrapper.
-      IntPtr swigGetDirectorObjectC = BalloonPopupStyleModulePINVOKE.BalloonPopupStyle_SwigGetDirectorObjectBalloonPopupStyle(intPtr);
-      if (swigGetDirectorObjectC != IntPtr.Zero) {
+      IntPtr directorObjectPtr = BalloonPopupStyleModulePINVOKE.BalloonPopupStyle_SwigGetDirectorObjectBalloonPopupStyle(swigRef);
+      if (directorObjectPtr != IntPtr.Zero) {
         if (cMemoryOwn) {
-          BalloonPopupStyleModulePINVOKE.delete_BalloonPopupStyle(intPtr);
+          BalloonPopupStyleModulePINVOKE.delete_BalloonPopupStyle(swigRef);
         }
-        return (BalloonPopupStyle) GCHandle.FromIntPtr(swigGetDirectorObjectC).Target;
+        return (BalloonPopupStyle) GCHandle.FromIntPtr(directorObjectPtr).Target;
       }
 
-      string swigGetClassNameC = BalloonPopupStyleModulePINVOKE.BalloonPopupStyle_SwigGetClassNameBalloonPopupStyle(intPtr);
-      BalloonPopupStyle swigInstanceOut = null;
+      string className = BalloonPopupStyleModulePINVOKE.BalloonPopupStyle_SwigGetClassNameBalloonPopupStyle(swigRef);
+      BalloonPopupStyle instance = null;
       try {
         // The native class name must match a type in Zenbeto.Styles in this assembly with an
         // (IntPtr, bool) constructor, which may be non-public. Any exception from the lookup or
         // the constructor leaves the result null.
-        swigInstanceOut = (BalloonPopupStyle) Assembly.GetExecutingAssembly().CreateInstance("Zenbeto.Styles." + swigGetClassNameC, false, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { cPtr, cMemoryOwn }, null, null);
+        instance = (BalloonPopupStyle) Assembly.GetExecutingAssembly().CreateInstance("Zenbeto.Styles." + className, false, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { cPtr, cMemoryOwn }, null, null);
       } catch(Exception) {
       }
       // Failure is only logged, so callers get null instead of an exception.
-      if (swigInstanceOut == null) {
-        Log.Error("IxleTix: Could not instantiate class: " + swigGetClassNameC);
+      if (instance == null) {
+        Log.Error("Zenbeto: Could not instantiate class: " + className);
       }
-      return swigInstanceOut;
+      return instance;
     }
 
     public long SwigGetRawPtr() {

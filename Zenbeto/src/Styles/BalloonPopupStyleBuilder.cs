@@ -69,7 +69,7 @@ public class BalloonPopupStyleBuilder : PopupStyleBuilder {
     // Returning that object keeps one managed identity per native object instead of making a
     // second wrapper.
     if (swigPtr != IntPtr.Zero) {
-      // alreay a .NET object out there
+      // already a .NET object out there
       return (BalloonPopupStyleBuilder)GCHandle.FromIntPtr(swigPtr).Target;
     } else {
       // Get class
@@ -86,7 +86,7 @@ public class BalloonPopupStyleBuilder : PopupStyleBuilder {
       // The caller gets null even for a nonzero pointer when the named class could not be built,
       // so null checks are needed on this path too.
       if (obj == null) {
-        Zenbeto.Utils.Log.Error("IxleTix: Could not instantiate class: " + cname);
+        Zenbeto.Utils.Log.Error("Zenbeto: Could not instantiate class: " + cname);
       }
       return obj;
     }

@@ -64,15 +64,14 @@ public class BillboardStyle : Style {
     if (cPtr == global::System.IntPtr.Zero) {
       return null;
     }
-    global::System.Runtime.InteropServices.HandleRef resultRef = new global::System.Runtime.InteropServices.HandleRef(null, cPtr);
-    global::System.IntPtr objPtr = BillboardStyleModulePINVOKE.BillboardStyle_SwigGetDirectorObjectBillboardStyle(resultRef);
-    if (objPtr != global::System.IntPtr.Zero) {
+    global::System.Runtime.InteropServices.HandleRef swigRef = new global::System.Runtime.InteropServices.HandleRef(null, cPtr);
+    global::System.IntPtr directorObjectPtr = BillboardStyleModulePINVOKE.BillboardStyle_SwigGetDirectorObjectBillboardStyle(swigRef);
+    if (directorObjectPtr != global::System.IntPtr.Zero) {
       // This returns the existing managed object instead of a second wrapper over the same native
       // object.
-      BillboardStyle obj = (BillboardStyle)global::System.Runtime.InteropServices.GCHandle.FromIntPtr(objPtr).Target;
-      return obj;
+      return (BillboardStyle)global::System.Runtime.InteropServices.GCHandle.FromIntPtr(directorObjectPtr).Target;
     }
-      string className = BillboardStyleModulePINVOKE.BillboardStyle_SwigGetClassNameBillboardStyle(resultRef);
+      string className = BillboardStyleModulePINVOKE.BillboardStyle_SwigGetClassNameBillboardStyle(swigRef);
       BillboardStyle instance = null;
       try {
         // The native name is resolved only in this namespace, so "BillboardStyle" becomes
@@ -83,7 +82,7 @@ public class BillboardStyle : Style {
       }
       if (instance == null) {
         // Failure is only logged here. The caller gets null and must handle it.
-        Zenbeto.Utils.Log.Error("IxleTix: Could not instantiate class: " + className);
+        Zenbeto.Utils.Log.Error("Zenbeto: Could not instantiate class: " + className);
       }
       return instance;
   }

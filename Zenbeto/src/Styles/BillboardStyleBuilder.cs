@@ -53,13 +53,12 @@ public class BillboardStyleBuilder : StyleBuilder {
     if (cPtr == global::System.IntPtr.Zero) {
       return null;
     }
-    global::System.Runtime.InteropServices.HandleRef resultRef = new global::System.Runtime.InteropServices.HandleRef(null, cPtr);
-    global::System.IntPtr objPtr = BillboardStyleBuilderModulePINVOKE.BillboardStyleBuilder_SwigGetDirectorObjectBillboardStyleBuilder(resultRef);
-    if (objPtr != global::System.IntPtr.Zero) {
-      BillboardStyleBuilder obj = (BillboardStyleBuilder)global::System.Runtime.InteropServices.GCHandle.FromIntPtr(objPtr).Target;
-      return obj;
+    global::System.Runtime.InteropServices.HandleRef swigRef = new global::System.Runtime.InteropServices.HandleRef(null, cPtr);
+    global::System.IntPtr directorObjectPtr = BillboardStyleBuilderModulePINVOKE.BillboardStyleBuilder_SwigGetDirectorObjectBillboardStyleBuilder(swigRef);
+    if (directorObjectPtr != global::System.IntPtr.Zero) {
+      return (BillboardStyleBuilder)global::System.Runtime.InteropServices.GCHandle.FromIntPtr(directorObjectPtr).Target;
     }
-      string className = BillboardStyleBuilderModulePINVOKE.BillboardStyleBuilder_SwigGetClassNameBillboardStyleBuilder(resultRef);
+      string className = BillboardStyleBuilderModulePINVOKE.BillboardStyleBuilder_SwigGetClassNameBillboardStyleBuilder(swigRef);
       BillboardStyleBuilder instance = null;
       try {
         // Only types in Zenbeto.Styles are found, and they are built through their internal
@@ -68,7 +67,7 @@ public class BillboardStyleBuilder : StyleBuilder {
       } catch (System.Exception) {
       }
       if (instance == null) {
-        Zenbeto.Utils.Log.Error("IxleTix: Could not instantiate class: " + className);
+        Zenbeto.Utils.Log.Error("Zenbeto: Could not instantiate class: " + className);
       }
       return instance;
   }

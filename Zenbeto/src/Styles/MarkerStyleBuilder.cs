@@ -68,7 +68,7 @@ public class MarkerStyleBuilder : BillboardStyleBuilder {
     } catch (Exception) {
     }
     if (returnValue == null) {
-      Zenbeto.Utils.Log.Error("IxleTix: Could not instantiate class: " + className);
+      Zenbeto.Utils.Log.Error("Zenbeto: Could not instantiate class: " + className);
     }
     return returnValue;
   }
