@@ -40,10 +40,8 @@ namespace BRIRIBEX.WEEDastic.WeedRecognitionFeedback.ServiceClient
 
             // The body is read as a generic JObject first and only then mapped to
             // RecognitionFeedbackResponse.
-            var x = await Execute<JObject>(restRequest);
+            return (await Execute<JObject>(restRequest)).ToObject<RecognitionFeedbackResponse>();
 
-            var response = ((JToken) x).ToObject<RecognitionFeedbackResponse>();
-            return response;
         }
 
         /// <summary>

@@ -38,8 +38,8 @@ namespace BRIRIBEX.WEEDastic.WeedInformation.Services.ServiceClient
 			restRequest.AddJsonBody(request);
 			restRequest.AddHeader("Accept", "application/json");
 			// This call does not use request.ToRestRequest, so no API version header is added.
-			var res = await Execute<WeedImagesResponse>(restRequest);
-			return res;
+			return await Execute<WeedImagesResponse>(restRequest);
+
 		}
 
 		public override string BaseUrl

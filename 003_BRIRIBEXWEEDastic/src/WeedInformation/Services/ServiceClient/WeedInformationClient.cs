@@ -42,8 +42,7 @@ namespace BRIRIBEX.WEEDastic.WeedInformation.Services.ServiceClient
 			var restRequest = request.ToRestRequest();
 			restRequest.AddHeader("Accept", "application/json");
 
-			var res = await Execute<WeedInformationResponse>(restRequest);
-			return res;
+			return await Execute<WeedInformationResponse>(restRequest);
 		}
 
 		[TraceAspect(ApplyToStateMachine = false)]
@@ -55,8 +54,8 @@ namespace BRIRIBEX.WEEDastic.WeedInformation.Services.ServiceClient
 			var restRequest = request.ToRestRequest();
 			restRequest.AddHeader("Accept", "application/json");
 
-			var res = await Execute<WeedInformationResponse>(restRequest, token);
-			return res;
+			return await Execute<WeedInformationResponse>(restRequest, token);
+
 		}
 
 		public override string BaseUrl

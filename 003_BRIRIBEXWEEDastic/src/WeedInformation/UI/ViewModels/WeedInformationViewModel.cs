@@ -620,20 +620,20 @@ namespace BRIRIBEX.WEEDastic.WeedInformation.UI.ViewModels
 
             // Prefers a high-resolution entry so no extra download is needed. Otherwise it falls
             // back to the first thumbnail of any size.
-            var indirectThumbnail = thumbnailsImages.FirstOrDefault(thumbnail => thumbnail.SizeCategory == WeedImageSizeCategories.HiRes);
+            var chosenThumbnail = thumbnailsImages.FirstOrDefault(thumbnail => thumbnail.SizeCategory == WeedImageSizeCategories.HiRes);
 
-            if (indirectThumbnail == null && thumbnailsImages.Any())
+            if (chosenThumbnail == null && thumbnailsImages.Any())
             {
-                indirectThumbnail = thumbnailsImages.FirstOrDefault();
+                chosenThumbnail = thumbnailsImages.FirstOrDefault();
             }
 
-            if (indirectThumbnail == null)
+            if (chosenThumbnail == null)
                 return false;
 
             // A thumbnail without image data still returns true with a null source. The caller
             // then treats it as found.
-            imageSource = indirectThumbnail.Image?.ToImageSource();
-            isImageInHiRes = indirectThumbnail.SizeCategory == WeedImageSizeCategories.HiRes;
+            imageSource = chosenThumbnail.Image?.ToImageSource();
+            isImageInHiRes = chosenThumbnail.SizeCategory == WeedImageSizeCategories.HiRes;
             return true;
         }
     }

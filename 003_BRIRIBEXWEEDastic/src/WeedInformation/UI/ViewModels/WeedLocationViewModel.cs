@@ -54,7 +54,7 @@ namespace BRIRIBEX.WEEDastic.WeedInformation.UI.ViewModels
 		/// subscription is kept in this field.
 		/// </summary>
 		private static MvxSubscriptionToken _mapConfigurationChangedSubscriptionToken;
-		private bool _isInitialize;
+		private bool _isInitialized;
 
 		#endregion
 
@@ -245,13 +245,13 @@ namespace BRIRIBEX.WEEDastic.WeedInformation.UI.ViewModels
 					if (CapturedImages == null || CapturedImages.Count == 0)
 						return;
 
-					var i = CapturedImages.FirstOrDefault(x => x.LocationLatitude.HasValue && x.LocationLongitude.HasValue);
-					if (i != null)
+					var locatedImage = CapturedImages.FirstOrDefault(x => x.LocationLatitude.HasValue && x.LocationLongitude.HasValue);
+					if (locatedImage != null)
 					{
 						CenterMapLocation = new MapLocation
 						{
-							Longitude = i.LocationLongitude.Value,
-							Latitude = i.LocationLatitude.Value
+							Longitude = locatedImage.LocationLongitude.Value,
+							Latitude = locatedImage.LocationLatitude.Value
 						};
 					}
 				}));
@@ -279,12 +279,12 @@ namespace BRIRIBEX.WEEDastic.WeedInformation.UI.ViewModels
 		#region not bindable
 
 		/// <summary>
-		/// Idempotent after the first success. A call that closes the view leaves _isInitialize
+		/// Idempotent after the first success. A call that closes the view leaves _isInitialized
 		/// false, so a later call runs again.
 		/// </summary>
 		protected void RealInit(WeedInformationParameter parameter)
 		{
-			if (_isInitialize)
+			if (_isInitialized)
 				return;
 
 			if (parameter == null)
@@ -321,7 +321,7 @@ namespace BRIRIBEX.WEEDastic.WeedInformation.UI.ViewModels
                     State = parameter.WeedRecognitionResult.Probability.Equals(0) ? CapturedImageStates.Unrecognized : CapturedImageStates.Recognized
                 }));
 
-			_isInitialize = true;
+			_isInitialized = true;
 		}
 		#endregion
 		#endregion

@@ -13,12 +13,12 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
     /// </summary>
     public class WeedItem : WeedItemBase
     {
-        private readonly ICommand _fedbackCommand;
+        private readonly ICommand _feedbackCommand;
 
         public WeedItem(ICommand feedbackCommand)
         {
             WeedItemSelection = WeedItemType.Weed;
-            _fedbackCommand = feedbackCommand;
+            _feedbackCommand = feedbackCommand;
         }
 
         public WeedItem(WeedRecognitionResult weedRecognitionResult, Guid photoId, string capturedAt, ICommand feedbackCommand)
@@ -26,7 +26,7 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
             WeedItemSelection = WeedItemType.Weed;
             PhotoId = photoId;
             CapturedAt = capturedAt;
-            _fedbackCommand = feedbackCommand;
+            _feedbackCommand = feedbackCommand;
 
             Probability = weedRecognitionResult.Probability;
             WeedId = weedRecognitionResult.WeedId;
@@ -93,17 +93,17 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
 
         private ICommand _selectedCommand;
 
-        private bool _showSugestedItem;
+        private bool _showSuggestedItem;
 
-        public bool ShowSugestedItem
+        public bool ShowSuggestedItem
         {
-            get { return _showSugestedItem; }
+            get { return _showSuggestedItem; }
             set
             {
-                if (_showSugestedItem != value)
+                if (_showSuggestedItem != value)
                 {
-                    _showSugestedItem = value;
-                    OnPropertyChanged("ShowSugestedItem");
+                    _showSuggestedItem = value;
+                    OnPropertyChanged("ShowSuggestedItem");
                 }
             }
         }
@@ -120,9 +120,9 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
                         IsSelected = !IsSelected;
 
                         // inform a parent viewModel about a click in UI.
-                        if (_fedbackCommand != null)
+                        if (_feedbackCommand != null)
                         {
-                            _fedbackCommand.Execute(this);
+                            _feedbackCommand.Execute(this);
                         }
                     }));
             }

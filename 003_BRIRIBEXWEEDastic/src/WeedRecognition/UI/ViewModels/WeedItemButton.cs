@@ -8,14 +8,14 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
     /// </summary>
     public class WeedItemButton : WeedItemBase
     {
-        private readonly ICommand _fedbackCommand;
+        private readonly ICommand _feedbackCommand;
 
         public WeedItemButtonType WeedItemButtonSelection { get; set; }
 
         public WeedItemButton(ICommand feedbackCommand)
         {
             WeedItemSelection = WeedItemType.Button;
-            _fedbackCommand = feedbackCommand;
+            _feedbackCommand = feedbackCommand;
         }
 
         public string Title { get; set; }
@@ -31,9 +31,9 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
                     IsSelected = !IsSelected;
 
                 // inform a parent viewModel about a click in UI.
-                 if (_fedbackCommand != null)
+                 if (_feedbackCommand != null)
                         {
-                            _fedbackCommand.Execute(this);
+                            _feedbackCommand.Execute(this);
                         }
                     }));
             }

@@ -11,13 +11,13 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
     {
         private ImageSource _thumbnailImageSource;
 
-        public WeedRecognitionResultItem(WeedRecognitionParameter weedInformationparameter, ILocalizationManager localizationManager, HiResImage image)
+        public WeedRecognitionResultItem(WeedRecognitionParameter weedRecognitionParameter, ILocalizationManager localizationManager, HiResImage image)
         {
-            OriginalRequestResponse = weedInformationparameter;
+            OriginalRequestResponse = weedRecognitionParameter;
             this.ThumbnailImageSource = image.ToImageSource();
             // A missing capture time leaves CapturedAt null; "g" gives the culture's short date
             // plus short time.
-            CapturedAt = weedInformationparameter.WeedRecognitionRequest.CaptureDateTime?.ToString("g", localizationManager.LocalizationCulture);
+            CapturedAt = weedRecognitionParameter.WeedRecognitionRequest.CaptureDateTime?.ToString("g", localizationManager.LocalizationCulture);
         }
 
         public ImageSource ThumbnailImageSource

@@ -31,17 +31,10 @@ using BRIRIBEX.WEEDastic.WeedRecognition.Dtos;
 using BRIRIBEX.WEEDastic.WeedInformation.UI.ViewModels;
 using BRIRIBEX.WEEDastic.Properties;
 using Xamarin.Forms;
-using System.Linq.Expressions;
-using BRIRIBEX.WEEDastic.Entities.SpecificationFilters;
 using BRIRIBEX.WEEDastic.Environment;
-using Chance.MvvmCross.Plugins.UserInteraction;
-using Xamarin.Forms;
 using BRIRIBEX.WEEDastic.RecognitionFeedback.Dtos;
-using System.Linq;
 using BRIRIBEX.WEEDastic.Imaging;
 using System.Runtime.Serialization.Json;
-using BRIRIBEX.WEEDastic.WeedInformation.UI.ViewModels;
-using Xamarin.Forms;
 using BRIRIBEX.WEEDastic.AppAnalytics;
 
 namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
@@ -66,12 +59,12 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
         private ObservableCollection<WeedRecognitionResultItem> _weedResults;
         private ObservableCollection<WeedItemBase> _weeds;
         private ObservableCollection<WeedItemBase>[] _cacheWeeds;
-        private SearchInfo[] _cachesearchInfo;
+        private SearchInfo[] _cacheSearchInfo;
         private bool[] _sendUnknownFeedback;
         private bool[] _sendNotInListFeedback;
 
         private ICommand _selectedCommand;
-        private ICommand _positiveFedbackCommand;
+        private ICommand _positiveFeedbackCommand;
         private ICommand _moreCommand;
         private ICommand _sendWeedUnknownCommand;
         private ICommand _sendWeedNotInListCommand;
@@ -194,7 +187,7 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
             {
                 _showSearchBox = value;
                 OnPropertyChanged();
-                _cachesearchInfo[ActualPositionWeedResults].ShowSearchBox = _showSearchBox;
+                _cacheSearchInfo[ActualPositionWeedResults].ShowSearchBox = _showSearchBox;
             }
         }
 
@@ -212,7 +205,7 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
                 OnPropertyChanged();
 
                 UpdateSearchWeeds(_searchText);
-                _cachesearchInfo[ActualPositionWeedResults].SearchText = _searchText;
+                _cacheSearchInfo[ActualPositionWeedResults].SearchText = _searchText;
             }
         }
 
@@ -269,14 +262,14 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
                 return;
             }
 
-            var serachWeeds = new ObservableCollection<WeedItemBase>();
+            var searchWeeds = new ObservableCollection<WeedItemBase>();
             var searchString = searchText.ToLower();
 
             foreach (var weedItem in _cacheWeeds[ActualPositionWeedResults])
             {
                 if (weedItem.WeedItemSelection != WeedItemBase.WeedItemType.Weed)
                 {
-                    serachWeeds.Add(weedItem);
+                    searchWeeds.Add(weedItem);
                     continue;
                 }
 
@@ -285,10 +278,10 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
 
                 if (weedModelItem.Name.ToLower().Contains(searchString) || weedModelItem.LatinName.ToLower().Contains(searchString))
                 {
-                    serachWeeds.Add(weedItem);
+                    searchWeeds.Add(weedItem);
                 }
             }
-            Weeds = serachWeeds;
+            Weeds = searchWeeds;
         }
 
         public async void AskForClosingView()
@@ -370,7 +363,7 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
                         bool isActualPositionSelected = false;
                         int firstNotSelectedWeedListIndex = -1;
 
-                        int weedResultIndex = 0;
+                        int buttonAnswerCount = 0;
                         bool hasToSendRecognitionFeedback;
 
                         for(int i = 0; i < WeedResults.Count; i++)
@@ -390,12 +383,12 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
                             if (_sendUnknownFeedback[i])
                             {
                                 hasToSendRecognitionFeedback = true;
-                                weedResultIndex++;
+                                buttonAnswerCount++;
                             }
                             if (_sendNotInListFeedback[i])
                             {
                                 hasToSendRecognitionFeedback = true;
-                                weedResultIndex++;
+                                buttonAnswerCount++;
                             }
 
                             if(!hasToSendRecognitionFeedback)
@@ -422,7 +415,7 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
                         }
                         }
                     
-                        if(WeedResults.Count != selectedWeeds.Count + weedResultIndex)
+                        if(WeedResults.Count != selectedWeeds.Count + buttonAnswerCount)
                         {
                             if(WeedResults.Count == 1) //not all weed results are selected and information page is not shown issue, issue #22088:
                             {
@@ -548,15 +541,15 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
         /// <summary>
         /// Command for the positive feedback binding. Will processed a method to get the feedback.
         /// </summary>
-        public ICommand PositiveFedbackCommand
+        public ICommand PositiveFeedbackCommand
         {
             get
             {
-                return _positiveFedbackCommand ?? (_positiveFedbackCommand = new Command<WeedItemBase>(param =>
+                return _positiveFeedbackCommand ?? (_positiveFeedbackCommand = new Command<WeedItemBase>(param =>
                     {
                         if((!(param is WeedItem)) && (!(param is WeedItemButton))) return;
 
-                        bool setToTrue = param.IsSelected;
+                        bool isSelected = param.IsSelected;
 
                         foreach(WeedItemBase item in Weeds)
                         {
@@ -570,11 +563,11 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
                             WeedItemButton weedButton = param as WeedItemButton;
                             if(weedButton.WeedItemButtonSelection == WeedItemButton.WeedItemButtonType.NotInList)
                             {
-                                _sendNotInListFeedback[_actualPositionWeedResults] = setToTrue;
+                                _sendNotInListFeedback[_actualPositionWeedResults] = isSelected;
                             }
                             if(weedButton.WeedItemButtonSelection == WeedItemButton.WeedItemButtonType.Unknown)
                             {
-                                _sendUnknownFeedback[_actualPositionWeedResults] = setToTrue;
+                                _sendUnknownFeedback[_actualPositionWeedResults] = isSelected;
                             }
                             if(weedButton.WeedItemButtonSelection == WeedItemButton.WeedItemButtonType.Other)
                             {
@@ -582,8 +575,8 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
                             }
                         }
 
-                        param.IsSelected = setToTrue;
-                        ShowIsDoneItem = setToTrue;
+                        param.IsSelected = isSelected;
+                        ShowIsDoneItem = isSelected;
                     }));
             }
         }
@@ -714,15 +707,15 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
 
                                 // Update suggested weeds lable
                                 
-                                List<WeedItem> recomendedWeeds = new List<WeedItem>();
+                                List<WeedItem> recommendedWeeds = new List<WeedItem>();
 
                                 foreach(WeedItemBase weedItemBase in weedsWithCatalog)
                                 {
-                                    WeedItem weeItem = weedItemBase as WeedItem;
-                                    if(weeItem != null)
+                                    WeedItem weedItem = weedItemBase as WeedItem;
+                                    if(weedItem != null)
                                     {
-                                        weeItem.ShowSugestedItem = true;
-                                        recomendedWeeds.Add(weeItem);
+                                        weedItem.ShowSuggestedItem = true;
+                                        recommendedWeeds.Add(weedItem);
                                     }
                                 }
 
@@ -737,24 +730,24 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
                                 {
                                     foreach(WeedItem weed in weeds)
                                     {
-                                        if(!recomendedWeeds.Any(weedItem => weedItem.WeedId == weed.WeedId))
+                                        if(!recommendedWeeds.Any(weedItem => weedItem.WeedId == weed.WeedId))
                                         {
                                             weed.Probability = -1;
-                                            weedsWithCatalog.Add(weed.CloneOrigin(weedResult.OriginalRequestResponse.WeedRecognitionRequest.ImageId, weedResult.CapturedAt, PositiveFedbackCommand));
+                                            weedsWithCatalog.Add(weed.CloneOrigin(weedResult.OriginalRequestResponse.WeedRecognitionRequest.ImageId, weedResult.CapturedAt, PositiveFeedbackCommand));
                                         }
                                     }
                                 }
                             
                                 weedsWithCatalog.Add(new WeedItemTitle() { Title = "WeedNotFound".TranslateUsing(_localizationManager) });
 
-                                weedsWithCatalog.Add(new WeedItemButton(PositiveFedbackCommand)
+                                weedsWithCatalog.Add(new WeedItemButton(PositiveFeedbackCommand)
                                     {
                                         Title = "WeedNotInList".TranslateUsing(_localizationManager),
                                         WeedItemButtonSelection = WeedItemButton.WeedItemButtonType.NotInList,
                                         IsSelected = false
                                     });
 
-                                weedsWithCatalog.Add(new WeedItemButton(PositiveFedbackCommand)
+                                weedsWithCatalog.Add(new WeedItemButton(PositiveFeedbackCommand)
                                 {
                                     Title = "WeedUnknown".TranslateUsing(_localizationManager),
                                     WeedItemButtonSelection = WeedItemButton.WeedItemButtonType.Unknown,
@@ -889,9 +882,9 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
 
                         if (selectedWeed != null)
                         {
-                            ((WeedItem)selectedWeed).IsSelected = true;
+                            selectedWeed.IsSelected = true;
                             ShowIsDoneItem = true;
-                            PositiveFedbackCommand.Execute(selectedWeed);
+                            PositiveFeedbackCommand.Execute(selectedWeed);
                         }
                     }
                 });
@@ -924,7 +917,7 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
 
                 WeedResults = newWeedRecognitionResultItems;
                 _cacheWeeds = new ObservableCollection<WeedItemBase>[WeedResults.Count];
-                _cachesearchInfo = new SearchInfo[WeedResults.Count];
+                _cacheSearchInfo = new SearchInfo[WeedResults.Count];
                 _sendUnknownFeedback = new bool[WeedResults.Count];
                 _sendNotInListFeedback = new bool[WeedResults.Count];
                 ActualPositionWeedResults = 0;
@@ -966,8 +959,8 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
                     }
                 }
 
-                SearchText = _cachesearchInfo[ActualPositionWeedResults].SearchText;
-                ShowSearchBox = _cachesearchInfo[ActualPositionWeedResults].ShowSearchBox;
+                SearchText = _cacheSearchInfo[ActualPositionWeedResults].SearchText;
+                ShowSearchBox = _cacheSearchInfo[ActualPositionWeedResults].ShowSearchBox;
 
                 return;
             }
@@ -998,14 +991,14 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
             {
                 weeds.Add(new WeedItemUnrecognizedInformation());
 
-                weeds.Add(new WeedItemButton(PositiveFedbackCommand)
+                weeds.Add(new WeedItemButton(PositiveFeedbackCommand)
                     {
                         Title = "WeedNotInList".TranslateUsing(_localizationManager),
                         WeedItemButtonSelection = WeedItemButton.WeedItemButtonType.NotInList,
                         IsSelected = false
                     });
 
-                weeds.Add(new WeedItemButton(PositiveFedbackCommand)
+                weeds.Add(new WeedItemButton(PositiveFeedbackCommand)
                     {
                         Title = "WeedUnknown".TranslateUsing(_localizationManager),
                         WeedItemButtonSelection = WeedItemButton.WeedItemButtonType.Unknown,
@@ -1017,10 +1010,10 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
             ShowIsDoneItem = false;
             
             _cacheWeeds[ActualPositionWeedResults] = Weeds;
-            _cachesearchInfo[ActualPositionWeedResults] = new SearchInfo();
+            _cacheSearchInfo[ActualPositionWeedResults] = new SearchInfo();
 
-            SearchText = _cachesearchInfo[ActualPositionWeedResults].SearchText;
-            ShowSearchBox = _cachesearchInfo[ActualPositionWeedResults].ShowSearchBox;
+            SearchText = _cacheSearchInfo[ActualPositionWeedResults].SearchText;
+            ShowSearchBox = _cacheSearchInfo[ActualPositionWeedResults].ShowSearchBox;
         }
 
         /// <summary>
@@ -1031,7 +1024,7 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
         /// <returns></returns>
         private WeedItemBase CreateWeedItemFromResponse(WeedRecognitionResult weedRecognitionResult, WeedRecognitionResultItem weedRecognitionResultItem)
         {
-            WeedItem weedItem = new WeedItem(weedRecognitionResult, weedRecognitionResultItem.OriginalRequestResponse.WeedRecognitionRequest.ImageId, weedRecognitionResultItem.CapturedAt, PositiveFedbackCommand);
+            WeedItem weedItem = new WeedItem(weedRecognitionResult, weedRecognitionResultItem.OriginalRequestResponse.WeedRecognitionRequest.ImageId, weedRecognitionResultItem.CapturedAt, PositiveFeedbackCommand);
 
             WeedInformation.Dtos.WeedInformation weed= weedRecognitionResultItem.OriginalRequestResponse.WeedInformationResponse.Weeds?.
                                                      FirstOrDefault(w => w != null && w.Id.Equals(weedItem.WeedId));
@@ -1123,7 +1116,7 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.ViewModels
 
                     WeedRecognitionResultItem weedResult = WeedResults[ActualPositionWeedResults];
                     _catalogWeeds = allWeeds.Where(w => !string.IsNullOrEmpty(w.Language))
-                        .Select(w => new WeedItem(PositiveFedbackCommand)
+                        .Select(w => new WeedItem(PositiveFeedbackCommand)
                             {
                                 WeedId = w.Id,
                                 Name = w.Name,

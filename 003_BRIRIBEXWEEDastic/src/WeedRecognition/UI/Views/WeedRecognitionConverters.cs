@@ -45,7 +45,7 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.Views
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             // Written as the negation of less than, so 0.9 itself gives true.
-            return !((double) value < 0.9);
+            return !((double) value < ProbabilityToStarImageConverter.OneStarsRate);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
@@ -78,19 +78,19 @@ namespace BRIRIBEX.WEEDastic.WeedRecognition.UI.Views
 
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            var propability = (double) value;
+            var probability = (double) value;
             // Below the one star threshold the source is built from an empty name.
-            if (propability < OneStarsRate)
+            if (probability < OneStarsRate)
             {
                 return GetSourceFromString(string.Empty);
             }
 
-            if (propability < TwoStarsRate && propability >= OneStarsRate)
+            if (probability < TwoStarsRate && probability >= OneStarsRate)
             {
                 return GetSourceFromString(OneStarsRateImage);
             }
 
-            if (propability < ThreeStarsRate && propability >= TwoStarsRate)
+            if (probability < ThreeStarsRate && probability >= TwoStarsRate)
             {
                 return GetSourceFromString(TwoStarsRateImage);
             }
