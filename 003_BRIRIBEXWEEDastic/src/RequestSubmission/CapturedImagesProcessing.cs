@@ -45,7 +45,7 @@ namespace BRIRIBEX.WEEDastic.RequestSubmission
 		private WeedRecognitionResultStatusCodes _statusCode;
 		private string _statusDescription;
 
-		protected CancellationTokenSource CancellationToken;
+		protected CancellationTokenSource CancellationTokenSource;
 
 		public CapturedImagesProcessing(
 			IUserInteraction userInteraction,
@@ -80,9 +80,9 @@ namespace BRIRIBEX.WEEDastic.RequestSubmission
 		/// </summary>
 		public async Task<Tuple<WeedRecognitionResultStatusCodes, WeedRecognitionParameter>> SendRequest(
 			CapturedImage capturedImage,
-			CancellationTokenSource cancellationToken)
+			CancellationTokenSource cancellationTokenSource)
 		{
-			CancellationToken = cancellationToken;
+			CancellationTokenSource = cancellationTokenSource;
 			// Reset so the catch can tell whether a deeper step already set a more specific code.
 			_statusCode = WeedRecognitionResultStatusCodes.Undefined;
 			WeedRecognitionParameter result = null;
@@ -144,11 +144,10 @@ namespace BRIRIBEX.WEEDastic.RequestSubmission
 		{
 			try
 			{
-				var webResponse = await _weedRecognitionClient
-					.SubmitWeedRecognitionRequestAsync(RecognitionRequest, CancellationToken.Token)
+				RecognitionResponse = await _weedRecognitionClient
+					.SubmitWeedRecognitionRequestAsync(RecognitionRequest, CancellationTokenSource.Token)
 					.ConfigureAwait(true);
 
-				RecognitionResponse = webResponse;
 				ProcessRecognitionResponse(capturedImage);
 			}
 			catch
@@ -228,9 +227,8 @@ namespace BRIRIBEX.WEEDastic.RequestSubmission
 		{
 			try
 			{
-				var informationResponse =
+				InformationResponse =
 					await SendWeedInformationRequestAsync(RecognitionResponse).ConfigureAwait(true);
-				InformationResponse = informationResponse;
 			}
 			catch
 			{
@@ -238,8 +236,7 @@ namespace BRIRIBEX.WEEDastic.RequestSubmission
 				// rethrows the original exception.
 				try
 				{
-					var informationResponse = await GetImageFromCache(RecognitionResponse);
-					InformationResponse = informationResponse;
+					InformationResponse = await GetWeedInformationFromCache(RecognitionResponse);
 					if (InformationResponse == null)
 					{
 						throw;
@@ -276,7 +273,8 @@ namespace BRIRIBEX.WEEDastic.RequestSubmission
 			WeedInformationResponse weedInformationResponse;
 			try
 			{
-                weedInformationResponse = await _weedInformationClient.GetInformationAsync(request, CancellationToken.Token)
+                weedInformationResponse = await _weedInformationClient.GetInformationAsync(request, CancellationTokenSource.Token)
+
                     .ConfigureAwait(true);
 
 
@@ -326,19 +324,19 @@ namespace BRIRIBEX.WEEDastic.RequestSubmission
         /// All or nothing: one uncached weed id makes the whole result null, so partial information
         /// is never shown. No results also gives null.
         /// </summary>
-        private async Task<WeedInformationResponse> GetImageFromCache(
+        private async Task<WeedInformationResponse> GetWeedInformationFromCache(
 			WeedRecognitionResponse recognitionResponse)
 		{
 			var cachedInformation = new List<global::BRIRIBEX.WEEDastic.WeedInformation.Dtos.WeedInformation>();
 
-			foreach (var recognizedWeed in recognitionResponse.Results.Select(w => w.WeedId).ToArray())
+			foreach (var weedId in recognitionResponse.Results.Select(w => w.WeedId).ToArray())
 			{
-				var fileExists = await _weedInformationCache.DoesFileExist(recognizedWeed.ToString())
+				var fileExists = await _weedInformationCache.DoesFileExist(weedId.ToString())
 					.ConfigureAwait(true);
 
 				if (fileExists)
 				{
-					var cachedWeed = _weedInformationCache.ReadFromCacheById(recognizedWeed.ToString());
+					var cachedWeed = _weedInformationCache.ReadFromCacheById(weedId.ToString());
 					cachedInformation.Add(cachedWeed);
 				}
 				else
@@ -361,11 +359,11 @@ namespace BRIRIBEX.WEEDastic.RequestSubmission
 		/// </summary>
 		private WeedRecognitionParameter StoreRequestResults(CapturedImage capturedImage)
 		{
-			var allImageIds = capturedImage.Id;
-			_imageDataManager.RemoveRecognitionResultDataFromDatabase(allImageIds);
-			_imageDataManager.RemoveRecognitionRequestDataFromDatabase(allImageIds);
-			_imageDataManager.StoreRecognitionResultDataInDatabase(RecognitionResponse.Results, allImageIds);
-			_imageDataManager.StoreRecognitionRequestDataInDatabase(RecognitionRequest, allImageIds);
+			var imageId = capturedImage.Id;
+			_imageDataManager.RemoveRecognitionResultDataFromDatabase(imageId);
+			_imageDataManager.RemoveRecognitionRequestDataFromDatabase(imageId);
+			_imageDataManager.StoreRecognitionResultDataInDatabase(RecognitionResponse.Results, imageId);
+			_imageDataManager.StoreRecognitionRequestDataInDatabase(RecognitionRequest, imageId);
 			// Refreshes the offline cache with each successful fetch, including entries that were
 			// just read from the cache.
 			WriteWeedsToCache(InformationResponse.Weeds);

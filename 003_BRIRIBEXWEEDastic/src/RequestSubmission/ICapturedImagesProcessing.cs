@@ -13,6 +13,6 @@ namespace BRIRIBEX.WEEDastic.RequestSubmission
         /// The status code and parameter come back as one tuple; the cancellation token source lets
         /// the caller abort the request.
         /// </summary>
-        Task<Tuple<WeedRecognitionResultStatusCodes, WeedRecognitionParameter>> SendRequest(CapturedImage capturedImage, CancellationTokenSource cancellationToken);
+        Task<Tuple<WeedRecognitionResultStatusCodes, WeedRecognitionParameter>> SendRequest(CapturedImage capturedImage, CancellationTokenSource cancellationTokenSource);
     }
 }

@@ -14,10 +14,10 @@ namespace BRIRIBEX.WEEDastic.ImageMgmt.Messages
         {
         }
 
-        public CapturedImageStateChangedMessage(object sender, Guid weedId)
+        public CapturedImageStateChangedMessage(object sender, Guid imageId)
             : this(sender)
         {
-            ImageId = weedId;
+            ImageId = imageId;
         }
 
         public Guid ImageId { get; private set; }

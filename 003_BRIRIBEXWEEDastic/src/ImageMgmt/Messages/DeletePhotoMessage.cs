@@ -14,10 +14,10 @@ namespace BRIRIBEX.WEEDastic.ImageMgmt.Messages
         {
         }
 
-        public DeletePhotoMessage(object sender, Guid weedId)
+        public DeletePhotoMessage(object sender, Guid imageId)
             : this(sender)
         {
-            ImageId = weedId;
+            ImageId = imageId;
         }
 
         public Guid ImageId { get; private set; }

@@ -404,7 +404,7 @@ namespace BRIRIBEX.WEEDastic.ImageMetadata.UI.ViewModels
                     var capturedImageList = LoadCapturedImages();
                     var parameter = new RequestSubmissionParameter
                     {
-                        CapturedImage = capturedImageList.ToArray()
+                        CapturedImages = capturedImageList.ToArray()
                     };
                     // The true argument requests that the current view be destroyed while
                     // navigating to submission.

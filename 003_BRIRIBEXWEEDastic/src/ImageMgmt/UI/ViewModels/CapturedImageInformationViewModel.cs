@@ -657,7 +657,7 @@ namespace BRIRIBEX.WEEDastic.ImageMgmt.UI.ViewModels
 						await Task.Run(
 							() => this.AsParameterizedViewModel()
 								.ShowViewModel<RequestSubmissionViewModel, RequestSubmissionParameter>(
-									new RequestSubmissionParameter { CapturedImage = new[] { capturedImage } }));
+									new RequestSubmissionParameter { CapturedImages = new[] { capturedImage } }));
 				}
 				catch (Exception ex)
 				{

@@ -48,7 +48,7 @@ namespace BRIRIBEX.WEEDastic.ImageMgmt.UI.ViewModels
         private readonly IUserInteraction _userInteraction;
         private readonly IConnectivityService _connectivityService;
         private readonly ILocalizationManager _localizationManager;
-        private SortableObservableCollection<CapturedImageViewModel> _trainingImageInfos;
+        private SortableObservableCollection<CapturedImageViewModel> _capturedImages;
         private ICommand _centerMapCommand;
         private ICommand _capturedImageTappedCommand;
         private ICommand _navigateHomeCommand;
@@ -192,16 +192,16 @@ namespace BRIRIBEX.WEEDastic.ImageMgmt.UI.ViewModels
 
         public SortableObservableCollection<CapturedImageViewModel> CapturedImages
         {
-            get { return _trainingImageInfos; }
+            get { return _capturedImages; }
             set
             {
-                if (_trainingImageInfos == value) return;
-                _trainingImageInfos = value;
+                if (_capturedImages == value) return;
+                _capturedImages = value;
                 OnPropertyChanged(nameof(CapturedImages));
 
                 // The centre-map control is shown only when at least one image has both latitude
                 // and longitude; a null collection or images with only one coordinate hide it.
-                ShowCenterMap = _trainingImageInfos != null && _trainingImageInfos.Any(x =>
+                ShowCenterMap = _capturedImages != null && _capturedImages.Any(x =>
                                     x.LocationLatitude.HasValue && x.LocationLongitude.HasValue);
             }
         }
@@ -555,13 +555,13 @@ namespace BRIRIBEX.WEEDastic.ImageMgmt.UI.ViewModels
                     CaptureDateTime = item.CapturedAt
                 };
 
-                var weedRecognitionResults = new WeedRecognitionResult
+                var weedRecognitionResult = new WeedRecognitionResult
                 {
                     Probability = item.IsRecognized ? 1 : 0
                 };
 
                 var capturedImageParameter = new WeedInformationParameter(weedInformationResponse,
-                    weedRecognitionRequest, weedRecognitionResults, MatchResultDef.NoMatch);
+                    weedRecognitionRequest, weedRecognitionResult, MatchResultDef.NoMatch);
                 // KeepInNavigationStack is set to false before the details page is shown.
                 KeepInNavigationStack = false;
 

@@ -51,7 +51,7 @@ namespace BRIRIBEX.WEEDastic.ImageMgmt.UI.ViewModels
     /// </summary>
     public class CapturedImageMgmtViewModel : BaseViewModelWithPropertyChangedNotification<Void>, INavigationController
     {
-        private ObservableCollection<CapturedImageViewModel> _trainingImageInfos;
+        private ObservableCollection<CapturedImageViewModel> _capturedImages;
         private readonly ILocalizationManager _localizationManager;
         private readonly IMvxJsonConverter _jsonConverter;
         private readonly IMvxViewDispatcher _viewDispatcher;
@@ -91,15 +91,15 @@ namespace BRIRIBEX.WEEDastic.ImageMgmt.UI.ViewModels
         {
             get
             {
-                return this._trainingImageInfos;
+                return this._capturedImages;
             }
             set
             {
-                if (this._trainingImageInfos == value)
+                if (this._capturedImages == value)
                 {
                     return;
                 }
-                this._trainingImageInfos = value;
+                this._capturedImages = value;
                 this.OnPropertyChanged(nameof(this.CapturedImages));
             }
         }
@@ -194,7 +194,7 @@ namespace BRIRIBEX.WEEDastic.ImageMgmt.UI.ViewModels
                 });
 
             this._recognitionSelectionSubscriptionToken = messenger.Subscribe<RecognitionSelectionMessage>(
-                (RecognitionSelectionMessage recognitionResults) =>
+                (RecognitionSelectionMessage selectionMessage) =>
                 {
                     // The user can be informed about waiting for the recognition of images on the second time. Therefore, this view-model can be removed from the navigation stack.
                     this.KeepInNavigationStack = false;
@@ -419,14 +419,14 @@ namespace BRIRIBEX.WEEDastic.ImageMgmt.UI.ViewModels
                 // Rebuilds the original request and the stored results from the database, so the
                 // result page can be shown without contacting the server.
                 var recognitionData = this._supportLoadingResultPage.LoadRecognitionRequestDataFromDatabase(item.Image.Id);
-                var hiresResImage = this._supportLoadingResultPage.LoadHiResImageFromDatabase(item.Image.HiResImageId);
+                var hiResImage = this._supportLoadingResultPage.LoadHiResImageFromDatabase(item.Image.HiResImageId);
 
                 var recognitionRequest = item.Image.ToWeedRecognitionRequest(
                     recognitionData.AppVersion,
                     recognitionData.Device,
                     recognitionData.UploadedAtUtc.ToUniversalTime(),
                     recognitionData.UserId,
-                    hiresResImage,
+                    hiResImage,
                     (Regions)recognitionData.CurrentRegion);
 
                 var recognitionResponse = new WeedRecognitionResponse();
@@ -743,10 +743,10 @@ namespace BRIRIBEX.WEEDastic.ImageMgmt.UI.ViewModels
         /// <summary>
         /// The send photos.
         /// </summary>
-        /// <param name="infos">Items to send</param>
+        /// <param name="capturedImages">Items to send</param>
         /// <returns>A task containing a boolean value indicating whether the send operation was successful.</returns>
         [TraceAspect]
-        public async Task<bool> SendItems(IEnumerable<CapturedImageViewModel> infos)
+        public async Task<bool> SendItems(IEnumerable<CapturedImageViewModel> capturedImages)
         {
             try
             {
@@ -762,7 +762,7 @@ namespace BRIRIBEX.WEEDastic.ImageMgmt.UI.ViewModels
                 }
 
                 // The given items are not filtered here; callers decide which images may be sent.
-                var requestSubmissionParameter = new RequestSubmissionParameter { CapturedImage = infos.Select(x => x.Image).ToArray() };
+                var requestSubmissionParameter = new RequestSubmissionParameter { CapturedImages = capturedImages.Select(x => x.Image).ToArray() };
 
                 // submit all items to the server...
                 await Task.Run(() => this.AsParameterizedViewModel().ShowViewModel<RequestSubmissionViewModel, RequestSubmissionParameter>(requestSubmissionParameter, false));

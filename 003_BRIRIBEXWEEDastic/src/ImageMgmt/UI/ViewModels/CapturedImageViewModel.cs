@@ -142,8 +142,8 @@ namespace BRIRIBEX.WEEDastic.ImageMgmt.UI.ViewModels
             {
                 // Every state except Recognized and Unrecognized counts as synchronisable,
                 // Transmitted included.
-                bool canSynchronize = Image.State != CapturedImageStates.Recognized && Image.State != CapturedImageStates.Unrecognized;
-                return canSynchronize;
+                return Image.State != CapturedImageStates.Recognized && Image.State != CapturedImageStates.Unrecognized;
+
             }
         }
 

@@ -6,6 +6,6 @@ namespace BRIRIBEX.WEEDastic.RequestSubmission.UI.ViewModels {
     /// </summary>
     public class RequestSubmissionParameter
     {
-        public CapturedImage[] CapturedImage { get; set; }
+        public CapturedImage[] CapturedImages { get; set; }
     }
 }

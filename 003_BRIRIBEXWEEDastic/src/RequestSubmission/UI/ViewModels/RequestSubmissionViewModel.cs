@@ -53,7 +53,7 @@ namespace BRIRIBEX.WEEDastic.RequestSubmission.UI.ViewModels
 
         protected override void RealInit(RequestSubmissionParameter parameter)
         {
-            _capturedImages = parameter?.CapturedImage ?? new CapturedImage[0];
+            _capturedImages = parameter?.CapturedImages ?? new CapturedImage[0];
         }
 
         public string ProgressText
