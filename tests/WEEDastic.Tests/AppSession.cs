@@ -37,7 +37,7 @@ namespace WEEDastic.Tests
             Directory.CreateDirectory(DataDirectory);
 
             // A new process starts with a new database check and empty queues.
-            typeof(PersistenceContextBase).GetField("HasDatastoreInitializationCheckBeenPerfomed", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+            typeof(PersistenceContextBase).GetField("HasDatastoreInitializationCheckBeenPerformed", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
             ActivityManager.Reset();
             PushService.Reset();
             PhoneNetwork.Reset();

@@ -9,9 +9,9 @@ namespace BRIRIBEX.WEEDastic.LocalizationMgmt
         /// <summary>
         /// Upper-cases and strips trailing spaces only, so "de " and "DE" compare equal.
         /// </summary>
-        public static string ToCanonicalLanguageCode(this string lanuageCode)
+        public static string ToCanonicalLanguageCode(this string languageCode)
         {
-            return lanuageCode.ToUpperInvariant().TrimEnd(' ');
+            return languageCode.ToUpperInvariant().TrimEnd(' ');
         }
 
         public static bool IsSameLanguageAs(this string languageCode1, string languageCode2)

@@ -245,13 +245,13 @@ namespace BRIRIBEX.WEEDastic.LocalizationMgmt
                 // Only an exception, not an empty value, falls back to English resources.
                 try
                 {
-                    var resourcesValue = ResourceManager.GetString(key, new CultureInfo("en"));
-                    return resourcesValue;
+                    return ResourceManager.GetString(key, new CultureInfo("en"));
                 }
                 catch
                 {
                     Trace.TraceWarning("Missing resource '{0}'", key);
-                    return string.Format("{0}", "<Missing resource '" + key + "'>");
+                    return "<Missing resource '" + key + "'>";
+
                 }
 
             }

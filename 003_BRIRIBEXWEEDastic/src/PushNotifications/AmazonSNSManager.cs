@@ -152,14 +152,12 @@ namespace BRIRIBEX.WEEDastic.PushNotifications
             // Any platform other than iOS uses the Android application ARN.
             var appAmazonArn = Device.OS == TargetPlatform.iOS ? _backendConfigurationManager.AppiOSARN : _backendConfigurationManager.AppDroidARN;
             
-            var endpoint = new CreatePlatformEndpointRequest
+            return new CreatePlatformEndpointRequest
             {
                 Token = token,
                 PlatformApplicationArn = appAmazonArn,
                 CustomUserData = userData
             };
-
-            return endpoint;
         }
 
         private SetEndpointAttributesRequest GetSetEndpointAttributesRequest(string endpoint, string userData, string token)
@@ -171,13 +169,12 @@ namespace BRIRIBEX.WEEDastic.PushNotifications
                 {"Enabled", "true"}
             };
 
-            var request = new SetEndpointAttributesRequest
+            return new SetEndpointAttributesRequest
             {
                 Attributes = attributes,
                 EndpointArn = endpoint
             };
 
-            return request;
         }
     }
 }

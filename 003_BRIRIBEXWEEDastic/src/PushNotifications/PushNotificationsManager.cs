@@ -112,7 +112,7 @@ namespace BRIRIBEX.WEEDastic.PushNotifications
         {
             try
             {
-                var hasUpdatedDeviceEndpoint = false;
+                var isDeviceEndpointUnchanged = false;
                 var deviceEndpointRequest = new DeviceEndpoint { DeviceId = token };
                 var deviceEndpointResponse = await _deviceEndpointClient.GetDeviceEndPoint(deviceEndpointRequest);
 
@@ -140,7 +140,7 @@ namespace BRIRIBEX.WEEDastic.PushNotifications
                     }
                     else
                     {
-                        hasUpdatedDeviceEndpoint = true;
+                        isDeviceEndpointUnchanged = true;
                         _settingsManager.RegisteredForPushNotifications = true;
                         _settingsManager.PushNotificationRegistrationID = token;
                         await _settingsManager.SaveAsync();
@@ -149,7 +149,7 @@ namespace BRIRIBEX.WEEDastic.PushNotifications
 
                 // Only the unchanged case skips the backend write; every other path persists the
                 // request. Both mark the device as registered.
-                return hasUpdatedDeviceEndpoint
+                return isDeviceEndpointUnchanged
                     ? deviceEndpointResponse
                     : await UpdateDeviceEndpoint(deviceEndpointRequest);
             }
@@ -321,9 +321,10 @@ namespace BRIRIBEX.WEEDastic.PushNotifications
         private List<string> GetTopicsRegionDependent(Regions regionName, string languageName)
         {
             var regionTopicGenericName = string.Format("{0}regions", _configurationManager.PushNotificationsTopicPrefix);
-            // The default Regions value adds no suffix, so that region uses the generic
+            // Regions.Undefined adds no suffix, so that region uses the generic
             // "{prefix}regions" topic.
-            regionTopicGenericName += regionName == default(Regions) ? string.Empty : string.Format("-{0}", regionName.ToString().ToLower());
+            regionTopicGenericName += regionName == Regions.Undefined ? string.Empty
+ : string.Format("-{0}", regionName.ToString().ToLower());
             
             var topicList = new List<string>
             {

@@ -28,7 +28,7 @@ namespace BRIRIBEX.WEEDastic.PushNotifications.ServiceClient
         }
         
         /// <summary>
-        /// Only DeviceId is set by the callers shown. The returned record has a null Endpoint when
+        /// Callers set only DeviceId. The returned record has a null Endpoint when
         /// the backend holds no endpoint for that device.
         /// </summary>
         [TraceAspect(ApplyToStateMachine = false)]

@@ -535,8 +535,8 @@ namespace BRIRIBEX.WEEDastic.ImageAcquisition.UI.ViewModels
 
             // Post-processing returns null for a rejected image; the screen then closes its
             // resources and shows the failure alert instead of the metadata screen.
-            byte [] newRawData = _weedImagePostProcessing.PostProcessImage(hiResImage.RawData);
-            hiResImage.RawData = newRawData;
+            hiResImage.RawData = _weedImagePostProcessing.PostProcessImage(hiResImage.RawData);
+
 
             if (hiResImage.RawData == null) // FAB-1885
             {

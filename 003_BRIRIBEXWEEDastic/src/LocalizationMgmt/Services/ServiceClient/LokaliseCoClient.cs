@@ -113,8 +113,8 @@ namespace BRIRIBEX.WEEDastic.LocalizationMgmt.Services.ServiceClient
                         {
                             // Without a stored file the bundled copy is written first; it returns
                             // the culture actually used, possibly shortened.
-                            var sccessfullyCopied = Task.Run(async () => await CopyEmbeddedResourceContentToFile(cultureString)).Result;
-                            returnCultureString = sccessfullyCopied;
+                            returnCultureString = Task.Run(async () => await CopyEmbeddedResourceContentToFile(cultureString)).Result;
+
                             
                         }
 

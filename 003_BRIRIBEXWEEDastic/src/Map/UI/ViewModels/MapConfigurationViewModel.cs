@@ -132,18 +132,18 @@ namespace BRIRIBEX.WEEDastic.Map.UI.ViewModels
 
         private async Task UpdateStatusOfDownloadedRegions(List<MapNode> regions)
         {
-            foreach (var mapNode in await _packageManager.GetLocalMaps())
+            foreach (var localMap in await _packageManager.GetLocalMaps())
             {
                 // Only downloadable rows match; continent and country header rows carry no package
                 // of their own.
-                var tmp = regions.FirstOrDefault(x => x.Id == mapNode.Id && (x.ViewType == MapViewType.Country || x.ViewType == MapViewType.CountryOneMap));
-                if (tmp != null)
+                var matchingNode = regions.FirstOrDefault(x => x.Id == localMap.Id && (x.ViewType == MapViewType.Country || x.ViewType == MapViewType.CountryOneMap));
+                if (matchingNode != null)
                 {
-                    tmp.IsDownloaded = true;
-                    tmp.Info = "ready".TranslateUsing(_localizationManager);
+                    matchingNode.IsDownloaded = true;
+                    matchingNode.Info = "ready".TranslateUsing(_localizationManager);
                     // A local copy whose version differs from the catalogue version is offered as
                     // Refresh rather than Downloaded.
-                    tmp.DownloadState = tmp.Version != mapNode.Version ? MapDownloadState.Refresh : MapDownloadState.Downloaded;
+                    matchingNode.DownloadState = matchingNode.Version != localMap.Version ? MapDownloadState.Refresh : MapDownloadState.Downloaded;
                 }
             }
 

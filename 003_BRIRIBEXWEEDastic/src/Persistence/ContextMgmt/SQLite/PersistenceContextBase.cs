@@ -21,7 +21,7 @@ namespace BRIRIBEX.WEEDastic.Persistence.ContextMgmt.SQLite
         /// Shared by every context in the process: once one constructor has run the existence
         /// check, later constructors skip schema creation and updates.
         /// </summary>
-        internal static volatile bool HasDatastoreInitializationCheckBeenPerfomed;
+        internal static volatile bool HasDatastoreInitializationCheckBeenPerformed;
         private readonly IFileManager _fileManager;
         private readonly IComponentContext _componentContext;
 
@@ -51,7 +51,7 @@ namespace BRIRIBEX.WEEDastic.Persistence.ContextMgmt.SQLite
 
             // Perform datastore initialization, if this has not yet happened.
             // Also, do this only once during a session.
-            if (!HasDatastoreInitializationCheckBeenPerfomed)
+            if (!HasDatastoreInitializationCheckBeenPerformed)
             {
                 // An existing database file gets missing columns and tables added; otherwise the
                 // full schema is created. Both steps open their own connection before Connection
@@ -68,7 +68,7 @@ namespace BRIRIBEX.WEEDastic.Persistence.ContextMgmt.SQLite
                 }
 
                 // Set flag to avoid further calls.
-                HasDatastoreInitializationCheckBeenPerfomed = true;
+                HasDatastoreInitializationCheckBeenPerformed = true;
             }
 
             // Create database connection.

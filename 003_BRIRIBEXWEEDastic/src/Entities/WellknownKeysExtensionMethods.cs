@@ -2,7 +2,7 @@ using System;
 
 namespace BRIRIBEX.WEEDastic.Entities
 {
-    public static class WellknowKeysExtensionMethods
+    public static class WellknownKeysExtensionMethods
     {
         /// <summary>
         /// Pads the enum value to 12 digits to form the final Guid group. For example, Region (4)
