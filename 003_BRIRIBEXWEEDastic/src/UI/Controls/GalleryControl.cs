@@ -75,7 +75,7 @@ namespace BRIRIBEX.WEEDastic.UI.Controls
             typeof(System.Collections.ObjectModel.ObservableCollection<GalleryItem>),
             typeof(GalleryControl),
             null,
-            propertyChanged: (bindable, value, newValue) =>
+            propertyChanged: (bindable, oldValue, newValue) =>
             {
                 var control = bindable as GalleryControl;
                 if (control == null)
@@ -84,11 +84,11 @@ namespace BRIRIBEX.WEEDastic.UI.Controls
                 }
                 // Detach from the previous collection and its items so they no longer drive this
                 // control, then attach to the new ones and rebuild.
-                var collection = value as System.Collections.ObjectModel.ObservableCollection<GalleryItem>;
-                if (collection != null)
+                var oldCollection = oldValue as System.Collections.ObjectModel.ObservableCollection<GalleryItem>;
+                if (oldCollection != null)
                 {
-                    collection.CollectionChanged -= control.GalleryItemCollectionCollectionChanged;
-                    foreach (var item in collection)
+                    oldCollection.CollectionChanged -= control.GalleryItemCollectionCollectionChanged;
+                    foreach (var item in oldCollection)
                     {
                         item.PropertyChanged -= control.GalleryItemPropertyChanged;
                     }
@@ -304,7 +304,7 @@ namespace BRIRIBEX.WEEDastic.UI.Controls
         private async void ScrollToLastItem()
         {
             await Task.Delay(DefaultFrameSize);
-            var element = ScrollMode == GalleryScrollMode.ManyItems ? _stackLayout.Children[_stackLayout.Children.Count - 2] : (View)_stackLayout.Children[1];
+            var element = ScrollMode == GalleryScrollMode.ManyItems ? _stackLayout.Children[_stackLayout.Children.Count - 2] : _stackLayout.Children[1];
             await _scrollView.ScrollToAsync(element, ScrollToPosition.Center, true).ContinueWith(result =>
             {
                 IsBusy = false;
@@ -471,13 +471,7 @@ namespace BRIRIBEX.WEEDastic.UI.Controls
             {
                 return null;
             }
-            var image = (Image)layout.Children[1];
-            if (image != null)
-            {
-                return image;
-            }
-
-            return null;
+            return (Image)layout.Children[1];
         }
 
 
@@ -512,12 +506,11 @@ namespace BRIRIBEX.WEEDastic.UI.Controls
         /// <returns>AbsoluteLayout.</returns>
         private AbsoluteLayout AddEmptyLayout()
         {
-            var border = new AbsoluteLayout
+            return new AbsoluteLayout
             {
                 WidthRequest = FrameSize,
                 HeightRequest = FrameSize,
             };
-            return border;
         }
 
 
@@ -574,7 +567,8 @@ namespace BRIRIBEX.WEEDastic.UI.Controls
             // 170,0. The icon overlaps the thumbnail's top-right corner by 15 px each way.
             layout.Children.Add(image, new Rectangle(FramePaddingSize, FramePaddingSize, ImageSize, ImageSize), AbsoluteLayoutFlags.None);
 
-            layout.Children.Add(stateImage, new Rectangle(ImageSize, 0, 30, 30), AbsoluteLayoutFlags.None);
+            layout.Children.Add(stateImage, new Rectangle(ImageSize, 0, DefaultTipImageSize, DefaultTipImageSize)
+, AbsoluteLayoutFlags.None);
 
             return layout;
         }

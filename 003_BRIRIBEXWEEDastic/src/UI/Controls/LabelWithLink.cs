@@ -56,9 +56,9 @@ namespace BRIRIBEX.WEEDastic.UI.Controls
 
         static void OnTextChanged(BindableObject bindable, object oldvalue, object newvalue)
         {
-            var editor = bindable as LabelWithLink;
+            var label = bindable as LabelWithLink;
             // Does nothing if no handler is set. A null text is passed on as null.
-            editor?.OnTextChanging?.Invoke(newvalue as string);
+            label?.OnTextChanging?.Invoke(newvalue as string);
         }
 
         /// <summary>

@@ -8,7 +8,7 @@ namespace BRIRIBEX.WEEDastic.UI.Controls
         /// IsOn defaults to null. The callback fires only on a real change, so Icon is set only
         /// once IsOn is first assigned.
         /// </summary>
-        public static readonly BindableProperty IsOnProperty = BindableProperty.Create("IsOn", typeof (bool?), typeof (ToolbarIconItem), null, BindingMode.OneWay, propertyChanged: OnIsVisibleChanged);
+        public static readonly BindableProperty IsOnProperty = BindableProperty.Create("IsOn", typeof (bool?), typeof (ToolbarIconItem), null, BindingMode.OneWay, propertyChanged: OnIsOnChanged);
         public static readonly BindableProperty ElementNameProperty = BindableProperty.Create("ElementName", typeof (string), typeof (ToolbarIconItem), null, BindingMode.OneWay, propertyChanged: OnElementNameChanged);
         public static readonly BindableProperty IconOnProperty = BindableProperty.Create("IconOn", typeof(string), typeof(ToolbarIconItem), string.Empty, BindingMode.OneWay, propertyChanged: OnIconOnChanged);
         public static readonly BindableProperty IconOffProperty = BindableProperty.Create("IconOff", typeof(string), typeof(ToolbarIconItem), string.Empty, BindingMode.OneWay, propertyChanged: OnIconOffChanged);
@@ -75,7 +75,7 @@ namespace BRIRIBEX.WEEDastic.UI.Controls
         /// does not update Icon until IsOn changes again. ElementName is copied into Name at the
         /// same point.
         /// </summary>
-        static void OnIsVisibleChanged(BindableObject bindable, object oldvalue, object newvalue)
+        static void OnIsOnChanged(BindableObject bindable, object oldvalue, object newvalue)
         {
             var button = bindable as ToolbarIconItem;            
             if (button != null)

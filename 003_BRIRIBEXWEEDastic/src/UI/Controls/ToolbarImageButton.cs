@@ -152,7 +152,7 @@ namespace BRIRIBEX.WEEDastic.UI.Controls
         }
 
         public static readonly BindableProperty AspectProperty = BindableProperty.Create("Aspect",
-            typeof(Aspect), typeof(ToolbarImageButton), global::Xamarin.Forms.Aspect.AspectFit,
+            typeof(Aspect), typeof(ToolbarImageButton), Aspect.AspectFit,
             BindingMode.OneWay, null, AspectPropertyChanged);
 
         /// <summary>
@@ -162,40 +162,40 @@ namespace BRIRIBEX.WEEDastic.UI.Controls
         private static void ImageHeightRequestPropertyChanged(BindableObject bindable, object oldvalue,
             object newvalue)
         {
-            var btnImageGradient = bindable as ToolbarImageButton;
-            btnImageGradient._imageActive.HeightRequest = (double)newvalue;
+            var button = bindable as ToolbarImageButton;
+            button._imageActive.HeightRequest = (double)newvalue;
         }
 
         private static void ImageWidthRequestPropertyChanged(BindableObject bindable, object oldvalue,
             object newvalue)
         {
-            var btnImageGradient = bindable as ToolbarImageButton;
-            btnImageGradient._imageActive.WidthRequest = (double)newvalue;
+            var button = bindable as ToolbarImageButton;
+            button._imageActive.WidthRequest = (double)newvalue;
         }
 
         private static void AspectPropertyChanged(BindableObject bindable, object oldvalue, object newvalue)
         {
-            var btnImageGradient = bindable as ToolbarImageButton;
-            btnImageGradient._imageActive.Aspect = (Aspect)newvalue;
+            var button = bindable as ToolbarImageButton;
+            button._imageActive.Aspect = (Aspect)newvalue;
         }
 
         private static void TextPropertyChanged(BindableObject bindable, object oldvalue, object newvalue)
         {
-            var btnImageGradient = bindable as ToolbarImageButton;
-            btnImageGradient._label.Text = (string)newvalue;
+            var button = bindable as ToolbarImageButton;
+            button._label.Text = (string)newvalue;
         }
 
         private static void FontSizePropertyChanged(BindableObject bindable, object oldvalue, object newvalue)
         {
-            var btnImageGradient = bindable as ToolbarImageButton;
-            btnImageGradient._label.FontSize = (double)newvalue;
+            var button = bindable as ToolbarImageButton;
+            button._label.FontSize = (double)newvalue;
         }
 
         private static void SourcePropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var btnImageGradient = bindable as ToolbarImageButton;
+            var button = bindable as ToolbarImageButton;
 
-            btnImageGradient._imageActive.Source = (ImageSource)newValue;
+            button._imageActive.Source = (ImageSource)newValue;
         }
 
         private static void CommandParameterChanged(BindableObject bindable, object oldvalue, object newvalue)
@@ -209,14 +209,14 @@ namespace BRIRIBEX.WEEDastic.UI.Controls
         /// </summary>
         private static void CommandPropertyChanged(BindableObject bindable, object oldvalue, object newvalue)
         {
-            var btnImageGradient = bindable as ToolbarImageButton;
+            var button = bindable as ToolbarImageButton;
             if (oldvalue != null)
             {
-                ((ICommand)oldvalue).CanExecuteChanged -= btnImageGradient.CommandOnCanExecuteChanged;
+                ((ICommand)oldvalue).CanExecuteChanged -= button.CommandOnCanExecuteChanged;
             }
             if (newvalue != null)
             {
-                ((ICommand)newvalue).CanExecuteChanged += btnImageGradient.CommandOnCanExecuteChanged;
+                ((ICommand)newvalue).CanExecuteChanged += button.CommandOnCanExecuteChanged;
             }
         }
 

@@ -97,9 +97,9 @@ namespace BRIRIBEX.WEEDastic.UI.Navigation
             }).Where(kvp => kvp.Value != null).ToDictionary(kvp => kvp.Key, kvp => kvp.Value);
             // This runs after ToDictionary has finished enumerating, because removing entries
             // while the SortedDictionary is being enumerated would throw.
-            foreach (int rt in inactiveControllerReferences)
+            foreach (int key in inactiveControllerReferences)
             {
-                ControllerReferences.Remove(rt);
+                ControllerReferences.Remove(key);
             }
             return activeControllerReferences;
         }

@@ -12,7 +12,7 @@ using Xamarin.Forms;
 namespace BRIRIBEX.WEEDastic.UI.ViewModels
 {
     /// <summary>
-    /// View Model for the <see cref="Views.MainPage"/>.
+    /// View Model for the <see cref="Views.MainView"/>.
     /// </summary>
     public class MainViewModel : BaseViewModelWithPropertyChangedNotification<MvvmCross.Void>
     {

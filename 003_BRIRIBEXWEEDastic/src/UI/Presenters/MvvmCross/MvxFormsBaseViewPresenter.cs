@@ -168,7 +168,7 @@ namespace BRIRIBEX.WEEDastic.UI.Presenters.MvvmCross
 
         private async Task TryPopPageAndShow(MvxViewModelRequest request)
         {
-            var navigationPage = MvxFormsApp.MainPage != null ? MvxFormsApp.MainPage as NavigationPage : null;
+            var navigationPage = MvxFormsApp.MainPage as NavigationPage;
             if (navigationPage == null || navigationPage.Navigation == null) return;
 
             var name = request.ViewModelType.Name;
@@ -240,10 +240,10 @@ namespace BRIRIBEX.WEEDastic.UI.Presenters.MvvmCross
         {
             return await Trace.ExecutionOf(async () =>
                 {
-                    var navigation = MvxFormsApp.MainPage != null ? MvxFormsApp.MainPage as NavigationPage : null;
+                    var navigationPage = MvxFormsApp.MainPage as NavigationPage;
                     // When a NavigationPage already exists, MainViewModel counts as shown and no
                     // page is pushed for it.
-                    if (navigation != null && request.ViewModelType == typeof(MainViewModel)) 
+                    if (navigationPage != null && request.ViewModelType == typeof(MainViewModel)) 
                         return true; // allow it to proceed
 
                     var name = request.ViewModelType.Name;
@@ -279,7 +279,7 @@ namespace BRIRIBEX.WEEDastic.UI.Presenters.MvvmCross
 
                     // The first page shown becomes the root of a new NavigationPage, which
                     // replaces MainPage.
-                    if (navigation == null)
+                    if (navigationPage == null)
                     {
                         InitializeNavigationPage(page);
                     }
@@ -289,11 +289,11 @@ namespace BRIRIBEX.WEEDastic.UI.Presenters.MvvmCross
                         // is always the root.
                         if (request.PresentationValues != null && request.PresentationValues.ContainsKey(WellknownNavigationModes.Modal.ToString()))
                         {
-                            await navigation.Navigation.PushModalAsync(page);
+                            await navigationPage.Navigation.PushModalAsync(page);
                         }
                         else
                         {
-                            await navigation.PushAsync(page);
+                            await navigationPage.PushAsync(page);
                         }
                     }
 
