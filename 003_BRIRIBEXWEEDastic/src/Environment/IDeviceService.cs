@@ -74,7 +74,7 @@ namespace BRIRIBEX.WEEDastic.Environment
         /// Gets the device threshold memory.
         /// </summary>
         /// <value>The threshold memory.</value>
-        long GetThersholdMemory { get; }
+        long GetThresholdMemory { get; }
 
         /// <summary>
         /// Gets the device available memory.

@@ -37,7 +37,7 @@ namespace BRIRIBEX.WEEDastic.SettingsMgmt
             _weedCatalogCacheManager = weedCatalogCacheManager;
         }
 
-        public void UpdateLanguageBaseOnCulture(CultureInfo language)
+        public void UpdateLanguageBasedOnCulture(CultureInfo language)
         {
             if (language == null) throw new ArgumentNullException(nameof(language));
 

@@ -9,7 +9,7 @@ namespace BRIRIBEX.WEEDastic.SettingsMgmt
         /// <summary>
         /// Sets the app language from the given culture.
         /// </summary>
-        void UpdateLanguageBaseOnCulture(CultureInfo language);
+        void UpdateLanguageBasedOnCulture(CultureInfo language);
 
         void UpdateRegion(Regions region);
 

@@ -35,13 +35,13 @@ namespace BRIRIBEX.WEEDastic.GeoLocation.Helper
 
             // For example 50.774655 gives 50°, then 0.774655 × 60 = 46.4793, so 46', then 0.4793 ×
             // 60 = 28.758".
-            var grad = Math.Truncate(value);
+            var degrees = Math.Truncate(value);
 
-            value = (value - grad) * 60;
+            value = (value - degrees) * 60;
             var min = Math.Truncate(value);
 
             var sec = (value - min) * 60;
-            return string.Format("{0} {1}° {2}'{3:0.000}\"", DirectionToString(direction), grad, min, sec);
+            return string.Format("{0} {1}° {2}'{3:0.000}\"", DirectionToString(direction), degrees, min, sec);
         }
 
         private static string DirectionToString(CoordinateDirection direction)

@@ -136,13 +136,13 @@ namespace BRIRIBEX.WEEDastic.GeoLocation.Services
             get
             {
                 int sign = _randomCoordinate.NextDouble() > 0.5 ? 1 : -1;
-                var Lat = ((_randomCoordinate.NextDouble() * sign)) / 1000;
+                var latitudeOffset = ((_randomCoordinate.NextDouble() * sign)) / 1000;
                 sign = _randomCoordinate.NextDouble() > 0.5 ? 1 : -1;
-                var Lng = ((_randomCoordinate.NextDouble() * sign)) / 1000;
+                var longitudeOffset = ((_randomCoordinate.NextDouble() * sign)) / 1000;
                 return new MvxCoordinates()
                 {
-                    Latitude = 50.774655 + Lat,
-                    Longitude = 7.276626 + Lng
+                    Latitude = 50.774655 + latitudeOffset,
+                    Longitude = 7.276626 + longitudeOffset
                 };
             }
         }

@@ -42,14 +42,14 @@ namespace BRIRIBEX.WEEDastic.Tutorial.Views
         }
 
         public static readonly BindableProperty ItemsSourceProperty =
-            BindableProperty.Create("ItemsSource", typeof (IEnumerable), typeof (CarouselIndicatorControl), null, BindingMode.Default, propertyChanged: (bindable, value, newValue) =>
+            BindableProperty.Create("ItemsSource", typeof (IEnumerable), typeof (CarouselIndicatorControl), null, BindingMode.Default, propertyChanged: (bindable, oldValue, newValue) =>
             {
                 ((CarouselIndicatorControl) bindable).ItemsSource = (IEnumerable) newValue;
                 ((CarouselIndicatorControl) bindable).InvalidateItems();
             });
 
         public static readonly BindableProperty PositionProperty =
-            BindableProperty.Create("Position", typeof (int), typeof (CarouselIndicatorControl), 0, BindingMode.TwoWay, propertyChanged: (bindable, value, newValue) =>
+            BindableProperty.Create("Position", typeof (int), typeof (CarouselIndicatorControl), 0, BindingMode.TwoWay, propertyChanged: (bindable, oldValue, newValue) =>
             {
                 ((CarouselIndicatorControl) bindable)._newPosition = (int) newValue;
                 ((CarouselIndicatorControl) bindable).InvalidatePosition();
@@ -150,17 +150,17 @@ namespace BRIRIBEX.WEEDastic.Tutorial.Views
             _lastPosition = _newPosition;
         }
 
-        private void InvalidateImage(int position, ImageSource imageSouce)
+        private void InvalidateImage(int position, ImageSource imageSource)
         {
             var image = (Image) Children[position];
             // Neither fade is awaited, so the source changes at once and both animations start
             // immediately.
             image.FadeTo(0, 250);
-            image.Source = imageSouce; 
+            image.Source = imageSource; 
             image.FadeTo(1, 250);
         }
 
-        private void InvalidateCachedImage(int position, ImageSource imageSouce)
+        private void InvalidateCachedImage(int position, ImageSource imageSource)
         {
             var itemsCount = ItemsSource.Count();
 
@@ -172,7 +172,7 @@ namespace BRIRIBEX.WEEDastic.Tutorial.Views
             var image = (CachedImage)Children[position];
 
             image.FadeTo(0, 250);
-            image.Source = imageSouce;
+            image.Source = imageSource;
             image.FadeTo(1, 250);
         }
 

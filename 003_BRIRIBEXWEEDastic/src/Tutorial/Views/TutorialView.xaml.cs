@@ -15,7 +15,7 @@ namespace BRIRIBEX.WEEDastic.Tutorial.Views
             base.OnAppearing();
 
             // Only applies on iOS while a modal page is on the stack.
-            if (Device.RuntimePlatform != "iOS" || !Navigation.ModalStack.Any())
+            if (Device.RuntimePlatform != Device.iOS || !Navigation.ModalStack.Any())
                 return;
 
             // The padding is never reset.

@@ -81,7 +81,7 @@ namespace BRIRIBEX.WEEDastic.Environment.Droid
 
         public long GetTotalMemory => Java.Lang.Runtime.GetRuntime().MaxMemory();
 
-        public long GetThersholdMemory => GetTotalMemory / 8;
+        public long GetThresholdMemory => GetTotalMemory / 8;
 
         public long GetAvailableMemory
         {
@@ -92,7 +92,7 @@ namespace BRIRIBEX.WEEDastic.Environment.Droid
             }
         }
 
-        public bool IsLowMemory => GetAvailableMemory < GetThersholdMemory;
+        public bool IsLowMemory => GetAvailableMemory < GetThresholdMemory;
 
         public void LowMemoryWarning()
         {

@@ -486,7 +486,7 @@ namespace BRIRIBEX.WEEDastic.ImageMetadata.UI.ViewModels
                     {
                         Trace.TraceWarning(
                             $"Device {_deviceService.Model} run with low memory mode ({_deviceService.GetTotalMemory} total memory " +
-                            $"/ {_deviceService.GetAvailableMemory} free memory / {_deviceService.GetThersholdMemory} thershold memory");
+                            $"/ {_deviceService.GetAvailableMemory} free memory / {_deviceService.GetThresholdMemory} threshold memory");
                     }
                     return false;
                 });

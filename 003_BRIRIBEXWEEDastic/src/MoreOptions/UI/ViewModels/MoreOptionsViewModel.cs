@@ -86,7 +86,7 @@ namespace BRIRIBEX.WEEDastic.MoreOptions.UI.ViewModels
                 cultures.FindIndex(c => current != null && c.Name == current.Name),
                 (sender, index) =>
                 {
-                    _cultureUpdateManager.UpdateLanguageBaseOnCulture(cultures[index]);
+                    _cultureUpdateManager.UpdateLanguageBasedOnCulture(cultures[index]);
                     ApplyCultureChange();
                 },
                 _localizationManager.GetLocalizedString("Language"));

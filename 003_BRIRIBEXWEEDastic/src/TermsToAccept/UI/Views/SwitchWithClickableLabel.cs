@@ -81,7 +81,7 @@ namespace BRIRIBEX.WEEDastic.TermsToAccept.UI.Views {
 		/// </summary>
 		private static void ClickableTextCommandChanged(BindableObject bindable, object oldvalue, object newvalue)
 		{
-			(bindable as SwitchWithClickableLabel)?._labelWithLink.SetValue(LabelWithLink.ClickableTextCommandProperty, (ICommand)newvalue);
+			(bindable as SwitchWithClickableLabel)?._labelWithLink.SetValue(LabelWithLink.ClickableTextCommandProperty, newvalue);
 		}
 
 
@@ -127,7 +127,7 @@ namespace BRIRIBEX.WEEDastic.TermsToAccept.UI.Views {
 
 			// The same value goes back to the switch. An equal value raises no change, so the
 			// round trip stops here.
-			view._switch.SetValue(Switch.IsToggledProperty, (bool)newvalue);
+			view._switch.SetValue(Switch.IsToggledProperty, newvalue);
 		}
 	}
 }

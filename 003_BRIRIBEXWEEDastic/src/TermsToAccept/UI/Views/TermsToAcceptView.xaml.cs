@@ -10,7 +10,7 @@ namespace BRIRIBEX.WEEDastic.TermsToAccept.UI.Views	{
 			// Hides back on all platforms. On Android the whole bar is hidden.
 			NavigationPage.SetHasBackButton(this, false);
 
-			if (Device.RuntimePlatform == "Android")
+			if (Device.RuntimePlatform == Device.Android)
 			{
 				NavigationPage.SetHasNavigationBar(this, false);
 			}
@@ -20,7 +20,7 @@ namespace BRIRIBEX.WEEDastic.TermsToAccept.UI.Views	{
 		protected override void OnAppearing()
 		{
 			base.OnAppearing();
-			if (Device.RuntimePlatform != "iOS") return;
+			if (Device.RuntimePlatform != Device.iOS) return;
 			// Changes the shared main NavigationPage on iOS each time this page appears, so the
 			// color applies to every page in that stack.
 			if (Application.Current?.MainPage is NavigationPage page) page.BarTextColor = Color.White;

@@ -6,13 +6,13 @@ namespace BRIRIBEX.WEEDastic.IoC.Bootstrapping.Autofac.MvvmCross
     /// <summary>
     /// A small <see cref="AutofacMvxIocProvider"/> wrapper.
     /// </summary>
-    public class AutofacMvcIoCProviderWrapper : AutofacMvxIocProvider
+    public class AutofacMvxIocProviderWrapper : AutofacMvxIocProvider
     {
         /// <summary>
-        /// Initializes a new instance of the <see cref="AutofacMvcIoCProviderWrapper"/> class.
+        /// Initializes a new instance of the <see cref="AutofacMvxIocProviderWrapper"/> class.
         /// </summary>
         /// <param name="container">Autofac Container.</param>
-        public AutofacMvcIoCProviderWrapper(global::Autofac.IContainer container)
+        public AutofacMvxIocProviderWrapper(global::Autofac.IContainer container)
             : base(container)
         {
         }
