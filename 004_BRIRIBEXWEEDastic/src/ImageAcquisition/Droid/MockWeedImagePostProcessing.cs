@@ -5,7 +5,7 @@ using Android.Graphics;
 using BRIRIBEX.WEEDastic.ImageAcquisition.Droid.Helpers;
 using Emgu.CV;
 using Emgu.CV.Structure;
-using App1.ImageAcquisition.Shared.ForTesting;
+using BRIRIBEX.WEEDastic.ImageAcquisition.Shared.ForTesting;
 
 namespace BRIRIBEX.WEEDastic.ImageAcquisition.Droid
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-using App1.ImageAcquisition.Shared.ForTesting;
+using BRIRIBEX.WEEDastic.ImageAcquisition.Shared.ForTesting;
 using BRIRIBEX.WEEDastic.ImageAcquisition.Droid.Helpers;
 using Emgu.CV;
 using Emgu.CV.Structure;

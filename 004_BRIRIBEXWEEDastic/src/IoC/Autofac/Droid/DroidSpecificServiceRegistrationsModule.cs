@@ -48,7 +48,7 @@ namespace BRIRIBEX.WEEDastic.IoC.Autofac.Droid
                 .SingleInstance();
             builder.RegisterType<ImageAcquisition.Shared.WeedDetector>()
                 .As<ImageAcquisition.Shared.IWeedDetector>()
-                .As<global::App1.ImageAcquisition.Shared.ForTesting.IMockWeedDetector>();
+                .As<ImageAcquisition.Shared.ForTesting.IMockWeedDetector>();
             builder.RegisterType<ImageAcquisition.Droid.WeedImageAnalysis>()
                 .As<ImageAcquisition.IWeedImageAnalysis>()
                 .SingleInstance();

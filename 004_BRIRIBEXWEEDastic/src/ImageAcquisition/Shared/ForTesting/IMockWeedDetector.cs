@@ -1,7 +1,7 @@
 using Emgu.CV;
 using Emgu.CV.Structure;
 
-namespace App1.ImageAcquisition.Shared.ForTesting
+namespace BRIRIBEX.WEEDastic.ImageAcquisition.Shared.ForTesting
 {
     /// <summary>
     /// Detector used by the test variant, with no evaluation output.
