@@ -110,8 +110,8 @@ namespace BRIRIBEX.WEEDastic.Maps
                 await InitializePackageManager();
             }
 
-            var list = _packageManager.LocalPackages;
-            return list;
+            return _packageManager.LocalPackages;
+
         }
 
         public async Task<List<MapRegion>> GetLocalMaps()
@@ -204,7 +204,7 @@ namespace BRIRIBEX.WEEDastic.Maps
                 // GetAllOfflineMaps waits for this download, so the first list it gives is not empty.
                 var downloaded = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
                 _packageListDownload = downloaded.Task;
-                _packageManagerListener.StartPackageListDownloadListerner(() => downloaded.TrySetResult(true), () => downloaded.TrySetResult(false));
+                _packageManagerListener.StartPackageListDownloadListener(() => downloaded.TrySetResult(true), () => downloaded.TrySetResult(false));
                 _packageManager.StartPackageListDownload();
 
                 //Start package manager. This is reguired to do package operations

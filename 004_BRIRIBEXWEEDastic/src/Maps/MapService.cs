@@ -50,7 +50,7 @@ namespace BRIRIBEX.WEEDastic.Maps
 
         #region Properties
 
-        public bool IsInitilized { get; private set; }
+        public bool IsInitialized { get; private set; }
         public ScreenBounds Screen { get; set; }
 
         private Dictionary<int, CapturedImageViewModel> MapItems { get; set; }
@@ -60,13 +60,13 @@ namespace BRIRIBEX.WEEDastic.Maps
         #region Methods
 
         /// <summary>
-        /// Async void: the constructor cannot await it, so the base layer and IsInitilized are set
+        /// Async void: the constructor cannot await it, so the base layer and IsInitialized are set
         /// only after the package manager initialization completes.
         /// </summary>
         private async void Init(IMapView mapView, ISettingsManager settingsManager, IMapPackageManager packageManager)
         {
             // If map if already initializated, after onResume
-            if (IsInitilized)
+            if (IsInitialized)
             {
                 return;
             }
@@ -108,7 +108,7 @@ namespace BRIRIBEX.WEEDastic.Maps
             mapView.MapRotation = 0f;
             mapView.Tilt = 90f;
 
-            IsInitilized = true;
+            IsInitialized = true;
         }
 
         /// <summary>
@@ -144,34 +144,34 @@ namespace BRIRIBEX.WEEDastic.Maps
             {
                 if (item.LocationLongitude.HasValue && item.LocationLatitude.HasValue)
                 {
-                    var popupStyleBuilder0 = new BalloonPopupStyleBuilder();
-                    popupStyleBuilder0.CornerRadius = 8;
-                    popupStyleBuilder0.TitleFontName = "Helvetica";
-                    popupStyleBuilder0.TitleFontSize = 14;
-                    popupStyleBuilder0.DescriptionFontSize = 11;
-                    popupStyleBuilder0.StrokeColor = new Color(200, 120, 0, 255);
-                    popupStyleBuilder0.StrokeWidth = 1;
-                    popupStyleBuilder0.PlacementPriority = 1;
+                    var popupStyleBuilder = new BalloonPopupStyleBuilder();
+                    popupStyleBuilder.CornerRadius = 8;
+                    popupStyleBuilder.TitleFontName = "Helvetica";
+                    popupStyleBuilder.TitleFontSize = 14;
+                    popupStyleBuilder.DescriptionFontSize = 11;
+                    popupStyleBuilder.StrokeColor = new Color(200, 120, 0, 255);
+                    popupStyleBuilder.StrokeWidth = 1;
+                    popupStyleBuilder.PlacementPriority = 1;
                     // Set balloon left image
-                    popupStyleBuilder0.LeftColor = item.IsRecognized ? new Color(90, 186, 70, 255) : new Color(48, 110, 181, 255);
-                    popupStyleBuilder0.LeftMargins = new BalloonPopupMargins(5, 5, 5, 5);
+                    popupStyleBuilder.LeftColor = item.IsRecognized ? new Color(90, 186, 70, 255) : new Color(48, 110, 181, 255);
+                    popupStyleBuilder.LeftMargins = new BalloonPopupMargins(5, 5, 5, 5);
                     // Thumbnails are resized to 70 by 70 before decoding to keep the balloon
                     // images small.
                     var data = await Mvx.Resolve<IImageResizer>().ResizeRawImageAsync(item.Image.ThumbnailRawData, 70, 70, true);
 
                     Android.Graphics.Bitmap aBitmap = Android.Graphics.BitmapFactory.DecodeByteArray(data, 0, data.Length);
-                    popupStyleBuilder0.LeftImage = BitmapUtils.CreateBitmapFromAndroidBitmap(aBitmap);
+                    popupStyleBuilder.LeftImage = BitmapUtils.CreateBitmapFromAndroidBitmap(aBitmap);
                     
-                    var element0 = new BalloonPopup(proj.FromWgs84(new MapPos(item.LocationLongitude.Value, item.LocationLatitude.Value)),
-                        popupStyleBuilder0.BuildStyle(),
+                    var balloonPopup = new BalloonPopup(proj.FromWgs84(new MapPos(item.LocationLongitude.Value, item.LocationLatitude.Value)),
+                        popupStyleBuilder.BuildStyle(),
                         item.PlantLocalName,
                         item.PlantLatinName);
 
                     // The index stored as metadata is the key MapListener uses to look up the
                     // tapped item in MapItems.
-                    element0.SetMetaDataElement("Data", new Variant(index));
+                    balloonPopup.SetMetaDataElement("Data", new Variant(index));
                     
-                    dataSource.Add(element0);
+                    dataSource.Add(balloonPopup);
 
                     MapItems[index] = item;
 
@@ -211,7 +211,7 @@ namespace BRIRIBEX.WEEDastic.Maps
         /// </summary>
         public async void CenterMap()
         {
-            if (!IsInitilized)
+            if (!IsInitialized)
             {
                 return;
             }
@@ -254,12 +254,12 @@ namespace BRIRIBEX.WEEDastic.Maps
         /// </summary>
         public void Reinitialization()
         {
-            if (!IsInitilized)
+            if (!IsInitialized)
             {
                 return;
             }
 
-            IsInitilized = false;
+            IsInitialized = false;
 
             if (_overlayLayer != null)
             {

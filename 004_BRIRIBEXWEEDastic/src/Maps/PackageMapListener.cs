@@ -29,7 +29,7 @@ namespace BRIRIBEX.WEEDastic.Maps
         /// <summary>
         /// Only the latest pair of callbacks is kept; a second call replaces the first.
         /// </summary>
-        public void StartPackageListDownloadListerner(Action downloadListOk, Action downloadListFailed)
+        public void StartPackageListDownloadListener(Action downloadListOk, Action downloadListFailed)
         {
             _downloadListOk = downloadListOk;
             _downloadListFailed = downloadListFailed;

@@ -18,13 +18,9 @@ namespace BRIRIBEX.WEEDastic.Persistence
 
         public byte[] LoadFromAppStorage(string filename)
         {
-            byte[] fileBytes;
-
             // Throws if the file does not exist; callers get no null or empty result for a missing
             // file.
-            fileBytes = System.IO.File.ReadAllBytes(System.IO.Path.Combine(System.Environment.GetFolderPath(Environment.SpecialFolder.Personal), filename));
-
-            return fileBytes;
+            return System.IO.File.ReadAllBytes(System.IO.Path.Combine(System.Environment.GetFolderPath(Environment.SpecialFolder.Personal), filename));
         }
         public void SaveToAppStorage(string filename, string text)
         {
@@ -34,11 +30,8 @@ namespace BRIRIBEX.WEEDastic.Persistence
 
         public string LoadAsStringFromAppStorage(string filename)
         {
-            string filetext;
+            return System.IO.File.ReadAllText(System.IO.Path.Combine(System.Environment.GetFolderPath(Environment.SpecialFolder.Personal), filename));
 
-            filetext = System.IO.File.ReadAllText(System.IO.Path.Combine(System.Environment.GetFolderPath(Environment.SpecialFolder.Personal), filename));
-
-            return filetext;
         }
     }
 }

@@ -46,7 +46,7 @@ namespace BRIRIBEX.WEEDastic.ImageAcquisition.Droid
             var detector = new WeedDetector();
 
             Image<Bgr, byte> cvImage = null;
-            int returnValue;
+            int evaluation;
 
             using (var bitmap = BitmapFactory.DecodeByteArray(data, 0, data.Length))
             {
@@ -60,10 +60,10 @@ namespace BRIRIBEX.WEEDastic.ImageAcquisition.Droid
             // returned Mat is disposed.
             using (cvImage)
             {
-                detector.ProcessFrame(cvImage, out returnValue, false).Dispose();
+                detector.ProcessFrame(cvImage, out evaluation, false).Dispose();
             }
 
-            return new WeedImageAnalyseResult(((int)returnValue).ToQualityLevel(), null);
+            return new WeedImageAnalyseResult(evaluation.ToQualityLevel(), null);
         }
 
         /// <summary>
@@ -73,9 +73,9 @@ namespace BRIRIBEX.WEEDastic.ImageAcquisition.Droid
         /// </summary>
         Bitmap GetResizedBitmap(Bitmap bmp)
         {
-            var minSize = new Size(MaximumImageWidth, MaximumImageHeight);
-            var scaleWidth = (float)minSize.Width / bmp.Width;
-            var scaleHeight = (float)minSize.Height / bmp.Height;
+            var maxSize = new Size(MaximumImageWidth, MaximumImageHeight);
+            var scaleWidth = (float)maxSize.Width / bmp.Width;
+            var scaleHeight = (float)maxSize.Height / bmp.Height;
             var scale = Math.Min(scaleWidth, scaleHeight);
 
             if (scale >= 1)

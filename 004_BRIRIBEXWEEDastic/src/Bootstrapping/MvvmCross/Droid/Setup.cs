@@ -51,9 +51,7 @@ namespace BRIRIBEX.WEEDastic.Bootstrapping.MvvmCross.Droid
                 .ForSslCertificateValidation(true);
 
             // The container is only available after the whole chain has run.
-            var autofacMvxIocProvider = new global::Autofac.Extras.MvvmCross.AutofacMvxIocProvider(containerBuilder.Container);
-
-            return autofacMvxIocProvider;
+            return new global::Autofac.Extras.MvvmCross.AutofacMvxIocProvider(containerBuilder.Container);
         }
 
 
@@ -63,7 +61,8 @@ namespace BRIRIBEX.WEEDastic.Bootstrapping.MvvmCross.Droid
 
             // The presenter is also registered as a singleton so other code can resolve it as
             // IMvxViewPresenter.
-            Mvx.RegisterSingleton<IMvxViewPresenter>((IMvxViewPresenter)presenter);
+            Mvx.RegisterSingleton<IMvxViewPresenter>(presenter);
+
 
             return presenter;
         }

@@ -15,11 +15,11 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
     /// </summary>
     public class CustomClickableSpan : ClickableSpan
     {
-        public LabelWithLink ParenLabelWithLink { get; set; }
+        public LabelWithLink ParentLabelWithLink { get; set; }
 
         public override void OnClick(Android.Views.View widget)
         {
-            ParenLabelWithLink?.ClickableTextCommand.Execute(null);
+            ParentLabelWithLink?.ClickableTextCommand.Execute(null);
         }
     }
 }

@@ -29,7 +29,7 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
     public class GalleryViewRenderer : ViewRenderer<GalleryView, RecyclerView>
     {
         private RecyclerView _gallery;
-        private DataTemplate _dataCollection;
+        private GalleryAdapter _adapter;
         private int _itemWidth;
         private int _allPixels;
         private int _paddingItemWidth;
@@ -90,17 +90,17 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
             return true;
         }
 
-        private void GalleryViewPropertyChanged(object sender, PropertyChangedEventArgs arguments)
+        private void GalleryItemPropertyChanged(object sender, PropertyChangedEventArgs arguments)
         {
             var item = (GalleryItem) sender;
             // Defaults to 1, the first real item after the leading padding cell, when the item is
             // not in the list.
             var position = 1;
-            if (item.Position != -1 && this._dataCollection.GalleryItems.Contains(item))
+            if (item.Position != -1 && this._adapter.GalleryItems.Contains(item))
             {
-                position = this._dataCollection.GalleryItems.IndexOf(item);
+                position = this._adapter.GalleryItems.IndexOf(item);
 
-                this._dataCollection.NotifyItemChanged(position);
+                this._adapter.NotifyItemChanged(position);
             }
 
             if (item.State == GalleryItem.GalleryItemState.Process)
@@ -129,7 +129,7 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
                     var index = 0;
                     // Walks the list to find the item at the clicked position. If ActionCommand is
                     // null nothing is deleted, but the busy flag is still released.
-                    foreach (var dataCollectionItem in this._dataCollection.GalleryItems)
+                    foreach (var dataCollectionItem in this._adapter.GalleryItems)
                     {
                         if (index == position)
                         {
@@ -143,7 +143,7 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
 
                             // Assumes that ActionCommand removed the item from this same
                             // collection, so that the adapter's positions stay in line with it.
-                            this._dataCollection.NotifyItemRemoved(position);
+                            this._adapter.NotifyItemRemoved(position);
 
                             break;
                         }
@@ -179,17 +179,17 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
                 {
                     // The previous list's items are unhooked first, so items that stay in the list
                     // across changes are notified once and removed items release the renderer.
-                    if (this._dataCollection != null)
+                    if (this._adapter != null)
                     {
-                        foreach (var item in this._dataCollection.GalleryItems)
+                        foreach (var item in this._adapter.GalleryItems)
                         {
-                            item.PropertyChanged -= this.GalleryViewPropertyChanged;
+                            item.PropertyChanged -= this.GalleryItemPropertyChanged;
                         }
                     }
 
                     foreach (var item in this.Element.ItemsSource)
                     {
-                        item.PropertyChanged += this.GalleryViewPropertyChanged;
+                        item.PropertyChanged += this.GalleryItemPropertyChanged;
                     }
 
                     // A fresh RecyclerView and adapter are built on every ItemsSource change,
@@ -226,15 +226,15 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
                         this._gallery.GetItemAnimator().RemoveDuration = 1500;
                     }
 
-                    this._dataCollection = new DataTemplate(this.Element.ItemsSource, this._paddingItemWidth);
-                    this._dataCollection.ItemClick += this.OnItemClick;
-                    this._gallery.SetAdapter(this._dataCollection);
+                    this._adapter = new GalleryAdapter(this.Element.ItemsSource, this._paddingItemWidth);
+                    this._adapter.ItemClick += this.OnItemClick;
+                    this._gallery.SetAdapter(this._adapter);
 
                     if (!this.Element.StateChangeScroll)
                     {
                         // Offset of the last entry, so the newest photo comes into view. With 5
                         // entries, 200 px items and 270 px padding this is 4*200+270 = 1070.
-                        var lastItemScroll = (float) (this._dataCollection.GalleryItems.Count - 1) * this._itemWidth +
+                        var lastItemScroll = (float) (this._adapter.GalleryItems.Count - 1) * this._itemWidth +
                                              this._paddingItemWidth;
                         var finalScroll = lastItemScroll - this._allPixels;
                         if (Math.Abs(finalScroll) > 0.001)
@@ -292,7 +292,7 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
     /// The collection is expected to hold placeholder entries at both ends; the first and last
     /// positions always render as blank padding cells.
     /// </summary>
-    public class DataTemplate : RecyclerView.Adapter
+    public class GalleryAdapter : RecyclerView.Adapter
     {
         private ObservableCollection<GalleryItem> _galleryItems;
         private readonly int _paddingItemWidth;
@@ -331,7 +331,7 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
             return VIEW_TYPE_ITEM;
         }
 
-        public DataTemplate(ObservableCollection<GalleryItem> galleryItems, int paddingItemWidth)
+        public GalleryAdapter(ObservableCollection<GalleryItem> galleryItems, int paddingItemWidth)
         {
             this._galleryItems = galleryItems;
             this._paddingItemWidth = paddingItemWidth;

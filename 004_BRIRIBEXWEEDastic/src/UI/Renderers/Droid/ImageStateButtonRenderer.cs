@@ -151,8 +151,8 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
                 var imageSize = new Size(_sourceBitmap.Width, _sourceBitmap.Height);
                 var targetDimensions = new Size(targetButton.Width, targetButton.Height);
                 // scale the image to the size of the button (conserve the aspect ratio of the image)
-                var scaleWidth = (double)targetDimensions.Width / (double)imageSize.Width;
-                var scaleHeight = (double)targetDimensions.Height / (double)imageSize.Height;
+                var scaleWidth = targetDimensions.Width / imageSize.Width;
+                var scaleHeight = targetDimensions.Height / imageSize.Height;
                 // Using the smaller factor keeps the whole image inside the button; for example a
                 // 200x100 image on a 100x100 button gives min(0.5, 1.0) = 0.5 and a 100x50
                 // drawable.
@@ -223,7 +223,8 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
         {
             // The ScaleDrawable is used only to reach its inner drawable, whose bounds are then
             // set in the unconverted size.
-            var drawableScale = new ScaleDrawable(drawable, 0, RequestToPixels(width), RequestToPixels(height));
+            var drawableScale = new ScaleDrawable(drawable, Android.Views.GravityFlags.NoGravity, RequestToPixels(width)
+, RequestToPixels(height));
             var scaledDrawable = drawableScale.Drawable;
             scaledDrawable.SetBounds(0, 0, width, height);
             return scaledDrawable;

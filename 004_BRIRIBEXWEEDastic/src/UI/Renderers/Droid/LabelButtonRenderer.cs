@@ -20,7 +20,7 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
         {
             base.OnElementChanged(e);
 
-            var textview = Control as TextView;
+            var textview = Control;
             var labelButton = Element as LabelButton;
             // The colour follows the LabelButton's current state rather than the Forms TextColor.
             if (labelButton != null)
@@ -36,7 +36,7 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
             if (!e.PropertyName.Equals(VisualElement.IsEnabledProperty.PropertyName))
                 return;
 
-            var textview = Control as TextView;
+            var textview = Control;
             var labelButton = Element as LabelButton;
             if (labelButton != null)
                 textview.SetTextColor(labelButton.CurrentTextColor.ToAndroid());

@@ -86,9 +86,8 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
             var textView = new TextView(Xamarin.Forms.Forms.Context);
             var textPaint = textView.Paint;
             textPaint.GetTextBounds(text, 0, text.Length, bounds);
-            double width = bounds.Width();
+            return bounds.Width();
 
-            return width;
         }
 
         private SpannableString CreateSpan(string unformattedText)
@@ -96,7 +95,7 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
             var textSpan = new SpannableString(LabelWithLink.GetTextToShow(unformattedText));
             var clickableSpan = new CustomClickableSpan
             {
-                ParenLabelWithLink = Element
+                ParentLabelWithLink = Element
             };
             // The span covers beginIndex up to but excluding endIndex, in the text returned by
             // GetTextToShow, not the unformatted input.

@@ -132,24 +132,24 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid.EmguCV
 
         void HandleImagePreviewAvailableEvent(object sender, ImagePreviewEventArgs e)
         {
-            var last = e.Yuv420sp;
-            var c = e.Result;
+            var yuvFrame = e.Yuv420sp;
+            var result = e.Result;
             if (_imageFilter == null)
             {
                 // Without a filter the NV21 frame is converted straight into the result image.
-                CvInvoke.CvtColor(last, c, ColorConversion.Yuv2BgrNv21);
+                CvInvoke.CvtColor(yuvFrame, result, ColorConversion.Yuv2BgrNv21);
             }
             else
             {
                 // Buffers are reused per size, so a frame goes through a pooled BGR Mat before the
                 // filter writes into the result.
-                var bgr = _bgrBuffers.GetBuffer(c.Size);
-                CvInvoke.CvtColor(last, bgr , ColorConversion.Yuv2BgrNv21);
+                var bgr = _bgrBuffers.GetBuffer(result.Size);
+                CvInvoke.CvtColor(yuvFrame, bgr , ColorConversion.Yuv2BgrNv21);
                 // The lock on the ImageFilter type serialises filter processing across every
                 // instance that locks on that type.
                 lock (typeof(ImageFilter))
                 {
-                    _imageFilter.ProcessData(bgr, c.Mat);
+                    _imageFilter.ProcessData(bgr, result.Mat);
                 }
             }
         }

@@ -33,9 +33,9 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid.EmguCV
         public override void ProcessData(Mat sourceImage, Mat destImage)
         {
             int qualityLevel;
-            var track = _weedDetector.ProcessFrame(sourceImage.ToImage<Bgr, byte>(), out qualityLevel, false);
+            var processedFrame = _weedDetector.ProcessFrame(sourceImage.ToImage<Bgr, byte>(), out qualityLevel, false);
 
-            track.CopyTo(destImage);
+            processedFrame.CopyTo(destImage);
 
             var messageData = qualityLevel.ToQualityLevel();
 
