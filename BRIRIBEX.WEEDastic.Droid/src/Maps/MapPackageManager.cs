@@ -111,7 +111,6 @@ namespace BRIRIBEX.WEEDastic.Maps
             }
 
             return _packageManager.LocalPackages;
-
         }
 
         public async Task<List<MapRegion>> GetLocalMaps()

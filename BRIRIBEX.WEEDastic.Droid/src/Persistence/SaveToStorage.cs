@@ -31,7 +31,6 @@ namespace BRIRIBEX.WEEDastic.Persistence
         public string LoadAsStringFromAppStorage(string filename)
         {
             return System.IO.File.ReadAllText(System.IO.Path.Combine(System.Environment.GetFolderPath(Environment.SpecialFolder.Personal), filename));
-
         }
     }
 }

@@ -251,7 +251,6 @@ namespace BRIRIBEX.WEEDastic.LocalizationMgmt
                 {
                     Trace.TraceWarning("Missing resource '{0}'", key);
                     return "<Missing resource '" + key + "'>";
-
                 }
 
             }

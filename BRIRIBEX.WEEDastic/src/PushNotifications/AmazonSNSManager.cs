@@ -174,7 +174,6 @@ namespace BRIRIBEX.WEEDastic.PushNotifications
                 Attributes = attributes,
                 EndpointArn = endpoint
             };
-
         }
     }
 }

@@ -323,8 +323,7 @@ namespace BRIRIBEX.WEEDastic.PushNotifications
             var regionTopicGenericName = string.Format("{0}regions", _configurationManager.PushNotificationsTopicPrefix);
             // Regions.Undefined adds no suffix, so that region uses the generic
             // "{prefix}regions" topic.
-            regionTopicGenericName += regionName == Regions.Undefined ? string.Empty
- : string.Format("-{0}", regionName.ToString().ToLower());
+            regionTopicGenericName += regionName == Regions.Undefined ? string.Empty : string.Format("-{0}", regionName.ToString().ToLower());
             
             var topicList = new List<string>
             {

@@ -274,7 +274,6 @@ namespace BRIRIBEX.WEEDastic.RequestSubmission
 			try
 			{
                 weedInformationResponse = await _weedInformationClient.GetInformationAsync(request, CancellationTokenSource.Token)
-
                     .ConfigureAwait(true);
 
 

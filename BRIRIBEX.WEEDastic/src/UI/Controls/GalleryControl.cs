@@ -567,8 +567,7 @@ namespace BRIRIBEX.WEEDastic.UI.Controls
             // 170,0. The icon overlaps the thumbnail's top-right corner by 15 px each way.
             layout.Children.Add(image, new Rectangle(FramePaddingSize, FramePaddingSize, ImageSize, ImageSize), AbsoluteLayoutFlags.None);
 
-            layout.Children.Add(stateImage, new Rectangle(ImageSize, 0, DefaultTipImageSize, DefaultTipImageSize)
-, AbsoluteLayoutFlags.None);
+            layout.Children.Add(stateImage, new Rectangle(ImageSize, 0, DefaultTipImageSize, DefaultTipImageSize), AbsoluteLayoutFlags.None);
 
             return layout;
         }

@@ -41,7 +41,6 @@ namespace BRIRIBEX.WEEDastic.WeedRecognitionFeedback.ServiceClient
             // The body is read as a generic JObject first and only then mapped to
             // RecognitionFeedbackResponse.
             return (await Execute<JObject>(restRequest)).ToObject<RecognitionFeedbackResponse>();
-
         }
 
         /// <summary>

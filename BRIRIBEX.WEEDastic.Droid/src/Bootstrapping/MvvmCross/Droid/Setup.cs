@@ -63,7 +63,6 @@ namespace BRIRIBEX.WEEDastic.Bootstrapping.MvvmCross.Droid
             // IMvxViewPresenter.
             Mvx.RegisterSingleton<IMvxViewPresenter>(presenter);
 
-
             return presenter;
         }
     }

@@ -223,8 +223,7 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
         {
             // The ScaleDrawable is used only to reach its inner drawable, whose bounds are then
             // set in the unconverted size.
-            var drawableScale = new ScaleDrawable(drawable, Android.Views.GravityFlags.NoGravity, RequestToPixels(width)
-, RequestToPixels(height));
+            var drawableScale = new ScaleDrawable(drawable, Android.Views.GravityFlags.NoGravity, RequestToPixels(width), RequestToPixels(height));
             var scaledDrawable = drawableScale.Drawable;
             scaledDrawable.SetBounds(0, 0, width, height);
             return scaledDrawable;

@@ -87,7 +87,6 @@ namespace BRIRIBEX.WEEDastic.UI.Renderers.Droid
             var textPaint = textView.Paint;
             textPaint.GetTextBounds(text, 0, text.Length, bounds);
             return bounds.Width();
-
         }
 
         private SpannableString CreateSpan(string unformattedText)

@@ -537,7 +537,6 @@ namespace BRIRIBEX.WEEDastic.ImageAcquisition.UI.ViewModels
             // resources and shows the failure alert instead of the metadata screen.
             hiResImage.RawData = _weedImagePostProcessing.PostProcessImage(hiResImage.RawData);
 
-
             if (hiResImage.RawData == null) // FAB-1885
             {
                 PrepareForClosing();

@@ -143,7 +143,6 @@ namespace BRIRIBEX.WEEDastic.ImageMgmt.UI.ViewModels
                 // Every state except Recognized and Unrecognized counts as synchronisable,
                 // Transmitted included.
                 return Image.State != CapturedImageStates.Recognized && Image.State != CapturedImageStates.Unrecognized;
-
             }
         }
 

@@ -114,7 +114,6 @@ namespace BRIRIBEX.WEEDastic.LocalizationMgmt.Services.ServiceClient
                             // Without a stored file the bundled copy is written first; it returns
                             // the culture actually used, possibly shortened.
                             returnCultureString = Task.Run(async () => await CopyEmbeddedResourceContentToFile(cultureString)).Result;
-
                             
                         }
 

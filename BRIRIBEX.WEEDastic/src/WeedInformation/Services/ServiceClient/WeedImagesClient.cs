@@ -39,7 +39,6 @@ namespace BRIRIBEX.WEEDastic.WeedInformation.Services.ServiceClient
 			restRequest.AddHeader("Accept", "application/json");
 			// This call does not use request.ToRestRequest, so no API version header is added.
 			return await Execute<WeedImagesResponse>(restRequest);
-
 		}
 
 		public override string BaseUrl

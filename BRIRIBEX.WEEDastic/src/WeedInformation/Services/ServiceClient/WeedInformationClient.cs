@@ -55,7 +55,6 @@ namespace BRIRIBEX.WEEDastic.WeedInformation.Services.ServiceClient
 			restRequest.AddHeader("Accept", "application/json");
 
 			return await Execute<WeedInformationResponse>(restRequest, token);
-
 		}
 
 		public override string BaseUrl
